@@ -1,0 +1,6 @@
+namespace BoardCapsuleManager {
+  public interface IHasCommandBindings {
+    void AttachCommands();
+    void DetachCommands();
+  }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using BoardCapsuleManager;
+using BoardRecordset;
+using BoardSharedStructures;
+using BoardSharedStructures.Notification;
+
+namespace BoardClientLibrary
+{
+    public static class TileIconUtils
+    {
+        static readonly object tileIconsLock = new object();
+
+        static List<string> _blueTileIcons;
+        static List<string> _whiteTileIcons;
+
+        static void InitTileIcons()
+        {
+            if (_blueTileIcons != null)
+                return;
+         
+            lock (tileIconsLock)
+            {
+                if (_blueTileIcons != null)
+                    return;
+
+                string resourceName = Assembly.GetAssembly(typeof(TileIconUtils)).GetName().Name + ".g";
+                ResourceManager rm = new ResourceManager(resourceName, Assembly.GetAssembly(typeof(TileIconUtils)));
+        
+        
+                ResourceSet resourceSet = rm.GetResourceSet(Thread.CurrentThread.CurrentCulture, true, true);
+
+                _blueTileIcons = new List<string>();
+                _whiteTileIcons = new List<string>();
+                foreach (System.Collections.DictionaryEntry resource in resourceSet)
+                {
+                    string s = (string)resource.Key;
+                    if (s.Contains("defaulttileicons"))
+                    {
+                        if (s.EndsWith("blue.png"))
+                        {
+                            _blueTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + s);
+                        }
+                        if (s.EndsWith("white.png"))
+                        {
+                            _whiteTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + s);
+                        }
+                    }
+
+                }
+
+                rm.ReleaseAllResources();
+            }
+        }
+
+        public static void AddDefaultImagesToCapsule(Capsule cps)
+        {
+            InitTileIcons();
+            
+            foreach (string ico in _whiteTileIcons.Concat(_blueTileIcons))
+            {
+                string tileName = Path.GetFileName(ico);
+                if (cps.MediaMetaData.Values.OfType<MediaMetaData>().All(m => m.FileName != tileName))
+                {
+                    string tn = GetResourceImageCachePath(Path.GetTempPath(), ico);
+                    CapsuleManager.AddMedia(cps, tn);
+                    File.Delete(tn);
+                }
+            }
+            
+            ServiceLocator.MessageBoxService.Show("The images have been added to the capsule.");
+        }
+
+        public static string GetRandomIcon(Guid screenID)
+        {
+            InitTileIcons();
+            
+            var rnd = new Random(screenID.GetHashCode());
+            return _whiteTileIcons[rnd.Next(_whiteTileIcons.Count)];
+        }
+        public static string GetResourceImageCachePath(string cachePath, string resourcePath)
+        {
+            var cachedPath = Path.Combine(cachePath, Path.GetFileName(resourcePath));
+
+            if (File.Exists(cachedPath))
+                return cachedPath;
+
+            lock (tileIconsLock)
+            {
+
+                if (File.Exists(cachedPath))
+                    return cachedPath;
+
+                if (!Directory.Exists(cachePath))
+                {
+                    Directory.CreateDirectory(cachePath);
+                }
+
+                using (Stream stream = Application.GetResourceStream(new Uri(resourcePath)).Stream)
+                using (var fileStream = File.Create(cachedPath))
+                {
+                    stream.CopyTo(fileStream);
+                }
+            }
+
+            return cachedPath;
+        }
+
+        public static bool ImageExists(string resourcePath)
+        {
+            InitTileIcons();
+
+            return _whiteTileIcons.Concat(_blueTileIcons).Any(x => x == resourcePath);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace HTMLConverter {
+  internal enum HtmlTokenType {
+    OpeningTagStart,
+    ClosingTagStart,
+    TagEnd,
+    EmptyTagEnd,
+    EqualSign,
+    Name,
+    Atom,
+    Text,
+    Comment,
+    EOF
+  }
+}

@@ -1,0 +1,3 @@
+namespace BoardUILibrary {
+  public delegate void DialogClosing(object sender, DialogCloseEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace BoardClientLibrary.Valet {
+  public enum MergeTypeEnum {
+    New,
+    Merged,
+    None
+  }
+}

@@ -1,0 +1,6 @@
+namespace BoardClientLibrary {
+  public enum ResetMode {
+    ClearAll,
+    ConvertEditedCellsToSimulated
+  }
+}

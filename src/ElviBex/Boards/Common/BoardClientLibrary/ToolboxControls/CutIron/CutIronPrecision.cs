@@ -1,0 +1,7 @@
+namespace BoardClientLibrary.ToolboxControls.CutIron {
+  public enum CutIronPrecision {
+    Manual,
+    Narrow,
+    Loose
+  }
+}

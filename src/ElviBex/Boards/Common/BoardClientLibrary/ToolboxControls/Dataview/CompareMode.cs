@@ -1,0 +1,7 @@
+namespace BoardClientLibrary.ToolboxControls.Dataview {
+  public enum CompareMode {
+    Default,
+    Numeric,
+    Temporal
+  }
+}

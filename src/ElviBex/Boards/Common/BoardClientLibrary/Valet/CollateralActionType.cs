@@ -1,0 +1,9 @@
+namespace BoardClientLibrary.Valet {
+  public enum CollateralActionType {
+    ColumnTypeAction,
+    IncludeAction,
+    ColIdCodeCleanAction,
+    ColIdCodeEditAction,
+    All
+  }
+}

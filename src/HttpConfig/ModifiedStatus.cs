@@ -1,0 +1,8 @@
+namespace HttpConfig {
+  public enum ModifiedStatus {
+    Unmodified,
+    Added,
+    Modified,
+    Removed
+  }
+}

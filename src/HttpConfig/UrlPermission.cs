@@ -1,0 +1,8 @@
+namespace HttpConfig {
+  public enum UrlPermission {
+    All,
+    Registration,
+    Delegation,
+    Other
+  }
+}

@@ -1,0 +1,12 @@
+using System;
+using BoardRecordset;
+using Procedures.ProceduresWindows;
+
+namespace Procedures
+{
+    public class OpenProcedureWindowParameter
+    {
+        public Guid ID;
+        public ProcedureWindowEnum ProcedureWindowEnum;
+    }
+}
