@@ -1,0 +1,10 @@
+namespace BoardSharedStructures.DBManagement
+{
+    public enum FirstWeekOfTheYearEnum
+    {
+        OnSunday,
+        OnMonday,
+        ByISO,
+        YearStart
+    }
+}

@@ -1,0 +1,13 @@
+namespace BoardUtilities
+{
+    public enum WeekDaysEnum
+    {
+        Sunday,
+        Monday,
+        Tuesday,
+        Wednesday,
+        Thursday,
+        Friday,
+        Saturday
+    }
+}

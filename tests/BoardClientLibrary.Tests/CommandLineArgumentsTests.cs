@@ -1,0 +1,21 @@
+using BoardClientLibrary;
+using Xunit;
+
+namespace BoardClientLibrary.Tests
+{
+    public class CommandLineArgumentsTests
+    {
+        [Fact]
+        public void EachAcceptedFormIsParsed()
+        {
+            var args = new CommandLineArguments(new[] { "-entity", "month", "--verbose", "/from=201801", "/name=\"Q1 plan\"", "-quiet" });
+
+            Assert.Equal("month", args["entity"]);
+            Assert.Equal("true", args["verbose"]);
+            Assert.Equal("201801", args["from"]);
+            Assert.Equal("Q1 plan", args["name"]);
+            Assert.Equal("true", args["quiet"]);
+            Assert.Null(args["missing"]);
+        }
+    }
+}
