@@ -67,7 +67,8 @@ namespace BoardClientLibrary
             int weekNum = GetIso8601WeekOfYear(date, rule, dayOfWeek);
             string nth = weekNum < 10 ? weekNum.ToString("00") : weekNum.ToString(ci);
 
-            string weekCode = date.Year + nth;
+            int year = weekNum == 1 && date.Month == 12 ? date.Year + 1 : weekNum > 50 && date.Month == 1 ? date.Year - 1 : date.Year;
+            string weekCode = year + nth;
             return weekCode;
         }
 

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using BoardClientLibrary.ToolboxControls.Timebar;
+using Xunit;
+
+namespace BoardClientLibrary.Tests
+{
+    public class TimeBarPeriodTests
+    {
+        private static void AssertPeriod(ITimeBarEntityProperties period, IntervalsType detail, string from, string to,
+            DateTime start, DateTime end, DateTime sparkline, string key, DateTime next, int minZoomDays, int minSelectionDays)
+        {
+            Assert.Equal(detail, period.GetMaxDetail());
+            Assert.Equal(Tuple.Create(start, end), period.GetStartEndDateTimeFromCodes(from, to));
+            Assert.Equal(sparkline, period.GetDateTimeForSparkline(from));
+            Assert.Equal(new KeyValuePair<string, DateTime>(key, next), period.GetKeyForLookupInDictionaryAndNextDate(start));
+            Assert.Equal(TimeSpan.FromDays(minZoomDays), period.GetMinZoomRange());
+            Assert.Equal(TimeSpan.FromDays(minSelectionDays), period.GetMinSelectionRange());
+        }
+
+        [Fact]
+        public void Day()
+        {
+            AssertPeriod(new DayProperties(), IntervalsType.DAY, "20180228", "20180301",
+                new DateTime(2018, 2, 28), new DateTime(2018, 3, 2), new DateTime(2018, 2, 28, 23, 59, 59),
+                "20180228", new DateTime(2018, 3, 1), 3, 1);
+        }
+
+        [Fact]
+        public void Week()
+        {
+            AssertPeriod(new WeekProperties(), IntervalsType.WEEK, "201802", "201803",
+                new DateTime(2018, 1, 7), new DateTime(2018, 1, 21), new DateTime(2018, 1, 13, 23, 59, 59),
+                "201802", new DateTime(2018, 1, 14), 21, 7);
+        }
+
+        [Fact]
+        public void Month()
+        {
+            AssertPeriod(new MonthProperties(), IntervalsType.MONTH, "201802", "201803",
+                new DateTime(2018, 2, 1), new DateTime(2018, 4, 1), new DateTime(2018, 2, 28, 23, 59, 59),
+                "201802", new DateTime(2018, 3, 1), 90, 28);
+        }
+
+        [Fact]
+        public void Quarter()
+        {
+            AssertPeriod(new QuarterProperties(), IntervalsType.QUARTER, "201804", "201901",
+                new DateTime(2018, 10, 1), new DateTime(2019, 4, 1), new DateTime(2018, 12, 31, 23, 59, 59),
+                "201804", new DateTime(2019, 1, 1), 270, 90);
+        }
+
+        [Fact]
+        public void Year()
+        {
+            AssertPeriod(new YearProperties(), IntervalsType.YEAR, "2016", "2018",
+                new DateTime(2016, 1, 1), new DateTime(2019, 1, 1), new DateTime(2016, 12, 31, 23, 59, 59),
+                "2016", new DateTime(2017, 1, 1), 1095, 364);
+        }
+
+        [Theory]
+        [InlineData(2018, 3, 15, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday, "201811")]
+        [InlineData(2018, 12, 31, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday, "201901")]
+        [InlineData(2021, 1, 1, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday, "202053")]
+        [InlineData(2018, 12, 31, CalendarWeekRule.FirstDay, DayOfWeek.Sunday, "201853")]
+        public void TheWeekCodeTakesTheYearOfItsWeek(int year, int month, int day, CalendarWeekRule rule, DayOfWeek firstDay, string code)
+        {
+            Assert.Equal(code, CalendarUtils.GetWeekCodeFromDay(new DateTime(year, month, day), rule, firstDay));
+        }
+    }
+}
