@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using BoardSharedStructures;
-using BoardSilverlightSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using Action = System.Action;
@@ -128,9 +127,11 @@ namespace BoardSharedStructures
             }
         }
 
-        public static ClientFilters ConvertPagesIntoSelects(ClientFilters source, ClientFilters destination,
-                                                            Func<string, DataDictionary> getDataDictionary, Func<string, ClientFilters, SelectResponse> executeSelection)
+        public static ClientFilters ConvertPagesIntoSelects(this ClientFilters source, ClientFilters destination,
+                                                            Func<string, DataDictionary> getDataDictionary = null, Func<string, ClientFilters, SelectResponse> executeSelection = null)
         {
+            getDataDictionary = getDataDictionary ?? BoardBaseClasses.BoardContext.Current.GetDataDictionary;
+            executeSelection = executeSelection ?? ExecuteSelection;
             if (source == null) { return destination; }
             if (destination == null) { destination = new ClientFilters(); }
 

@@ -1,5 +1,4 @@
 using System;
-using BoardRecordset;
 using Procedures.ProceduresWindows;
 
 namespace Procedures

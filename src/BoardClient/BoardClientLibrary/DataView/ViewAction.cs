@@ -1,5 +1,4 @@
 using System;
-using BoardToolbox.Controls;
 
 namespace BoardClientLibrary
 {

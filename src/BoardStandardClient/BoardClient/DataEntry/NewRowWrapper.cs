@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoardCommunicationLayer;
 using BoardSharedStructures;
 using BoardUtilities;
 

@@ -55,7 +55,7 @@ namespace BoardClientLibrary.ToolboxControls.Pager
                 ClientFilters.MergeFilters(selection, BoardUtilities.Cloner.Clone(tunerFilters), dbName);
             }
 
-            BaseEntityElementsList elementsListInfo = _entityElementsLisFactory.Create(selectedEntity, dbName, cachingSelection);
+            BaseEntityElementsList elementsListInfo = _entityElementsLisFactory.Create(selectedEntity, dbName, cachingSelection, null);
             elementsListInfo.Filter = filterText.ToLower();
             elementsListInfo.SearchOption = searchOption;
             var elements = _elementsFilter(elementsListInfo);

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using ValetSharedStructures;
 using BoardServerInterface;
 using BoardSharedStructures;
 using BoardUtilities.Globalization;

@@ -1,13 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using BoardClientLibrary.DataEntity;
-using BoardCommunicationLayer;
 using BoardSharedStructures;
-using BoardSharedStructures.SpecialData;
 using BoardUtilities;
-using GalaSoft.MvvmLight.Messaging;
-using Infragistics.Windows;
-using Infragistics.Windows.DataPresenter;
 
 namespace BoardClientLibrary
 {

@@ -1,4 +1,3 @@
-using BoardCommunicationLayer;
 using System;
 using System.Collections.Generic;
 

@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using BoardSharedStructures;
+using BoardSharedStructures.Security;
+
+namespace BoardBaseClasses
+{
+    /// <summary>
+    /// The state of the client session: the data dictionaries loaded from the server and the licence tier.
+    /// </summary>
+    public class BoardContext
+    {
+        private static readonly BoardContext _current = new BoardContext();
+
+        /// <summary>
+        /// Guards the loaded data dictionaries.
+        /// </summary>
+        public static readonly object DDLock = new object();
+
+        private readonly Dictionary<string, DataDictionary> _dataDictionaries = new Dictionary<string, DataDictionary>();
+
+        private BoardContext()
+        {
+            AssignedLicenseType = LicenseType.Unlicensed;
+        }
+
+        public static BoardContext Current
+        {
+            get { return _current; }
+        }
+
+        /// <summary>
+        /// The licence tier assigned to this client; unlicensed until the server assigns one.
+        /// </summary>
+        public LicenseType AssignedLicenseType { get; private set; }
+
+        /// <summary>
+        /// Gets the data dictionary of a database, loading it from the server the first time; null when the server does not know the database.
+        /// </summary>
+        public DataDictionary GetDataDictionary(string dbName)
+        {
+            lock (DDLock)
+            {
+                DataDictionary dataDictionary;
+                if (!_dataDictionaries.TryGetValue(dbName, out dataDictionary))
+                {
+                    dataDictionary = BoardServerInterface.BoardServerInterface.GetDataDictionary(dbName);
+                    if (dataDictionary != null)
+                    {
+                        _dataDictionaries.Add(dbName, dataDictionary);
+                    }
+                }
+                return dataDictionary;
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The stored definition of an entity.
+    /// </summary>
+    [Serializable]
+    public class CoreEntity
+    {
+        public int CodeWidth { get; set; }
+    }
+}

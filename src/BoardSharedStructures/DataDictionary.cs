@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The client-side schema of a database: its entities by index.
+    /// </summary>
+    [Serializable]
+    public class DataDictionary
+    {
+        private readonly Dictionary<int, Entity> _entities = new Dictionary<int, Entity>();
+
+        public Dictionary<int, Entity> Entities
+        {
+            get { return _entities; }
+        }
+
+        public IEnumerable<Entity> Entities_NormalAll
+        {
+            get { return _entities.Values; }
+        }
+
+        public IEntity GetEntityFromIdx(int idx)
+        {
+            return GetEntity(idx);
+        }
+
+        /// <summary>
+        /// Gets the entity with that index, or null.
+        /// </summary>
+        public Entity GetEntity(int idx)
+        {
+            Entity entity;
+            return _entities.TryGetValue(idx, out entity) ? entity : null;
+        }
+    }
+}

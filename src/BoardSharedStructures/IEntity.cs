@@ -1,0 +1,11 @@
+namespace BoardSharedStructures
+{
+    public interface IEntity
+    {
+        int Idx { get; }
+        short Level { get; }
+        int Tree { get; }
+        bool IsTemporal { get; }
+        bool IsStandAlone { get; }
+    }
+}

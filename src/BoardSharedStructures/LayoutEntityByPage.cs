@@ -1,0 +1,13 @@
+using System;
+
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// An entity by which a master layout pages its slaves.
+    /// </summary>
+    [Serializable]
+    public class LayoutEntityByPage
+    {
+        public int EntityIdx { get; set; }
+    }
+}

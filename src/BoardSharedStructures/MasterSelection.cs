@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The selection a master layout hands to its slaves.
+    /// </summary>
+    [Serializable]
+    public class MasterSelection
+    {
+        private List<LayoutEntityByPage> _entitiesByPage;
+
+        public List<LayoutEntityByPage> EntitiesByPage
+        {
+            get { return _entitiesByPage ?? (_entitiesByPage = new List<LayoutEntityByPage>()); }
+            set { _entitiesByPage = value; }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace BoardSharedStructures
+{
+    [Serializable]
+    public class SelectResponse
+    {
+        public ServerFilters ServerFilters { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace BoardSharedStructures
+{
+    public enum UserSelectionMode
+    {
+        Include,
+        Sel
+    }
+}

@@ -1,0 +1,12 @@
+namespace Procedures
+{
+    /// <summary>
+    /// Where a procedure is kept, or what starts it.
+    /// </summary>
+    public enum ProcedureType
+    {
+        Capsule,
+        Database,
+        TriggerType
+    }
+}

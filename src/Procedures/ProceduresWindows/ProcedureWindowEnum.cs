@@ -1,0 +1,10 @@
+namespace Procedures.ProceduresWindows
+{
+    /// <summary>
+    /// The window shown while a procedure runs.
+    /// </summary>
+    public enum ProcedureWindowEnum
+    {
+        None
+    }
+}

@@ -1,0 +1,130 @@
+// Stand-in for the Board server's client interface (BoardServerInterface.BoardServerInterface): answers from the
+// databases its caller loads into it (ServerDatabase), filtered by the request. It never assigns a licence.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BoardServerInterface.ServerActions;
+using BoardSharedStructures;
+
+namespace BoardServerInterface
+{
+    public static class BoardServerInterface
+    {
+        private static readonly Dictionary<string, ServerDatabase> _databases = new Dictionary<string, ServerDatabase>();
+
+        /// <summary>
+        /// Loads a database into the server, in place of one with the same name.
+        /// </summary>
+        public static void Load(ServerDatabase database)
+        {
+            lock (_databases)
+            {
+                _databases[database.Name] = database;
+            }
+        }
+
+        /// <summary>
+        /// The data dictionary of a database, or null when the server has no such database.
+        /// </summary>
+        public static DataDictionary GetDataDictionary(string dbName)
+        {
+            lock (_databases)
+            {
+                ServerDatabase database;
+                return _databases.TryGetValue(dbName, out database) ? database.DataDictionary : null;
+            }
+        }
+
+        /// <summary>
+        /// Resolves the selects and pagers of a database: the active members of each entity and the member each pager shows
+        /// (its own if still active, else the first active one for a pager without "All", else 0).
+        /// </summary>
+        public static SelectResponse ExecuteSelection(ClientFilters clientFilters, string dbName, object options)
+        {
+            var database = GetDatabase(dbName);
+            var filters = Filters(clientFilters, dbName);
+            var serverFilters = new ServerFilters();
+
+            serverFilters.Selections[dbName] = database.DataDictionary.Entities.Keys
+                .Select(idx => new FilterParams { EntityIdx = idx, ActiveElements = database.GetActiveElements(idx, filters) })
+                .ToList();
+
+            serverFilters.Pages[dbName] = clientFilters.GetPage(dbName).Select(page =>
+                {
+                    var active = database.GetActiveElements(page.EntityIdx, filters);
+                    var shown = page.ElementsList.Select(e => e.ElementIdx).FirstOrDefault(active.Contains);
+                    if (shown == 0 && page.PagerNoAll)
+                    {
+                        shown = database.GetElements(page.EntityIdx).Select(e => e.Idx).FirstOrDefault(active.Contains);
+                    }
+                    return new FilterParams { EntityIdx = page.EntityIdx, ActiveElements = active, PagerElementIdx = shown };
+                }).ToList();
+
+            return new SelectResponse { ServerFilters = serverFilters };
+        }
+
+        /// <summary>
+        /// The members of an entity left by the request's filters, matching its text, from its start, at most its maximum.
+        /// </summary>
+        public static RetrieveElementsResponse RetrieveElements(string dbName, RetrieveElementsParams parameters, DataDictionary dataDictionary)
+        {
+            var database = GetDatabase(dbName);
+            IEnumerable<Element> elements = database.GetElements(parameters.EntityIdx);
+
+            if (parameters.ClientFilters != null)
+            {
+                var active = database.GetActiveElements(parameters.EntityIdx, Filters(parameters.ClientFilters, dbName));
+                elements = elements.Where(e => active.Contains(e.Idx));
+            }
+
+            if (!string.IsNullOrEmpty(parameters.Filter))
+            {
+                elements = elements.Where(e => Contains(e.Code, parameters.Filter) || Contains(e.Description, parameters.Filter));
+            }
+
+            elements = elements.Skip(parameters.Start);
+            if (parameters.Max > 0)
+            {
+                elements = elements.Take(parameters.Max);
+            }
+
+            return new RetrieveElementsResponse { Elements = elements.ToList() };
+        }
+
+        /// <summary>
+        /// True when a member of the entity other than elementIdx has that code.
+        /// </summary>
+        public static bool CodeExists(string dbName, int entityIdx, int elementIdx, string code)
+        {
+            return GetDatabase(dbName).GetElements(entityIdx).Any(e => e.Idx != elementIdx && e.Code == code);
+        }
+
+        internal static Element GetElementByIdx(string dbName, int entityIdx, int elementIdx)
+        {
+            return GetDatabase(dbName).GetElements(entityIdx).FirstOrDefault(e => e.Idx == elementIdx);
+        }
+
+        private static ServerDatabase GetDatabase(string dbName)
+        {
+            lock (_databases)
+            {
+                ServerDatabase database;
+                if (dbName == null || !_databases.TryGetValue(dbName, out database))
+                {
+                    throw new InvalidOperationException(string.Format("The database '{0}' does not exist.", dbName));
+                }
+                return database;
+            }
+        }
+
+        private static List<UserSelection> Filters(ClientFilters clientFilters, string dbName)
+        {
+            return clientFilters.GetSelection(dbName).Concat(clientFilters.GetPage(dbName)).ToList();
+        }
+
+        private static bool Contains(string text, string filter)
+        {
+            return text != null && text.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+    }
+}
