@@ -40,13 +40,13 @@ namespace BoardClientLibrary.Utilities
                 txtResult.Append("\t");
                 txtResult.Append(usr.CommonProfile);
                 txtResult.Append("\t");
-                txtResult.Append(sp.LicenseAssignMode);
+                txtResult.Append(sp?.LicenseAssignMode);
                 txtResult.Append("\t");
-                txtResult.Append(sp.License);
+                txtResult.Append(sp?.License);
                 txtResult.Append("\t");
-                txtResult.Append(sp.IsMSOfficeEnabled);
+                txtResult.Append(sp?.IsMSOfficeEnabled);
                 txtResult.Append("\t");
-                txtResult.Append(sp.DatabaseDefaultProfile);
+                txtResult.Append(sp?.DatabaseDefaultProfile);
                 txtResult.Append("\r\n");
                 
             }
