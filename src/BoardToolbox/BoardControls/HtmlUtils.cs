@@ -39,7 +39,7 @@ namespace BoardToolbox.Controls
 				}
 			}
 
-			return result;
+			return result ?? defaultValue;
 		}
 
         private static string BrushToHtmlString(Color color, bool useAlpha)
