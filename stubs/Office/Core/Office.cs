@@ -1,0 +1,123 @@
+// Stands in for the Office core library (office.dll): _IMsoDispObj, which the project's own COMAddIn and
+// COMAddIns declarations (src/NorteTia/NorteTia/Microsoft.Office.Interop) derive from; and, for the stand-in
+// applications, their COM add-ins list holding the Board add-in, and the plain XML file they save to.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Xml.Linq;
+
+namespace Microsoft.Office.Core
+{
+    public interface _IMsoDispObj
+    {
+    }
+}
+
+namespace OfficeStandIns
+{
+    using Microsoft.Office.Core;
+
+    /// <summary>
+    /// The COM add-ins of a stand-in application: the Board add-in it was created with.
+    /// </summary>
+    internal class OfficeAddIns : COMAddIns
+    {
+        private readonly List<OfficeAddIn> m_addIns = new List<OfficeAddIn>();
+
+        public OfficeAddIns(string progId)
+        {
+            m_addIns.Add(new OfficeAddIn(progId));
+        }
+
+        /// <summary>The add-in with a ProgID, or null.</summary>
+        public COMAddIn Item(ref object Index)
+        {
+            string progId = (string)Index;
+            return m_addIns.Find(a => a.ProgId == progId);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return m_addIns.GetEnumerator();
+        }
+    }
+
+    internal class OfficeAddIn : COMAddIn
+    {
+        public OfficeAddIn(string progId)
+        {
+            ProgId = progId;
+            Object = new BoardAddIn();
+        }
+
+        public string ProgId { get; private set; }
+
+        public object Object { get; set; }
+    }
+
+    /// <summary>
+    /// The object of a Board Office add-in: it keeps the server it was connected to and the filters of the
+    /// last refresh (the real add-in runs the document's layouts again on that server with those filters).
+    /// </summary>
+    public class BoardAddIn
+    {
+        public string Host { get; private set; }
+
+        public object Port { get; private set; }
+
+        public string User { get; private set; }
+
+        public string Password { get; private set; }
+
+        public bool UseSSL { get; private set; }
+
+        public bool UseWinEncryption { get; private set; }
+
+        public object RefreshedFilters { get; private set; }
+
+        public void Connect(string host, object port, string user, string password, bool useSSL, bool useWinEncryption)
+        {
+            Host = host;
+            Port = port;
+            User = user;
+            Password = password;
+            UseSSL = useSSL;
+            UseWinEncryption = useWinEncryption;
+        }
+
+        public void RefreshSTA(object filters)
+        {
+            if (Host == null)
+            {
+                throw new InvalidOperationException("The Board add-in is not connected");
+            }
+            RefreshedFilters = filters;
+        }
+    }
+
+    /// <summary>
+    /// Values in the stand-ins' XML files: strings, numbers (as Double) and booleans keep their type.
+    /// </summary>
+    internal static class OfficeFile
+    {
+        public static XElement Value(string name, object value, params object[] attributes)
+        {
+            string type = value is double ? "Double" : value is bool ? "Boolean" : "String";
+            return new XElement(name, attributes, new XAttribute("type", type), Convert.ToString(value, CultureInfo.InvariantCulture));
+        }
+
+        public static object Value(XElement element)
+        {
+            switch ((string)element.Attribute("type"))
+            {
+                case "Double":
+                    return double.Parse(element.Value, CultureInfo.InvariantCulture);
+                case "Boolean":
+                    return bool.Parse(element.Value);
+                default:
+                    return element.Value;
+            }
+        }
+    }
+}
