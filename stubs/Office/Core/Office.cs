@@ -4,7 +4,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
+using System.IO;
+using System.Windows.Forms;
 using System.Xml.Linq;
 
 namespace Microsoft.Office.Core
@@ -117,6 +121,31 @@ namespace OfficeStandIns
                     return bool.Parse(element.Value);
                 default:
                     return element.Value;
+            }
+        }
+    }
+
+    /// <summary>
+    /// What the stand-ins paste: the system clipboard's picture or text.
+    /// </summary>
+    internal static class OfficeClipboard
+    {
+        public static Image Image()
+        {
+            return Clipboard.GetImage();
+        }
+
+        public static string Text()
+        {
+            return Clipboard.GetText();
+        }
+
+        public static byte[] Png(Image image)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                image.Save(stream, ImageFormat.Png);
+                return stream.ToArray();
             }
         }
     }
