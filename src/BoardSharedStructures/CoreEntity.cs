@@ -9,5 +9,10 @@ namespace BoardSharedStructures
     public class CoreEntity
     {
         public int CodeWidth { get; set; }
+
+        /// <summary>
+        /// The name of the entity as stored.
+        /// </summary>
+        public string Description { get; set; }
     }
 }

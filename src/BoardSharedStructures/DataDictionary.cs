@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace BoardSharedStructures
 {
@@ -10,6 +11,7 @@ namespace BoardSharedStructures
     public class DataDictionary
     {
         private readonly Dictionary<int, Entity> _entities = new Dictionary<int, Entity>();
+        private readonly List<Cube> _cubes = new List<Cube>();
 
         public Dictionary<int, Entity> Entities
         {
@@ -19,6 +21,19 @@ namespace BoardSharedStructures
         public IEnumerable<Entity> Entities_NormalAll
         {
             get { return _entities.Values; }
+        }
+
+        /// <summary>
+        /// The entities at the top of their trees (with no entity above them).
+        /// </summary>
+        public IEnumerable<Entity> Roots_Normal
+        {
+            get { return _entities.Values.Where(e => e.MoreAggregate.Count == 0); }
+        }
+
+        public List<Cube> Cubes
+        {
+            get { return _cubes; }
         }
 
         public IEntity GetEntityFromIdx(int idx)

@@ -182,9 +182,9 @@ namespace BoardClientLibrary.Valet
             }
         }
 
-        public List<ValetColumn> Cubes => this.Columns.Where(x => x.Type == ColTypeEnum.COL_TYPE_Cube).ToList();
+        public List<ValetColumn> Cubes => this.Columns.Where(x => x.Type == ColTypeEnum.Cube).ToList();
         
-        public List<ValetColumn> Entities => this.Columns.Where(x => x.Type == ColTypeEnum.COL_TYPE_Dim || x.Type == ColTypeEnum.COL_TYPE_Line).ToList();
+        public List<ValetColumn> Entities => this.Columns.Where(x => x.Type == ColTypeEnum.Entity).ToList();
 
 
         public ValetClass ServerValet

@@ -6,14 +6,12 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
-using Board.Reporting;
 using BoardSharedStructures;
 using ValetSharedStructures;
 using Microsoft.Office.Interop.Excel;
 using Exception = System.Exception;
 using DataTable = System.Data.DataTable;
 
-using System.Text;
 using ValetSharedStructures.TYPES_VLT;
 
 namespace BoardClientLibrary.Valet

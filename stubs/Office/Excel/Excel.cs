@@ -1,12 +1,15 @@
 // Stands in for the Microsoft Excel interop assembly (Microsoft.Office.Interop.Excel): the interfaces and
 // enums that the library calls and that its own declarations (src/ElviBex/Boards/Microsoft.Office.Interop)
-// lack, with only the members it calls. ExcelApplication implements them in memory.
+// lack, with only the members it calls. ExcelApplication implements them in memory; `new Excel.Application()` gives one.
 using System.Collections;
 using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
 
 namespace Microsoft.Office.Interop.Excel
 {
+    [ComImport]
+    [Guid("000208D5-0000-0000-C000-000000000046")]
+    [CoClass(typeof(OfficeStandIns.ExcelApplication))]
     public interface Application
     {
         bool Visible { get; set; }
@@ -103,6 +106,9 @@ namespace Microsoft.Office.Interop.Excel
         Names Names { get; }
 
         Range Cells { get; }
+
+        /// <summary>The cells from the first to the last that hold a value.</summary>
+        Range UsedRange { get; }
 
         /// <summary>The sheet's cells; Range[cell1, cell2] gives the range between two cells.</summary>
         Range Range { get; }

@@ -341,6 +341,20 @@ namespace OfficeStandIns
             get { return new ExcelRange(this, 1, 1, MaxRows, MaxColumns); }
         }
 
+        public Range UsedRange
+        {
+            get
+            {
+                if (m_values.Count == 0)
+                {
+                    return Cell(1, 1);
+                }
+                int row = m_values.Keys.Min(k => k.Item1);
+                int column = m_values.Keys.Min(k => k.Item2);
+                return new ExcelRange(this, row, column, m_values.Keys.Max(k => k.Item1) - row + 1, m_values.Keys.Max(k => k.Item2) - column + 1);
+            }
+        }
+
         public Range ActiveCell
         {
             get { return m_activeCell ?? Cell(1, 1); }

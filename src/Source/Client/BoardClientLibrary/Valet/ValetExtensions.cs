@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using BoardSharedStructures;
 using BoardUtilities;
-using ValetSharedStructures;
+using TYPES_VLT = ValetSharedStructures.TYPES_VLT;
 using ColTypeEnum = ValetSharedStructures.TYPES_VLT.ColTypeEnum;
 
 namespace BoardClientLibrary.Valet
