@@ -42,7 +42,10 @@ namespace BoardServerInterface
             {
                 _parents.Add((entityIdx, elementIdx), new List<(int, int)>());
             }
-            _parents[(entityIdx, elementIdx)].Add((parentEntityIdx, parentElementIdx));
+            if (!_parents[(entityIdx, elementIdx)].Contains((parentEntityIdx, parentElementIdx)))
+            {
+                _parents[(entityIdx, elementIdx)].Add((parentEntityIdx, parentElementIdx));
+            }
             return this;
         }
 

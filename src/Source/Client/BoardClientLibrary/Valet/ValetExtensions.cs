@@ -176,7 +176,7 @@ namespace BoardClientLibrary.Valet
         {
             foreach (int collateralId in collateralChanges.Keys)
             {
-                ValetColumn changedCollateral = model.Columns.First(c => c.ID == collateralId);
+                ValetColumn changedCollateral = model.Columns.FirstOrDefault(c => c.ID == collateralId);
                 if (changedCollateral == null) continue;
                 ValetColumn changedCol = collateralChanges[collateralId];
                 changedCollateral.BoardName = changedCol.BoardName;
