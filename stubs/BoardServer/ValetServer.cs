@@ -1,6 +1,7 @@
 // Stand-in for the Board server's Valet calls (BoardServerInterface.BoardServerInterface): it detects uploaded sources
 // against the data dictionary and the members of a loaded database, reads files from its folder, runs selects on the
-// ODBC tables its caller loads into it, blends sources into the database and saves import protocols as files.
+// ODBC tables and the connector queries its caller loads into it, blends sources into the database and saves import
+// protocols as files.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -20,6 +21,7 @@ namespace BoardServerInterface
     {
         private static readonly Dictionary<string, ValetClass> _valets = new Dictionary<string, ValetClass>();
         private static readonly Dictionary<string, DataTable> _odbcTables = new Dictionary<string, DataTable>();
+        private static readonly Dictionary<string, List<Tuple<BoardConnectorQuery, DataTable>>> _connectorQueries = new Dictionary<string, List<Tuple<BoardConnectorQuery, DataTable>>>();
 
         /// <summary>
         /// The folder of the server's Valet files: the remote sources and, under each database, the saved protocols.
@@ -35,6 +37,40 @@ namespace BoardServerInterface
         public static void LoadOdbcTable(string connectionName, DataTable table)
         {
             _odbcTables[connectionName + "|" + table.TableName] = table;
+        }
+
+        /// <summary>
+        /// Loads a query of a Board connector of a database, with the rows its source gives.
+        /// </summary>
+        public static void LoadConnectorQuery(string dbName, BoardConnectorQuery query, DataTable rows)
+        {
+            if (!_connectorQueries.ContainsKey(dbName))
+            {
+                _connectorQueries.Add(dbName, new List<Tuple<BoardConnectorQuery, DataTable>>());
+            }
+            _connectorQueries[dbName].Add(Tuple.Create(query, rows));
+        }
+
+        /// <summary>
+        /// The queries of the Board connectors of a database.
+        /// </summary>
+        public static List<BoardConnectorQuery> BoardConnectorGetQueries(string dbName)
+        {
+            GetDatabase(dbName);
+            List<Tuple<BoardConnectorQuery, DataTable>> queries;
+            return _connectorQueries.TryGetValue(dbName, out queries) ? queries.Select(q => q.Item1).ToList() : new List<BoardConnectorQuery>();
+        }
+
+        /// <summary>
+        /// Runs a query of the database's connectors on its connection, through the client's adapter: a copy of its rows.
+        /// </summary>
+        public static DataTable ExecuteQuery(string dbName, BoardConnectorAdapter adapter, BoardConnectorQuery query, BoardConnectorConnection connection)
+        {
+            if (adapter == null || connection != query.Connection)
+            {
+                throw new InvalidOperationException(string.Format("The query '{0}' cannot run without an adapter on its connection.", query.Name));
+            }
+            return _connectorQueries[dbName].First(q => q.Item1 == query).Item2.Copy();
         }
 
         /// <summary>

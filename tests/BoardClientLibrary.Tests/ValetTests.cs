@@ -39,6 +39,8 @@ namespace BoardClientLibrary.Tests
                 ValetBlendCallback = Server.ValetBlend;
                 CheckServerResponseForDdCallback = (db, response) => Responses.Add(response);
                 SaveProtocolCallBack = Server.ValetSaveProtocol;
+                BoardConnectorGetQueriesCallback = Server.BoardConnectorGetQueries;
+                ExecuteQueryCallback = Server.ExecuteQuery;
             }
         }
 
@@ -303,6 +305,27 @@ namespace BoardClientLibrary.Tests
             Assert.Equal(new[] { "Product", "Quantity" }, valet.Params.ColsParams.Values.Select(c => c.SourceName));
             Assert.Equal(new short[] { 100, 0 }, valet.Params.ColsParams.Values.Select(c => c.MatchPct));
             Assert.Equal(new[] { "4", "2" }, valet.Values[1]);
+        }
+
+        [Fact]
+        public void AConnectorQueryIsRunThroughTheClientsAdapterAndDetected()
+        {
+            LoadShop();
+            var rows = new DataTable();
+            rows.Columns.Add("Category");
+            rows.Columns.Add("Budget", typeof(double));
+            rows.Rows.Add("FOOD", 1.5);
+            rows.Rows.Add("TOOL", 2.0);
+            Server.LoadConnectorQuery(Db, new BoardConnectorQuery { Name = "Budgets", Connection = new BoardConnectorConnection() }, rows);
+            var model = new ValetModel { SelectedDatabase = Db, BoardConnectorQuery = new BoardConnectorQuery { Name = "Budgets" } };
+            string filename = null;
+            bool cleanFile = false;
+
+            var valet = new ClientValetService().ProcessDataModelStep(model, q => new BoardConnectorAdapter(), ref filename, ref cleanFile);
+
+            Assert.Equal(new[] { "Category", "Budget" }, valet.Params.ColsParams.Values.Select(c => c.BoardName));
+            Assert.Equal(new short[] { 100, 0 }, valet.Params.ColsParams.Values.Select(c => c.MatchPct));
+            Assert.Equal(new[] { "1.5", "2" }, valet.Values[1]);
         }
 
         [Theory]
