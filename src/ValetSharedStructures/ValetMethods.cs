@@ -42,7 +42,7 @@ namespace ValetSharedStructures
         /// other text makes entities, a column that matches an entity column one to one being its descriptions (collateral).
         /// Unless the model is to be flat, the relations between entity columns (each child value with one parent value) are found too.
         /// </summary>
-        /// <param name="src">The source read: the file, or the name of the query it came from.</param>
+        /// <param name="src">The source: the file read, the workbook it came from, or the name of its query.</param>
         /// <param name="dsName">The name of the data source, in the warnings.</param>
         /// <param name="finalFile">The delimited text file.</param>
         /// <param name="bigData">True to load the data into big-data cubes.</param>
@@ -63,7 +63,7 @@ namespace ValetSharedStructures
                 return null;
             }
 
-            var valetParams = new ValetParamsClass { Source = src };
+            var valetParams = new ValetParamsClass();
             valetParams.ValetDtbStandardParams.BigData = bigData;
             string[] names = Split(lines[0], delimiter, trim);
             var rows = new List<string[]>();

@@ -112,6 +112,19 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void RelationsJoinOnlyNeighbouringLevelsAndDatesBecomeDayCodes()
+        {
+            LoadShop();
+
+            var model = Built(text: "City;Region;Country;Day\nMilano;North;IT;2020-01-15\nTorino;North;IT;2020-01-16\n"
+                                  + "Roma;Centre;IT;2020-01-15\nLyon;Rhone;FR;2020-01-16\nMilano;North;IT;2020-01-16\n");
+
+            Assert.Equal(new[] { "Region>City", "Country>Region" }, model.RelationshipPairs.Select(p => p.Parent.BoardName + ">" + p.Child.BoardName));
+            Assert.Equal("Day", Column(model, "Day").BoardName);
+            Assert.Equal("20200116", model.DataPreview.Rows[1]["Day"]);
+        }
+
+        [Fact]
         public void TheModelGetsColumnsPreviewCountAlertsAndRelationships()
         {
             LoadShop();

@@ -15,11 +15,6 @@ namespace ValetSharedStructures.TYPES_VLT
         private readonly Dictionary<TypedPairFast<int, int>, bool> _colsLM = new Dictionary<TypedPairFast<int, int>, bool>();
         private readonly ValetDtbStandardParamsClass _valetDtbStandardParams = new ValetDtbStandardParamsClass();
 
-        /// <summary>
-        /// The source read: a file or the name of a query.
-        /// </summary>
-        public string Source { get; set; }
-
         public List<string> Warnings
         {
             get { return _warnings; }
