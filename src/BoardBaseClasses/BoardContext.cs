@@ -17,6 +17,8 @@ namespace BoardBaseClasses
         public static readonly object DDLock = new object();
 
         private readonly Dictionary<string, DataDictionary> _dataDictionaries = new Dictionary<string, DataDictionary>();
+        private readonly StartupParameters _startupParameters = new StartupParameters();
+        private ICollection<string> _availableDatabases = new List<string>();
 
         private BoardContext()
         {
@@ -32,6 +34,32 @@ namespace BoardBaseClasses
         /// The licence tier assigned to this client; unlicensed until the server assigns one.
         /// </summary>
         public LicenseType AssignedLicenseType { get; private set; }
+
+        public StartupParameters StartupParameters
+        {
+            get { return _startupParameters; }
+        }
+
+        public Capsule CurrentCapsule { get; set; }
+        public Screen CurrentScreen { get; set; }
+        public bool IsDesignMode { get; set; }
+
+        /// <summary>
+        /// The databases of the server that the user can reach.
+        /// </summary>
+        public ICollection<string> AvailableDatabases
+        {
+            get { return _availableDatabases; }
+            set { _availableDatabases = value; }
+        }
+
+        /// <summary>
+        /// The user of the session, as DOMAIN\user.
+        /// </summary>
+        public string GetCurrentUsername()
+        {
+            return System.Environment.UserDomainName + "\\" + System.Environment.UserName;
+        }
 
         /// <summary>
         /// Gets the data dictionary of a database, loading it from the server the first time; null when the server does not know the database.

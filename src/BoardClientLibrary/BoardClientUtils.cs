@@ -26,37 +26,21 @@ using System.Windows.Xps.Packaging;
 using System.Xml;
 using ActiproSoftware.Windows.DocumentManagement;
 using BoardBaseClasses;
-using BoardClientLibrary.Combo;
-using BoardClientLibrary.Database;
 using BoardClientLibrary.DataStructures;
-using BoardClientLibrary.DataViews;
-using BoardClientLibrary.Figures;
-using BoardClientLibrary.InputControls;
-using BoardClientLibrary.Layouts;
 using BoardClientLibrary.ToolboxControls;
 using BoardClientLibrary.ToolboxControls.Pager;
-using BoardClientLibrary.ToolboxControls.Token;
-using BoardClientLibrary.Executers.Actions.Data;
-using BoardClientLibrary.Executers.Actions.Layouts;
-using BoardClientLibrary.Executers.Actions.Filter.Executers;
-using BoardCommunicationLayer;
 using BoardServerInterface;
 using BoardSharedStructures;
-using BoardSharedStructures.BoardBaseClasses;
 using BoardUtilities;
 using Infragistics.Windows.DataPresenter;
-using BoardClientLibrary.Executers.WindowCapsule;
 using Microsoft.Win32;
 using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
 using Procedures;
 using BoardUtilities.Globalization;
 using Word = Microsoft.Office.Interop.Word;
-using BoardClientLibrary.DataStructures.Buildings;
 using System.Windows.Xps.Serialization;
 using HTMLConverter;
 using System.Printing;
-using BoardClientLibrary.ToolboxControls.Token.SelectorDialog;
-using BoardSilverlightSharedStructures;
 
 namespace BoardClientLibrary
 {
@@ -1450,7 +1434,7 @@ namespace BoardClientLibrary
         /// </summary>
         /// <param name="entity">The entity.</param>
         /// <returns></returns>
-        public static List<Entity> FindDirectRelations(Entity entity)
+        public static List<Entity> FindDirectRelations(this Entity entity)
         {
             List<Entity> directRelations = new List<Entity>();
             foreach (Entity item in (List<Entity>)entity.MoreAggregate)
@@ -1933,7 +1917,7 @@ namespace BoardClientLibrary
             File.Delete(tmpPath);
         }
 
-        public static void InsertImageInSlide(Microsoft.Office.Interop.PowerPoint.Slide slide, BitmapSource source, string xaml, double top, double left, Shape originalShape)
+        public static void InsertImageInSlide(Microsoft.Office.Interop.PowerPoint.Slide slide, BitmapSource source, string xaml, double top, double left, Shape originalShape = null)
         {
             object backupClipboard = Utils.SaveClipboardContent();
             Clipboard.Clear();

@@ -11,6 +11,18 @@ namespace BoardSharedStructures
     {
         private List<BoardActivationDatabase> _selection = new List<BoardActivationDatabase>();
 
+        /// <summary>
+        /// The server, as "scheme://host:port" (as written in a .board file, "host:port").
+        /// </summary>
+        public string Host { get; set; }
+
+        /// <summary>
+        /// The capsule to open, and the screen of it.
+        /// </summary>
+        public string Capsule { get; set; }
+
+        public string Screen { get; set; }
+
         public List<BoardActivationDatabase> Selection
         {
             get { return _selection; }

@@ -62,6 +62,62 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
+        /// The selects of a database on its time entities (the entities 1 to 10).
+        /// </summary>
+        public List<UserSelection> GetTemporalUserSelections(string dbName)
+        {
+            return GetSelection(dbName).FindAll(s => s.EntityIdx >= 1 && s.EntityIdx <= 10);
+        }
+
+        /// <summary>
+        /// Takes the selects, pagers and active counts that other has on each of its databases.
+        /// </summary>
+        public void UpdateFilters(ClientFilters other)
+        {
+            if (other == null)
+            {
+                return;
+            }
+
+            foreach (string dbName in other.Selections.Keys)
+            {
+                _selections[dbName] = other.Selections[dbName];
+            }
+
+            foreach (string dbName in other.Pages.Keys)
+            {
+                _pages[dbName] = other.Pages[dbName];
+            }
+
+            foreach (string dbName in other.ActiveCountSelection.Keys)
+            {
+                _activeCountSelection[dbName] = other.ActiveCountSelection[dbName];
+            }
+
+            foreach (string dbName in other.ActiveCountPages.Keys)
+            {
+                _activeCountPages[dbName] = other.ActiveCountPages[dbName];
+            }
+        }
+
+        /// <summary>
+        /// Removes from the selections the dynamic ones on the entity or on its tree.
+        /// </summary>
+        public static void RemoveDynamicSelectionOnSameTree(List<UserSelection> selections, int entityIdx, DataDictionary dataDictionary)
+        {
+            var entity = dataDictionary.GetEntity(entityIdx);
+            selections.RemoveAll(s =>
+                {
+                    if (!(s is DynamicUserSelection))
+                    {
+                        return false;
+                    }
+                    var other = dataDictionary.GetEntity(s.EntityIdx);
+                    return s.EntityIdx == entityIdx || (entity != null && other != null && entity.Tree != 0 && other.Tree == entity.Tree);
+                });
+        }
+
+        /// <summary>
         /// Puts a selection in the selects (or, when isSelection is false, the pagers) of a database, in place of the one on the same entity.
         /// </summary>
         public static void MergeFilters(ClientFilters filters, UserSelection selection, string dbName, bool isSelection)

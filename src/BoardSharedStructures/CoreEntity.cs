@@ -9,5 +9,11 @@ namespace BoardSharedStructures
     public class CoreEntity
     {
         public int CodeWidth { get; set; }
+        public DisplayEnum Display { get; set; }
+
+        /// <summary>
+        /// The number of members of the entity.
+        /// </summary>
+        public int ItemNumber { get; set; }
     }
 }

@@ -10,6 +10,7 @@ namespace BoardSharedStructures
     public class DataDictionary
     {
         private readonly Dictionary<int, Entity> _entities = new Dictionary<int, Entity>();
+        private readonly List<string> _expressions = new List<string>();
 
         public Dictionary<int, Entity> Entities
         {
@@ -19,6 +20,19 @@ namespace BoardSharedStructures
         public IEnumerable<Entity> Entities_NormalAll
         {
             get { return _entities.Values; }
+        }
+
+        /// <summary>
+        /// The names of the expressions of the database.
+        /// </summary>
+        public List<string> Expressions
+        {
+            get { return _expressions; }
+        }
+
+        public IEnumerable<KeyValuePair<int, Entity>> GetEntities()
+        {
+            return _entities;
         }
 
         public IEntity GetEntityFromIdx(int idx)

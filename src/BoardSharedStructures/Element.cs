@@ -18,5 +18,10 @@ namespace BoardSharedStructures
         public int Idx { get; set; }
         public string Code { get; set; }
         public string Description { get; set; }
+
+        public string CodeAndDesc
+        {
+            get { return Code + " " + Description; }
+        }
     }
 }

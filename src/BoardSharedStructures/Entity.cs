@@ -20,6 +20,15 @@ namespace BoardSharedStructures
         /// </summary>
         public string Extended { get; set; }
 
+        /// <summary>
+        /// The name of the entity (its Extended name).
+        /// </summary>
+        public string Description
+        {
+            get { return Extended; }
+            set { Extended = value; }
+        }
+
         public CoreEntity CoreEntity
         {
             get { return _coreEntity ?? (_coreEntity = new CoreEntity()); }
@@ -63,6 +72,14 @@ namespace BoardSharedStructures
         {
             get { return _moreAggregate ?? (_moreAggregate = new List<Entity>()); }
             set { _moreAggregate = value; }
+        }
+
+        /// <summary>
+        /// The indexes of the entities below this one in its tree.
+        /// </summary>
+        public List<int> GetLessAggregateIdxs()
+        {
+            return LessAggregate.ConvertAll(e => e.Idx);
         }
     }
 }

@@ -3,6 +3,7 @@ namespace BoardSharedStructures
     public interface IEntity
     {
         int Idx { get; }
+        string Description { get; }
         short Level { get; }
         int Tree { get; }
         bool IsTemporal { get; }

@@ -9,5 +9,6 @@ namespace BoardSharedStructures
     public class LayoutEntityByPage
     {
         public int EntityIdx { get; set; }
+        public int CurrentElementIdx { get; set; }
     }
 }

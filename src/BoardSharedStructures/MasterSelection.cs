@@ -11,6 +11,13 @@ namespace BoardSharedStructures
     {
         private List<LayoutEntityByPage> _entitiesByPage;
 
+        public string Database { get; set; }
+
+        /// <summary>
+        /// The control that made the selection.
+        /// </summary>
+        public Guid MasterGuid { get; set; }
+
         public List<LayoutEntityByPage> EntitiesByPage
         {
             get { return _entitiesByPage ?? (_entitiesByPage = new List<LayoutEntityByPage>()); }

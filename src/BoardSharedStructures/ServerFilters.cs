@@ -35,6 +35,11 @@ namespace BoardSharedStructures
             return _selections[dbName] ?? new List<FilterParams>();
         }
 
+        public FilterParams GetPageFilter(string dbName, int entityIdx)
+        {
+            return (_pages[dbName] ?? new List<FilterParams>()).FirstOrDefault(f => f.EntityIdx == entityIdx);
+        }
+
         public FilterParams GetSelectionFilter(string dbName, int entityIdx)
         {
             return GetSelection(dbName).FirstOrDefault(f => f.EntityIdx == entityIdx);

@@ -16,6 +16,11 @@ namespace BoardSharedStructures
         {
         }
 
+        public UserSelection(int entityIdx)
+        {
+            EntityIdx = entityIdx;
+        }
+
         public UserSelection(int entityIdx, UserSelectionMode mode)
         {
             EntityIdx = entityIdx;
@@ -43,6 +48,11 @@ namespace BoardSharedStructures
         {
             get { return _elementsList ?? (_elementsList = new List<UserSelectionElement>()); }
             set { _elementsList = value; }
+        }
+
+        public bool HasElements
+        {
+            get { return ElementsList.Count > 0; }
         }
 
         /// <summary>

@@ -23,5 +23,13 @@ namespace BoardUtilities
                 return (T)formatter.Deserialize(stream);
             }
         }
+
+        /// <summary>
+        /// A deep copy made by writing the object as XAML and reading it back; null stays null.
+        /// </summary>
+        public static T XamlClone<T>(T source)
+        {
+            return source == null ? default(T) : (T)System.Xaml.XamlServices.Parse(System.Xaml.XamlServices.Save(source));
+        }
     }
 }

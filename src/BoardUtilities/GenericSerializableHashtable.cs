@@ -29,5 +29,20 @@ namespace BoardUtilities
         {
             base.Add(key, value);
         }
+
+        /// <summary>
+        /// The key of a value; the default key when no key has it.
+        /// </summary>
+        public TKey GetKey(TValue value)
+        {
+            foreach (DictionaryEntry entry in this)
+            {
+                if (Equals(entry.Value, value))
+                {
+                    return (TKey)entry.Key;
+                }
+            }
+            return default(TKey);
+        }
     }
 }

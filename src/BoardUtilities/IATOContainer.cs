@@ -7,7 +7,13 @@ namespace BoardUtilities
     /// </summary>
     public interface IATOContainer
     {
-        bool IsActive { get; }
+        bool IsActive { get; set; }
+
+        /// <summary>
+        /// The controls inside the container, at any depth.
+        /// </summary>
+        IEnumerable<object> AllChildren { get; }
+
         IEnumerable<ITunerState> Tuners { get; }
     }
 }

@@ -12,5 +12,6 @@ namespace BoardUtilities
         int SelectedEntityIdx { get; }
         int SelectedElement { get; }
         string DataBaseName { get; }
+        bool IsEnabled { get; set; }
     }
 }

@@ -7,6 +7,11 @@ namespace Procedures
     {
         Capsule,
         Database,
-        TriggerType
+        TriggerType,
+
+        /// <summary>
+        /// A procedure of a database run from an action layout.
+        /// </summary>
+        MRU
     }
 }

@@ -2,6 +2,7 @@
 // databases its caller loads into it (ServerDatabase), filtered by the request. It never assigns a licence.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using BoardServerInterface.ServerActions;
 using BoardSharedStructures;
@@ -11,6 +12,11 @@ namespace BoardServerInterface
     public static class BoardServerInterface
     {
         private static readonly Dictionary<string, ServerDatabase> _databases = new Dictionary<string, ServerDatabase>();
+
+        /// <summary>
+        /// The folder that holds the server's files: the BLOB of a cube cell is the file BLOBs\database\cube\key.
+        /// </summary>
+        public static string Folder { get; set; } = Path.Combine(Path.GetTempPath(), "BoardServer");
 
         /// <summary>
         /// Loads a database into the server, in place of one with the same name.
@@ -60,7 +66,15 @@ namespace BoardServerInterface
                     return new FilterParams { EntityIdx = page.EntityIdx, ActiveElements = active, PagerElementIdx = shown };
                 }).ToList();
 
-            return new SelectResponse { ServerFilters = serverFilters };
+            var counted = new ClientFilters();
+            counted.UpdateFilters(clientFilters);
+            counted.ActiveCountSelection[dbName] = new BoardUtilities.GenericSerializableHashtable<int, int>();
+            foreach (var filter in serverFilters.Selections[dbName])
+            {
+                counted.ActiveCountSelection[dbName][filter.EntityIdx] = filter.ActiveElements.Count;
+            }
+
+            return new SelectResponse { ServerFilters = serverFilters, ClientFilters = counted };
         }
 
         /// <summary>
@@ -97,6 +111,15 @@ namespace BoardServerInterface
         public static bool CodeExists(string dbName, int entityIdx, int elementIdx, string code)
         {
             return GetDatabase(dbName).GetElements(entityIdx).Any(e => e.Idx != elementIdx && e.Code == code);
+        }
+
+        /// <summary>
+        /// The file held in a cell of a BLOB cube.
+        /// </summary>
+        public static MemoryStream GetBLOBFile(string dbName, BLOBType blob)
+        {
+            GetDatabase(dbName);
+            return new MemoryStream(File.ReadAllBytes(Path.Combine(Folder, "BLOBs", dbName, blob.CubeName, blob.Key)));
         }
 
         internal static Element GetElementByIdx(string dbName, int entityIdx, int elementIdx)

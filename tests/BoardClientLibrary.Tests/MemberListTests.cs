@@ -119,6 +119,7 @@ namespace BoardClientLibrary.Tests
             public int SelectedEntityIdx { get; private set; }
             public int SelectedElement { get; private set; }
             public string DataBaseName { get { return Name; } }
+            public bool IsEnabled { get; set; }
         }
 
         private class Container : IATOContainer
@@ -128,7 +129,8 @@ namespace BoardClientLibrary.Tests
                 Tuners = tuners;
             }
 
-            public bool IsActive { get { return true; } }
+            public bool IsActive { get; set; } = true;
+            public IEnumerable<object> AllChildren { get { return Tuners; } }
             public IEnumerable<ITunerState> Tuners { get; private set; }
         }
     }

@@ -14,6 +14,14 @@ namespace BoardUtilities.Globalization
         {
             return Localizer == null ? text : Localizer.BoardLocalize(text);
         }
+
+        /// <summary>
+        /// Translates a text of the capsule (a caption, a title) unless the capsule is being designed.
+        /// </summary>
+        public static string CapsuleWithCheckDesignMode(string text)
+        {
+            return Localizer == null || BoardBaseClasses.BoardContext.Current.IsDesignMode ? text : Localizer.LocalizeCapsule(text);
+        }
     }
 
     public interface IBoardLocalizer

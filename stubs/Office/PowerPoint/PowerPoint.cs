@@ -78,6 +78,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         float Width { get; set; }
 
         float Height { get; set; }
+
+        string AlternativeText { get; set; }
     }
 
     public enum PpSlideLayout

@@ -261,6 +261,8 @@ namespace OfficeStandIns
 
         public float Height { get; set; }
 
+        public string AlternativeText { get; set; } = "";
+
         public string Text { get; set; } = "";
 
         public byte[] Picture { get; set; }
@@ -290,7 +292,7 @@ namespace OfficeStandIns
 
         public XElement ToXml()
         {
-            return new XElement("shape", new XAttribute("left", Left), new XAttribute("top", Top), new XAttribute("width", Width), new XAttribute("height", Height),
+            return new XElement("shape", new XAttribute("left", Left), new XAttribute("top", Top), new XAttribute("width", Width), new XAttribute("height", Height), new XAttribute("alternativeText", AlternativeText),
                 Picture == null ? null : new XAttribute("picture", Convert.ToBase64String(Picture)), Text);
         }
 
@@ -299,7 +301,8 @@ namespace OfficeStandIns
             return new PowerPointShape
             {
                 Left = (float)element.Attribute("left"), Top = (float)element.Attribute("top"), Width = (float)element.Attribute("width"), Height = (float)element.Attribute("height"),
-                Picture = element.Attribute("picture") == null ? null : Convert.FromBase64String((string)element.Attribute("picture")), Text = element.Value
+                Picture = element.Attribute("picture") == null ? null : Convert.FromBase64String((string)element.Attribute("picture")), Text = element.Value,
+                AlternativeText = (string)element.Attribute("alternativeText") ?? ""
             };
         }
     }

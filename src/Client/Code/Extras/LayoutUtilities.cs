@@ -9,14 +9,10 @@ using System.Collections.ObjectModel;
 using BoardBaseClasses;
 using LayoutAnalysis;
 using BoardSharedStructures.Security;
-using BoardSharedStructures.BoardBaseClasses;
 using BoardUtilities.Globalization;
-using ActiproSoftware.MessageBox.Wpf;
 using System.Windows.Media;
 using System.Text.RegularExpressions;
-using BoardSharedStructures.BoardBaseClasses.UndoRedo;
 using System.Windows.Media.Animation;
-using BoardUtilities.DynamicNavigation;
 using System.Windows.Controls;
 
 namespace BoardClientLibrary

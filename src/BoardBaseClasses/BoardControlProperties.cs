@@ -1,0 +1,11 @@
+namespace BoardBaseClasses
+{
+    /// <summary>
+    /// The settings of a screen control that are saved with the screen.
+    /// </summary>
+    public class BoardControlProperties : BoardBindableClass
+    {
+        public double Width { get; set; }
+        public double Height { get; set; }
+    }
+}

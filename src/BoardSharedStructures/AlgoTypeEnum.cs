@@ -1,0 +1,11 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// What an algorithm block shows.
+    /// </summary>
+    public enum AlgoTypeEnum
+    {
+        Standard,
+        Picture
+    }
+}

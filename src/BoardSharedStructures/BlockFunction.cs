@@ -1,0 +1,12 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The time function of a block.
+    /// </summary>
+    public enum BlockFunction
+    {
+        None,
+        YearToDate,
+        MonthToDate
+    }
+}

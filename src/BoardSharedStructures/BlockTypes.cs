@@ -1,0 +1,14 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The kind of a block.
+    /// </summary>
+    public enum BlockTypes
+    {
+        Cube,
+        Entity,
+        Algorithm,
+        Expression,
+        Ranking
+    }
+}

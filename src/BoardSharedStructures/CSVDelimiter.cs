@@ -1,0 +1,15 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The delimiter of a CSV file.
+    /// </summary>
+    public enum CSVDelimiter
+    {
+        Tab,
+        Coma,
+        Semicolon,
+        Vertical,
+        Cautious,
+        Curled
+    }
+}

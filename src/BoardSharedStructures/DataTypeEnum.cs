@@ -1,0 +1,20 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The data type of a cube; the BLOB types hold files.
+    /// </summary>
+    public enum DataTypeEnum
+    {
+        Numeric,
+        Text,
+        Date,
+        MXC,
+        RichText,
+        Picture,
+        Html,
+        Pdf,
+        Audio,
+        Flash,
+        Video
+    }
+}

@@ -1,0 +1,12 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The stop light of a layout.
+    /// </summary>
+    public enum LayoutStatus
+    {
+        Locked,
+        HasWarnings,
+        Executable
+    }
+}

@@ -1,0 +1,11 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// What a ranking block ranks by.
+    /// </summary>
+    public enum RankingFunctionsEnum
+    {
+        Column,
+        Row
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using BoardUtilities;
+
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// A screen of a capsule: its controls (on the page designer), its database and its selections.
+    /// </summary>
+    [Serializable]
+    public class Screen
+    {
+        private object _pageDesigner;
+        private ClientFilters _filters;
+        private readonly List<Guid> _controlsDoingDataEntry = new List<Guid>();
+
+        public string ScreenName { get; set; }
+        public string DefaultDatabase { get; set; }
+
+        /// <summary>
+        /// True when all the controls of the screen use its default database.
+        /// </summary>
+        public bool IsSynchronized { get; set; }
+
+        /// <summary>
+        /// The WPF surface that holds the controls (kept as object so that the screen loads without WPF).
+        /// </summary>
+        public IBoardPageDesigner PageDesigner
+        {
+            get { return (IBoardPageDesigner)_pageDesigner; }
+            set { _pageDesigner = value; }
+        }
+
+        /// <summary>
+        /// The controls of the screen, at any depth.
+        /// </summary>
+        public IEnumerable<object> ScreenObjects
+        {
+            get { return PageDesigner == null ? new object[0] : PageDesigner.AllChildren; }
+        }
+
+        public ClientFilters Filters
+        {
+            get { return _filters ?? (_filters = new ClientFilters()); }
+            set { _filters = value; }
+        }
+
+        /// <summary>
+        /// The pagers of the screen, per database.
+        /// </summary>
+        public GenericSerializableHashtable<string, List<UserSelection>> Pages
+        {
+            get { return Filters.Pages; }
+        }
+
+        /// <summary>
+        /// The filters as the server last resolved them.
+        /// </summary>
+        public ServerFilters ServerFilters { get; set; }
+
+        public MasterSelection CurrentMasterSelection { get; set; }
+
+        /// <summary>
+        /// The resolution the screen was designed for (or, once scaled, is shown at).
+        /// </summary>
+        public Size ScreenResolution { get; set; }
+
+        public bool HasPendingDataEntry
+        {
+            get { return _controlsDoingDataEntry.Count > 0; }
+        }
+
+        /// <summary>
+        /// The controls with data entered and not yet saved.
+        /// </summary>
+        public List<Guid> ControlsDoingDataEntry
+        {
+            get { return _controlsDoingDataEntry; }
+        }
+
+        public bool IsControlDoingDataEntry(Guid controlId)
+        {
+            return _controlsDoingDataEntry.Contains(controlId);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BoardUtilities
+{
+    public enum OfficeApplication
+    {
+        Excel,
+        Powerpoint,
+        Word
+    }
+}

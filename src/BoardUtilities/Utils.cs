@@ -1,0 +1,51 @@
+using System.Linq;
+using System.Windows;
+using BoardSharedStructures;
+using Microsoft.Win32;
+
+namespace BoardUtilities
+{
+    public static class Utils
+    {
+        /// <summary>
+        /// A copy of what the clipboard holds, in each of its formats.
+        /// </summary>
+        public static object SaveClipboardContent()
+        {
+            var data = Clipboard.GetDataObject();
+            if (data == null)
+            {
+                return null;
+            }
+
+            var copy = new DataObject();
+            foreach (var format in data.GetFormats(false).Where(f => data.GetDataPresent(f, false)))
+            {
+                copy.SetData(format, data.GetData(format, false));
+            }
+            return copy;
+        }
+
+        /// <summary>
+        /// Puts back in the clipboard what SaveClipboardContent copied.
+        /// </summary>
+        public static void RestoreClipboardContent(object content)
+        {
+            if (content != null)
+            {
+                Clipboard.SetDataObject(content, true);
+            }
+        }
+
+        /// <summary>
+        /// True when the user saved the data-entry password of the capsule: the user's registry keeps its token under the capsule's name.
+        /// </summary>
+        public static bool IsPasswordSaved(Capsule capsule)
+        {
+            using (var key = Registry.CurrentUser.OpenSubKey(@"Software\Board\SavedPasswords"))
+            {
+                return key != null && Equals(key.GetValue(capsule.Name), capsule.EditingSecurityToken);
+            }
+        }
+    }
+}
