@@ -75,11 +75,21 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// The indexes of the entities below this one in its tree.
+        /// The entities one level above this one in its tree.
+        /// </summary>
+        public List<Entity> FindDirectRelations()
+        {
+            return MoreAggregate.FindAll(e => e.Level == Level + 1);
+        }
+
+        /// <summary>
+        /// The index of this entity and those of the entities below it in its tree.
         /// </summary>
         public List<int> GetLessAggregateIdxs()
         {
-            return LessAggregate.ConvertAll(e => e.Idx);
+            var idxs = LessAggregate.ConvertAll(e => e.Idx);
+            idxs.Add(Idx);
+            return idxs;
         }
     }
 }

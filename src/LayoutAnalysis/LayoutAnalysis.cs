@@ -35,7 +35,7 @@ namespace LayoutAnalysis
             bool logic = cubeBlock.Cube.Entities.Any(idx =>
                 {
                     var entity = dataDictionary.GetEntity(idx);
-                    return !fixedEntities.Contains(idx) && (entity == null || !entity.GetLessAggregateIdxs().Any(fixedEntities.Contains));
+                    return entity == null ? !fixedEntities.Contains(idx) : !entity.GetLessAggregateIdxs().Any(fixedEntities.Contains);
                 });
             return new LayoutBlockParams { Logic = logic };
         }

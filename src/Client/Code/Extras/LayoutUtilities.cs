@@ -209,7 +209,7 @@ namespace BoardClientLibrary
       }
       else
       {
-        currentColIndex = result.SpreadColAttributes.Last(c => c != null && c.BlockID == cubeId).ColInValues;
+        return null;
       }
 
       object currvalue = result.Values[result.Values.GetLength(0) - 1, currentColIndex];
