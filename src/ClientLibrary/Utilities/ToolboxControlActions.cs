@@ -56,7 +56,7 @@ namespace BoardClientLibrary.Utilities
             IEnumerable<SortedDictionary<int, List<int>>> selectionControls, 
             IEnumerable<int> resettedEntIdx)
         {
-            clientFilters.Selections[dbName].Clear();
+            clientFilters.Selections[dbName] = new List<UserSelection>();
 
             if (originalSelection != null && originalSelection.Selections[dbName] != null)
             {
@@ -113,7 +113,6 @@ namespace BoardClientLibrary.Utilities
 
                 foreach (var idx in selectionControl.Keys)
                 {
-                    foreach (var entIdx in resettedEntIdx)
                     {
                         if (idx != 0)
                         {
