@@ -973,8 +973,8 @@ namespace BoardClientLibrary
                 parsedString = Regex.Replace(parsedString, "@DateYear", DateTime.Now.ToString("y"), RegexOptions.IgnoreCase);
                 parsedString = Regex.Replace(parsedString, "@DateDay", DateTime.Now.ToString("d"), RegexOptions.IgnoreCase);
                 parsedString = Regex.Replace(parsedString, "@TimeLong", DateTime.Now.ToString("T"), RegexOptions.IgnoreCase);
-                parsedString = Regex.Replace(parsedString, "@Time12", DateTime.Now.ToString("HH:mm"), RegexOptions.IgnoreCase);
-                parsedString = Regex.Replace(parsedString, "@Time24", DateTime.Now.ToString("hh:mm tt"), RegexOptions.IgnoreCase);
+                parsedString = Regex.Replace(parsedString, "@Time12", DateTime.Now.ToString("hh:mm tt"), RegexOptions.IgnoreCase);
+                parsedString = Regex.Replace(parsedString, "@Time24", DateTime.Now.ToString("HH:mm"), RegexOptions.IgnoreCase);
                 parsedString = Regex.Replace(parsedString, "@DateTime", DateTime.Now.ToString(CultureInfo.InvariantCulture), RegexOptions.IgnoreCase);
                 parsedString = Regex.Replace(parsedString, "@Date", DateTime.Now.ToShortDateString(), RegexOptions.IgnoreCase);
                 parsedString = Regex.Replace(parsedString, "@Time", DateTime.Now.ToLongTimeString(), RegexOptions.IgnoreCase);
