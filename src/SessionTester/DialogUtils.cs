@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using BoardUtilities.Globalization;
-using FileOpGlobalizationStrings = BoardFileOp.Globalization.StringResources;
 using System.IO;
 
 namespace SessionTester

@@ -19,6 +19,22 @@ namespace BoardClientLibrary.Tests
             Assert.False(LicenseUtils.IsExactly(LicenseType.Version3));
         }
 
+        [Theory]
+        [InlineData("Abcdefg1", true)]
+        [InlineData("Abcdef1", false)]
+        [InlineData("abcdefg1", false)]
+        [InlineData("ABCDEFG1", false)]
+        [InlineData("Abcdefgh", false)]
+        [InlineData(null, false)]
+        public void TheFirstUsersPasswordNeedsEightCharactersWithUpperLowerAndDigit(string password, bool accepted)
+        {
+            string message = "Please enter a valid password";
+
+            Assert.Equal(accepted, SecurityServiceUtils.CheckPasswordComplexity(password, ref message));
+            Assert.Equal(accepted, message == "Please enter a valid password");
+            Assert.NotEmpty(message);
+        }
+
         [Fact]
         public void UsersAreExportedWithTheirProfileAsTabbedText()
         {
