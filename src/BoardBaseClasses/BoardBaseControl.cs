@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Controls;
 
 namespace BoardBaseClasses
@@ -5,7 +6,7 @@ namespace BoardBaseClasses
     /// <summary>
     /// The base of the controls of a screen.
     /// </summary>
-    public class BoardBaseControl : UserControl
+    public class BoardBaseControl : UserControl, IDisposable
     {
         private BoardControlProperties _configurationProperties;
 
@@ -22,6 +23,13 @@ namespace BoardBaseClasses
         /// Scales what the control draws inside itself; the size and the fonts are scaled by the caller.
         /// </summary>
         public virtual void AdjustInternalRatio(double ratioX, double ratioY)
+        {
+        }
+
+        /// <summary>
+        /// Releases what the control holds; the base control holds nothing.
+        /// </summary>
+        public virtual void Dispose()
         {
         }
     }

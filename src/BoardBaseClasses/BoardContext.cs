@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows;
 using BoardSharedStructures;
 using BoardSharedStructures.Security;
 
@@ -19,6 +20,10 @@ namespace BoardBaseClasses
         private readonly Dictionary<string, DataDictionary> _dataDictionaries = new Dictionary<string, DataDictionary>();
         private readonly StartupParameters _startupParameters = new StartupParameters();
         private ICollection<string> _availableDatabases = new List<string>();
+
+        // WPF values are kept as object, so that the context loads where WPF does not run
+        private object _mainWindow;
+        private object _applicationFlowDirection;
 
         private BoardContext()
         {
@@ -43,6 +48,34 @@ namespace BoardBaseClasses
         public Capsule CurrentCapsule { get; set; }
         public Screen CurrentScreen { get; set; }
         public bool IsDesignMode { get; set; }
+
+        /// <summary>
+        /// True when the client runs in a browser (XBAP): dialogs are then emulated inside the main window.
+        /// </summary>
+        public bool IsWebEnvironment { get; set; }
+
+        /// <summary>
+        /// How many modal dialogs are open.
+        /// </summary>
+        public int OpenedModalWindows { get; set; }
+
+        /// <summary>
+        /// The main window of the client program, target of the workspace commands.
+        /// </summary>
+        public Window MainWindow
+        {
+            get { return (Window)_mainWindow; }
+            set { _mainWindow = value; }
+        }
+
+        /// <summary>
+        /// The flow direction of the client's windows; left to right until the client sets it.
+        /// </summary>
+        public FlowDirection ApplicationFlowDirection
+        {
+            get { return _applicationFlowDirection == null ? FlowDirection.LeftToRight : (FlowDirection)_applicationFlowDirection; }
+            set { _applicationFlowDirection = value; }
+        }
 
         /// <summary>
         /// The databases of the server that the user can reach.

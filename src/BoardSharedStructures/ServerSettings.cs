@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 
 namespace BoardSharedStructures
 {
     /// <summary>
-    /// The settings of the Board server: its ports and their SSL certificates.
+    /// The settings of the Board server: its ports and their SSL certificates, and the databases it preloads.
     /// </summary>
     [Serializable]
     public class ServerSettings
@@ -25,5 +26,10 @@ namespace BoardSharedStructures
         public bool WebServiceSSL { get; set; }
         public string WebServiceCertificateThumbprint { get; set; }
         public int WebServicePort { get; set; }
+
+        /// <summary>
+        /// The databases that the server loads when it starts.
+        /// </summary>
+        public List<string> DBToPreload { get; set; } = new List<string>();
     }
 }

@@ -753,7 +753,6 @@ namespace BoardUILibrary
         /// <param name="userAction">True if the action is issued by a user, false if it's programmatic.</param>
         public void Close(object sender, bool userAction)
         {
-            BoardContext.Current.OpenedModalWindows--;
             if (!userAction)
                 _isClosingDueToAUserAction = false;
 
@@ -761,6 +760,7 @@ namespace BoardUILibrary
                 return;
 
             _closingEventManaged = true;
+            BoardContext.Current.OpenedModalWindows--;
 
             if (_window != null || EmulatedDialog)
             {

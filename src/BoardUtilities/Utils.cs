@@ -1,5 +1,7 @@
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using BoardBaseClasses;
 using BoardSharedStructures;
 using Microsoft.Win32;
 
@@ -46,6 +48,15 @@ namespace BoardUtilities
             {
                 return key != null && Equals(key.GetValue(capsule.Name), capsule.EditingSecurityToken);
             }
+        }
+
+        /// <summary>
+        /// The Grid at the root of the main window, on which the emulated modal dialogs appear; null when the main window's content is not a Grid.
+        /// </summary>
+        public static Grid GetMainGrid()
+        {
+            Window mainWindow = BoardContext.Current.MainWindow;
+            return mainWindow == null ? null : mainWindow.Content as Grid;
         }
     }
 }

@@ -3,7 +3,7 @@ using System.Windows;
 
 namespace BoardUILibrary
 {
-    public class DialogCloseEventArgs : EventArgs
+    public partial class DialogCloseEventArgs : EventArgs
     {
         public System.Windows.Controls.Button ClickedClosingButton { get; set; }
         public object DialogContent { get; set; }

@@ -1,7 +1,7 @@
 using System;
 using BoardUILibrary;
 namespace BoardUILibrary {
-  public class DialogCloseEventArgs : EventArgs {
+  public partial class DialogCloseEventArgs : EventArgs {
     public DialogCloseEventArgs(ModalWindowResultEnum _modalWindowResult) {
       ModalWindowResult = _modalWindowResult;
       KeepWindowOpen = false;

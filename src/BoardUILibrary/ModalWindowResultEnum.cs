@@ -1,0 +1,14 @@
+namespace BoardUILibrary
+{
+    /// <summary>
+    /// The answer with which a modal window was closed.
+    /// </summary>
+    public enum ModalWindowResultEnum
+    {
+        None,
+        OK,
+        Cancel,
+        Yes,
+        No
+    }
+}
