@@ -14,5 +14,12 @@ namespace BoardSharedStructures
         /// The name of the entity as stored.
         /// </summary>
         public string Description { get; set; }
+
+        public DisplayEnum Display { get; set; }
+
+        /// <summary>
+        /// The number of members of the entity.
+        /// </summary>
+        public int ItemNumber { get; set; }
     }
 }

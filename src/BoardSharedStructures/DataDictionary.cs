@@ -12,6 +12,7 @@ namespace BoardSharedStructures
     {
         private readonly Dictionary<int, Entity> _entities = new Dictionary<int, Entity>();
         private readonly List<Cube> _cubes = new List<Cube>();
+        private readonly List<string> _expressions = new List<string>();
 
         public Dictionary<int, Entity> Entities
         {
@@ -34,6 +35,19 @@ namespace BoardSharedStructures
         public List<Cube> Cubes
         {
             get { return _cubes; }
+        }
+
+        /// <summary>
+        /// The names of the expressions of the database.
+        /// </summary>
+        public List<string> Expressions
+        {
+            get { return _expressions; }
+        }
+
+        public IEnumerable<KeyValuePair<int, Entity>> GetEntities()
+        {
+            return _entities;
         }
 
         public IEntity GetEntityFromIdx(int idx)

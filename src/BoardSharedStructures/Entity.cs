@@ -20,6 +20,15 @@ namespace BoardSharedStructures
         /// </summary>
         public string Extended { get; set; }
 
+        /// <summary>
+        /// The name of the entity (its Extended name).
+        /// </summary>
+        public string Description
+        {
+            get { return Extended; }
+            set { Extended = value; }
+        }
+
         public CoreEntity CoreEntity
         {
             get { return _coreEntity ?? (_coreEntity = new CoreEntity()); }
@@ -63,6 +72,24 @@ namespace BoardSharedStructures
         {
             get { return _moreAggregate ?? (_moreAggregate = new List<Entity>()); }
             set { _moreAggregate = value; }
+        }
+
+        /// <summary>
+        /// The entities one level above this one in its tree.
+        /// </summary>
+        public List<Entity> FindDirectRelations()
+        {
+            return MoreAggregate.FindAll(e => e.Level == Level + 1);
+        }
+
+        /// <summary>
+        /// The index of this entity and those of the entities below it in its tree.
+        /// </summary>
+        public List<int> GetLessAggregateIdxs()
+        {
+            var idxs = LessAggregate.ConvertAll(e => e.Idx);
+            idxs.Add(Idx);
+            return idxs;
         }
     }
 }

@@ -9,14 +9,10 @@ using System.Collections.ObjectModel;
 using BoardBaseClasses;
 using LayoutAnalysis;
 using BoardSharedStructures.Security;
-using BoardSharedStructures.BoardBaseClasses;
 using BoardUtilities.Globalization;
-using ActiproSoftware.MessageBox.Wpf;
 using System.Windows.Media;
 using System.Text.RegularExpressions;
-using BoardSharedStructures.BoardBaseClasses.UndoRedo;
 using System.Windows.Media.Animation;
-using BoardUtilities.DynamicNavigation;
 using System.Windows.Controls;
 
 namespace BoardClientLibrary
@@ -213,7 +209,7 @@ namespace BoardClientLibrary
       }
       else
       {
-        currentColIndex = result.SpreadColAttributes.Last(c => c != null && c.BlockID == cubeId).ColInValues;
+        return null;
       }
 
       object currvalue = result.Values[result.Values.GetLength(0) - 1, currentColIndex];
