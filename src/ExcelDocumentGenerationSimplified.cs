@@ -7,15 +7,12 @@ using System.Linq;
 using System.Threading;
 using BoardServerInterface;
 using BoardServerInterface.ServerActions;
-using BoardSharedStructures.BoardBaseClasses;
-using BoardSharedStructures.Structures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using BoardSharedStructures;
 using BoardBaseClasses;
 using Microsoft.Office.Interop.Excel;
 using Procedures;
-using BoardResponses;
 
 namespace BoardClientLibrary
 {
@@ -173,7 +170,7 @@ namespace BoardClientLibrary
 						try
 						{
 							metaData.ExecuteLayout(new WinLocalizer(), response, currentLayout.CoreLayout, 
-								true, true, true, m_isBasedOnPivotTable,
+								true, true, m_isBasedOnPivotTable,
 								useExcelFormulas, 1, 1);
 						}
 						catch (BoardClientException boardClientEx)

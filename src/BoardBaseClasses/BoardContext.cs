@@ -62,6 +62,14 @@ namespace BoardBaseClasses
         }
 
         /// <summary>
+        /// True when a screen with that Guid is open in the current capsule.
+        /// </summary>
+        public bool DoesTheScreenExist(System.Guid screenGuid)
+        {
+            return CurrentCapsule != null && CurrentCapsule.OpenedScreens.Exists(s => s.Guid == screenGuid);
+        }
+
+        /// <summary>
         /// Gets the data dictionary of a database, loading it from the server the first time; null when the server does not know the database.
         /// </summary>
         public DataDictionary GetDataDictionary(string dbName)

@@ -63,6 +63,11 @@ namespace BoardSharedStructures
         public bool Hidden { get; set; }
 
         /// <summary>
+        /// True when the block ends with a column totalling its columns by column entity.
+        /// </summary>
+        public bool RowTotal { get; set; }
+
+        /// <summary>
         /// True when data entry is enabled on the block.
         /// </summary>
         public bool AllowChanges { get; set; }

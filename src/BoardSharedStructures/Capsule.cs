@@ -13,6 +13,8 @@ namespace BoardSharedStructures
     {
         private GenericSerializableHashtable<Guid, string> _screenList;
         private List<CoreProcedure> _proceduresList;
+        [NonSerialized]
+        private List<Screen> _openedScreens;
 
         public string Name { get; set; }
 
@@ -23,6 +25,23 @@ namespace BoardSharedStructures
         {
             get { return _screenList ?? (_screenList = new GenericSerializableHashtable<Guid, string>()); }
             set { _screenList = value; }
+        }
+
+        /// <summary>
+        /// The screens open in the client.
+        /// </summary>
+        public List<Screen> OpenedScreens
+        {
+            get { return _openedScreens ?? (_openedScreens = new List<Screen>()); }
+        }
+
+        /// <summary>
+        /// Opens a screen: it joins the open screens and the capsule's list of screens.
+        /// </summary>
+        public void AddScreenToOpenedScreens(Screen screen)
+        {
+            OpenedScreens.Add(screen);
+            ScreenList[screen.Guid] = screen.ScreenName;
         }
 
         public List<CoreProcedure> ProceduresList

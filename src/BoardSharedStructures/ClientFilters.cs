@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BoardUtilities;
 
 namespace BoardSharedStructures
@@ -43,6 +44,22 @@ namespace BoardSharedStructures
         {
             get { return _activeCountPages; }
             set { _activeCountPages = value; }
+        }
+
+        /// <summary>
+        /// True once selects or pagers have been set for a database.
+        /// </summary>
+        public bool IsInitialized
+        {
+            get { return _selections.Count > 0 || _pages.Count > 0; }
+        }
+
+        /// <summary>
+        /// True when no select or pager has a member.
+        /// </summary>
+        public bool IsEmpty
+        {
+            get { return !_selections.Values.Cast<List<UserSelection>>().Concat(_pages.Values.Cast<List<UserSelection>>()).Any(l => l != null && l.Exists(s => s.ElementsList.Count > 0)); }
         }
 
         /// <summary>

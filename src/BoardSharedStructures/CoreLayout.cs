@@ -66,6 +66,16 @@ namespace BoardSharedStructures
         }
 
         public AlignDirection Align { get; set; }
+
+        /// <summary>
+        /// True when the layout ends with a row of totals.
+        /// </summary>
+        public bool DownTotal { get; set; }
+
+        /// <summary>
+        /// True when every member by column is shown, with data or without.
+        /// </summary>
+        public bool ColShowAll { get; set; }
         public Block SortBlock { get; set; }
 
         /// <summary>

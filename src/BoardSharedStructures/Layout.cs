@@ -28,6 +28,11 @@ namespace BoardSharedStructures
             set { _drillDownActions = value; }
         }
 
+        /// <summary>
+        /// The settings of the control that shows the layout; null when it has none.
+        /// </summary>
+        public ControlConfigurationProperties ConfigurationProperties { get; set; }
+
         public Guid VisibilityParameterCubeId { get; set; }
         public Guid OpacityParameterCubeId { get; set; }
         public Guid EnabledParameterCubeId { get; set; }

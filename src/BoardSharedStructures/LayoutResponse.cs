@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace BoardSharedStructures
 {
@@ -11,5 +12,10 @@ namespace BoardSharedStructures
         public object[,] Values { get; set; }
         public SpreadColAttribute[] SpreadColAttributes { get; set; }
         public SpreadRowAttribute[] SpreadRowAttributes { get; set; }
+
+        /// <summary>
+        /// The cells of the values on which data entry is barred; null when the server does not tell.
+        /// </summary>
+        public List<CellInfo> CellsInfo { get; set; }
     }
 }

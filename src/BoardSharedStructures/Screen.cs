@@ -15,7 +15,13 @@ namespace BoardSharedStructures
         private ClientFilters _filters;
         private readonly List<Guid> _controlsDoingDataEntry = new List<Guid>();
 
+        public Guid Guid { get; set; }
         public string ScreenName { get; set; }
+
+        /// <summary>
+        /// The master control of the screen; Guid.Empty when it has none.
+        /// </summary>
+        public Guid MasterGuid { get; set; }
         public string DefaultDatabase { get; set; }
 
         /// <summary>

@@ -3,6 +3,7 @@ namespace BoardSharedStructures
     public enum UserSelectionMode
     {
         Include,
-        Sel
+        Sel,
+        ID
     }
 }

@@ -1,4 +1,8 @@
+using System;
 using System.IO;
+using System.IO.Compression;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Xml.Serialization;
@@ -7,6 +11,42 @@ namespace BoardUtilities
 {
     public static class SerializationHelper
     {
+        /// <summary>
+        /// A serializable object as Base64 text; the binder, if any, maps the types.
+        /// </summary>
+        public static string SerializeToString(object value, SerializationBinder binder)
+        {
+            return Convert.ToBase64String(SerializeToBytes(value, false, binder));
+        }
+
+        public static object DeserializeFromString(string text, SerializationBinder binder)
+        {
+            using (var stream = new MemoryStream(Convert.FromBase64String(text)))
+            {
+                return new BinaryFormatter { Binder = binder }.Deserialize(stream);
+            }
+        }
+
+        /// <summary>
+        /// A serializable object as bytes, compressed with GZip when compress is true.
+        /// </summary>
+        public static byte[] SerializeToBytes(object value, bool compress)
+        {
+            return SerializeToBytes(value, compress, null);
+        }
+
+        private static byte[] SerializeToBytes(object value, bool compress, SerializationBinder binder)
+        {
+            using (var stream = new MemoryStream())
+            {
+                using (Stream target = compress ? new GZipStream(stream, CompressionMode.Compress, true) : (Stream)stream)
+                {
+                    new BinaryFormatter { Binder = binder }.Serialize(target, value);
+                }
+                return stream.ToArray();
+            }
+        }
+
         /// <summary>
         /// Reads an object written by the XmlSerializer from a file.
         /// </summary>

@@ -8,6 +8,22 @@ namespace BoardUtilities
     public static class Utils
     {
         /// <summary>
+        /// A file path with its environment variables (%TEMP%, ...) expanded.
+        /// </summary>
+        public static string ParseFilePath(string path, Procedures.ProcedureContext context = null)
+        {
+            return System.Environment.ExpandEnvironmentVariables(path);
+        }
+
+        /// <summary>
+        /// The settings of the control that shows a layout.
+        /// </summary>
+        public static object GetConfigurationPropertiesFromLayout(Layout layout)
+        {
+            return layout.ConfigurationProperties;
+        }
+
+        /// <summary>
         /// A copy of what the clipboard holds, in each of its formats.
         /// </summary>
         public static object SaveClipboardContent()

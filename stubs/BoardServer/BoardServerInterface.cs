@@ -78,6 +78,94 @@ namespace BoardServerInterface
         }
 
         /// <summary>
+        /// Runs a layout as a spread: two heading rows (block headings, then the members by column), a row for each combination
+        /// of the active members by row and, with DownTotal, a row of totals; a label column for each entity by row, then for
+        /// each visible cube block a column for each combination of the members by column and, with RowTotal, a total column.
+        /// Each value is the sum of the block's cube cells under the row's and column's members, the layout's pages and
+        /// the filters; a cell of a block without data entry is locked.
+        /// </summary>
+        public static LayoutResponse ExecuteLayoutToSpread(CoreLayout layout, Guid controlGuid, string dbName, ClientFilters clientFilters,
+            ActionSource actionSource, string client, object options, Guid screenGuid)
+        {
+            var database = GetDatabase(dbName);
+            var filters = Filters(clientFilters ?? new ClientFilters(), dbName);
+            var pages = layout.EntitiesByPage.Select(p => (p.EntityIdx, p.CurrentElementIdx)).ToList();
+            var rows = Combinations(database, layout.ByRowIdx, filters);
+            var colMembers = Combinations(database, layout.ByColIdx, filters);
+            var rowAttributes = new List<SpreadRowAttribute> { new SpreadRowAttribute(), new SpreadRowAttribute() };
+            rowAttributes.AddRange(rows.Select(r => new SpreadRowAttribute { ElementsIdx = r }));
+            if (layout.DownTotal)
+            {
+                rowAttributes.Add(new SpreadRowAttribute { ElementsIdx = layout.ByRowIdx.Select(e => 0).ToList() });
+            }
+
+            var cols = layout.ByRowIdx.Select(e => new SpreadColAttribute { LTVGtype = LTVGenum.L }).ToList();
+            foreach (var block in layout.Blocks.Values.OfType<InfocubeBlock>().Where(b => !b.Hidden))
+            {
+                cols.AddRange(colMembers.Select(c => new SpreadColAttribute { LTVGtype = LTVGenum.V, BlockID = block.ID, ElementsIdx = c }));
+                if (block.RowTotal && layout.ByColIdx.Count > 0)
+                {
+                    cols.Add(new SpreadColAttribute { LTVGtype = LTVGenum.G, BlockID = block.ID, ElementsIdx = layout.ByColIdx.Select(e => 0).ToList() });
+                }
+            }
+
+            var values = new object[rowAttributes.Count, cols.Count];
+            var cellsInfo = new List<CellInfo>();
+            for (var c = 0; c < cols.Count; c++)
+            {
+                cols[c].ColInValues = c;
+                var block = cols[c].BlockID == Guid.Empty ? null : (InfocubeBlock)layout.Blocks[cols[c].BlockID];
+                values[0, c] = block == null ? database.DataDictionary.GetEntity(layout.ByRowIdx[c]).Description : block.Heading ?? block.Label;
+                values[1, c] = block == null ? null : cols[c].LTVGtype == LTVGenum.G ? "Total" : Describe(dbName, layout.ByColIdx, cols[c].ElementsIdx);
+                for (var r = 2; r < rowAttributes.Count; r++)
+                {
+                    var rowMembers = rowAttributes[r].ElementsIdx;
+                    if (block == null)
+                    {
+                        values[r, c] = rowMembers[c] == 0 ? "Total" : GetElementByIdx(dbName, layout.ByRowIdx[c], rowMembers[c]).Description;
+                        continue;
+                    }
+                    var members = Members(layout.ByRowIdx, rowMembers).Concat(Members(layout.ByColIdx, cols[c].ElementsIdx)).Concat(pages);
+                    values[r, c] = database.Sum(block.CubeName, members, filters);
+                    cellsInfo.Add(new CellInfo { Row = r, Column = c, IsLocked = !block.AllowChanges });
+                }
+            }
+
+            return new LayoutResponse { Values = values, SpreadColAttributes = cols.ToArray(), SpreadRowAttributes = rowAttributes.ToArray(), CellsInfo = cellsInfo };
+        }
+
+        /// <summary>
+        /// Runs a layout as a pivot table: the spread of the layout as the caller sets it (the caller turns its totals off).
+        /// </summary>
+        public static LayoutResponse ExecuteLayoutToPivotTable(CoreLayout layout, string dbName, ClientFilters clientFilters,
+            ActionSource actionSource, string client, object options, Guid screenGuid)
+        {
+            return ExecuteLayoutToSpread(layout, Guid.Empty, dbName, clientFilters, actionSource, client, options, screenGuid);
+        }
+
+        private static List<List<int>> Combinations(ServerDatabase database, List<int> entities, List<UserSelection> filters)
+        {
+            var result = new List<List<int>> { new List<int>() };
+            foreach (var entityIdx in entities)
+            {
+                var active = database.GetActiveElements(entityIdx, filters);
+                var members = database.GetElements(entityIdx).Where(e => active.Contains(e.Idx)).ToList();
+                result = result.SelectMany(r => members.Select(e => r.Concat(new[] { e.Idx }).ToList())).ToList();
+            }
+            return result;
+        }
+
+        private static IEnumerable<(int, int)> Members(List<int> entities, List<int> elements)
+        {
+            return entities.Select((e, i) => (e, elements[i])).Where(m => m.Item2 != 0);
+        }
+
+        private static string Describe(string dbName, List<int> entities, List<int> elements)
+        {
+            return string.Join(" ", entities.Select((e, i) => GetElementByIdx(dbName, e, elements[i]).Description));
+        }
+
+        /// <summary>
         /// The members of an entity left by the request's filters, matching its text, from its start, at most its maximum.
         /// </summary>
         public static RetrieveElementsResponse RetrieveElements(string dbName, RetrieveElementsParams parameters, DataDictionary dataDictionary)

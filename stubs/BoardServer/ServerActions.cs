@@ -40,3 +40,28 @@ namespace BoardServerInterface.ServerActions
         public List<Element> Elements { get; set; }
     }
 }
+
+namespace BoardServerInterface.ServerActions
+{
+    /// <summary>
+    /// What asks the server for an action: a screen, a user's event or a viewer, and the screen it comes from.
+    /// </summary>
+    public class ActionSource
+    {
+        public ActionSource(ContextType contextType, System.Guid screenGuid)
+        {
+            ContextType = contextType;
+            ScreenGuid = screenGuid;
+        }
+
+        public ContextType ContextType { get; private set; }
+        public System.Guid ScreenGuid { get; private set; }
+    }
+
+    public enum ContextType
+    {
+        Screen,
+        EventInvokedByUser,
+        Viewer
+    }
+}

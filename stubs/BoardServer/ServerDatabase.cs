@@ -13,6 +13,7 @@ namespace BoardServerInterface
     {
         private readonly Dictionary<int, List<Element>> _elements = new Dictionary<int, List<Element>>();
         private readonly Dictionary<(int, int), List<(int, int)>> _parents = new Dictionary<(int, int), List<(int, int)>>();
+        private readonly Dictionary<string, List<(Dictionary<int, int>, double)>> _cells = new Dictionary<string, List<(Dictionary<int, int>, double)>>();
 
         public ServerDatabase(string name, DataDictionary dataDictionary)
         {
@@ -44,6 +45,53 @@ namespace BoardServerInterface
             }
             _parents[(entityIdx, elementIdx)].Add((parentEntityIdx, parentElementIdx));
             return this;
+        }
+
+        /// <summary>
+        /// Puts a value in a cell of a cube, at the members given as entity, member, entity, member...
+        /// </summary>
+        public ServerDatabase AddCell(string cubeName, double value, params int[] entityElementPairs)
+        {
+            if (!_cells.ContainsKey(cubeName))
+            {
+                _cells.Add(cubeName, new List<(Dictionary<int, int>, double)>());
+            }
+            var cell = new Dictionary<int, int>();
+            for (var i = 0; i < entityElementPairs.Length; i += 2)
+            {
+                cell.Add(entityElementPairs[i], entityElementPairs[i + 1]);
+            }
+            _cells[cubeName].Add((cell, value));
+            return this;
+        }
+
+        /// <summary>
+        /// The sum of the cells of a cube that lie under each of the members asked for (entity, member) and whose members
+        /// are all left by the selections; null when no cell does.
+        /// </summary>
+        public double? Sum(string cubeName, IEnumerable<(int, int)> members, IEnumerable<UserSelection> selections)
+        {
+            List<(Dictionary<int, int>, double)> cells;
+            if (!_cells.TryGetValue(cubeName, out cells))
+            {
+                return null;
+            }
+            var active = new Dictionary<int, HashSet<int>>();
+            double? sum = null;
+            foreach (var cell in cells)
+            {
+                var ancestors = new HashSet<(int, int)>(cell.Item1.SelectMany(c => Ancestors((c.Key, c.Value))));
+                if (!members.All(ancestors.Contains))
+                {
+                    continue;
+                }
+                if (cell.Item1.Any(c => !(active.ContainsKey(c.Key) ? active[c.Key] : (active[c.Key] = GetActiveElements(c.Key, selections))).Contains(c.Value)))
+                {
+                    continue;
+                }
+                sum = (sum ?? 0) + cell.Item2;
+            }
+            return sum;
         }
 
         public List<Element> GetElements(int entityIdx)

@@ -8,5 +8,10 @@ namespace BoardClientLibrary
     public interface IBoardToolboxControlWithLayout
     {
         Layout Layout { get; }
+
+        /// <summary>
+        /// The container of tuners the control lies in; null when it lies in none.
+        /// </summary>
+        BoardUtilities.IATOContainer GetMyATOContainer();
     }
 }

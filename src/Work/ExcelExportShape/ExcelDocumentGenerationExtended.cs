@@ -4,15 +4,10 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using BoardBaseClasses;
-using BoardClientCommunicationCore;
 using BoardSharedStructures;
 using BoardUtilities;
-using Bars;
-using BoardControls;
 using BoardServerInterface;
-using BoardWPFLinkedControlsV4;
-using BoardClientLibrary.ExcelInterop;
-using BoardObjects;
+using BoardClientLibrary;
 using System.Windows;
 using System.IO;
 using System.Data;
@@ -176,10 +171,10 @@ namespace BoardExcelUtilities
                     }
                     
                     LayoutResponse layoutResp = null;
-                    if (layout.CoreLayout.Align != AlignDirection.VERTICAL)
+                    if (layout.CoreLayout.Align != AlignDirection.Vertical)
                     {
                         layout = Cloner.XamlClone<Layout>(layout);
-                        layout.CoreLayout.Align = AlignDirection.VERTICAL;
+                        layout.CoreLayout.Align = AlignDirection.Vertical;
                         m_layouts[i] = layout;
                     }
                     else if (m_layoutResponses != null)
@@ -328,7 +323,7 @@ namespace BoardExcelUtilities
                                 {
                                     if (tuner.SelectedElement != null)
                                     {
-                                        UserSelection userSelection = new UserSelection(tuner.SelectedEntity, UserSelectionMode.ID);
+                                        UserSelection userSelection = new UserSelection(tuner.SelectedEntityIdx, UserSelectionMode.ID);
                                         userSelection.ElementsList.Add(new UserSelectionElement(tuner.SelectedElement));
 
                                         if (originalScreen.Filters.Pages[tuner.DataBaseName] != null)

@@ -9,20 +9,13 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows;
-using System.Windows.Baml2006;
 using System.Windows.Markup;
-using System.Windows.Media;
 using BoardBaseClasses;
-using BoardCommunicationLayer;
 using BoardServerInterface;
 using BoardServerInterface.ServerActions;
 using BoardSharedStructures;
-using BoardSharedStructures.BoardBaseClasses;
 using BoardUtilities;
-using BoardUtilities.CompletionInterfaces;
 using BoardUtilities.Globalization;
-using BoardUtilities.Parsing;
-using BoardUtilities.Types;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.Excel;
 using LayoutAnalysis;
@@ -486,7 +479,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                     continue;
                 }
 
-                if (analysis[block.ID] != null && analysis[block.ID].Logic && !sheetSpreadMetadata.Layout.Layout.CoreLayout.AllowLogicChanges)
+                if (analysis[block.ID] != null && analysis[block.ID].Logic == true && !sheetSpreadMetadata.Layout.Layout.CoreLayout.AllowLogicChanges)
                 {
                     SetReadOnly(readonlyBitmap, new IntPoint(FIRST_DATA_ROW, lockedCellCol), new IntPoint(xlRowsCount, xlColPosition));
                     continue;
@@ -525,7 +518,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                 }
                 if (block.AllowChanges)
                 {
-                    if (analysis[block.ID] == null || !analysis[block.ID].Logic || sheetSpreadMetadata.Layout.Layout.CoreLayout.AllowLogicChanges)
+                    if (analysis[block.ID] == null || analysis[block.ID].Logic != true || sheetSpreadMetadata.Layout.Layout.CoreLayout.AllowLogicChanges)
                     {
                         SetReadWrite(readonlyBitmap, new IntPoint(FIRST_DATA_ROW, lockedCellCol), new IntPoint(xlRowsCount, xlColPosition));
                         continue;
@@ -549,7 +542,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
             }
             Dictionary<Guid, LayoutBlockParams> analysis =
                 LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisAll(
-                    BoardContext.Current.GetDataDictionary(sheetSpreadMetadata.Layout.Layout.CoreLayout.DatabaseName), sheetSpreadMetadata.Layout.Layout.CoreLayout, filters, new List<int>(), null);
+                    BoardContext.Current.GetDataDictionary(sheetSpreadMetadata.Layout.Layout.CoreLayout.DatabaseName), sheetSpreadMetadata.Layout.Layout.CoreLayout, filters, new List<int>());
             return analysis;
         }
 
@@ -715,7 +708,7 @@ Screen screen)
             try
             {
                 currentLayout.SpreadMetaData.ExecuteLayout(new BoardUtilities.Globalization.WinLocalizer(), result,
-                       currentLayout.SpreadMetaData.Layout.Layout.CoreLayout, true, true, true,
+                       currentLayout.SpreadMetaData.Layout.Layout.CoreLayout, true, true,
                         currentLayout.PivotTableMode, currentLayout.UseExcelFormulas,
                         currentLayout.NamedRange.Start.Row,
                         currentLayout.NamedRange.Start.Col);
@@ -729,7 +722,7 @@ Screen screen)
             currentLayout.SpreadMetaData.FormatLabelCells(currentLayout.PivotTableMode);
             currentLayout.SpreadMetaData.CreateWorkSheetRowSymbols();
 
-            bool expandRows = (currentLayout.SpreadMetaData.Layout.Layout.CoreLayout.Align == AlignDirection.Horz);
+            bool expandRows = (currentLayout.SpreadMetaData.Layout.Layout.CoreLayout.Align == AlignDirection.Horizontal);
             PasteDataToWorkSheet(currentLayout, false, areTotalsValid, currentLayout.WrapTextColunms, currentLayout.WrapHeaders, workbook, expandRows);
         }
 
