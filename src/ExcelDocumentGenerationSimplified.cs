@@ -19,6 +19,7 @@ namespace BoardClientLibrary
 	public class ExcelDocumentGenerationSimplified
 	{
 		private readonly List<Layout> m_layouts;
+		private readonly List<LayoutResponse> m_layoutResponses;
 		private readonly bool m_isBasedOnPivotTable;
 
 		private readonly string m_path;
@@ -53,6 +54,7 @@ namespace BoardClientLibrary
 				m_path = Utils.ParseFilePath(path, null);
 			}
 			m_layouts = layouts;
+			m_layoutResponses = layoutResposes;
 			m_isBasedOnPivotTable = isBasedOnPivotTable;
 		}
 
@@ -109,7 +111,7 @@ namespace BoardClientLibrary
 				for (int ws = 0; ws < m_layouts.Count; ws++)
 				{
 					Layout currentLayout = m_layouts[ws];
-					LayoutResponse layoutResponse = null;
+					LayoutResponse layoutResponse = m_layoutResponses == null ? null : m_layoutResponses[ws];
 					if (currentLayout != null)
 					{
 						worksheet = (Worksheet)sheets[m_layouts.IndexOf(currentLayout) + 1];

@@ -88,8 +88,9 @@ namespace BoardServerInterface
             ActionSource actionSource, string client, object options, Guid screenGuid)
         {
             var database = GetDatabase(dbName);
-            var filters = Filters(clientFilters ?? new ClientFilters(), dbName);
             var pages = layout.EntitiesByPage.Select(p => (p.EntityIdx, p.CurrentElementIdx)).ToList();
+            var filters = Filters(clientFilters ?? new ClientFilters(), dbName)
+                .Concat(pages.Select(p => UserSelection.Create(p.Item1, UserSelectionMode.Include, PagerActionEnum.None, new List<int> { p.Item2 }))).ToList();
             var rows = Combinations(database, layout.ByRowIdx, filters);
             var colMembers = Combinations(database, layout.ByColIdx, filters);
             var rowAttributes = new List<SpreadRowAttribute> { new SpreadRowAttribute(), new SpreadRowAttribute() };

@@ -9,11 +9,12 @@ namespace BoardClientLibrary.Tests
 {
     /// <summary>
     /// The "Sales" database loaded into the server stand-in: Year (6) over Month (1) in the time tree,
-    /// Category (11) over Product (10), and 1005 non-cached customers (20).
+    /// Category (11) over Product (10), and 1005 non-cached customers (20); the cube "Sales" by Product and Month.
     /// </summary>
     public static class SalesDatabase
     {
         public static readonly string Name = "Sales";
+        public const string Cube = "Sales";
         public const int Month = 1, Year = 6, Week = 8, Product = 10, Category = 11, Customer = 20;
 
         static SalesDatabase()
@@ -35,7 +36,10 @@ namespace BoardClientLibrary.Tests
                 .AddElement(Category, 1, "FOOD", "Food").AddElement(Category, 2, "TOOL", "Tools")
                 .AddElement(Product, 1, "P1", "Bread").Relate(Product, 1, Category, 1)
                 .AddElement(Product, 2, "P2", "Milk").Relate(Product, 2, Category, 1)
-                .AddElement(Product, 3, "P3", "Hammer").Relate(Product, 3, Category, 2);
+                .AddElement(Product, 3, "P3", "Hammer").Relate(Product, 3, Category, 2)
+                .AddCell(Cube, 10, Product, 1, Month, 1).AddCell(Cube, 20, Product, 1, Month, 2)
+                .AddCell(Cube, 30, Product, 2, Month, 2)
+                .AddCell(Cube, 5, Product, 3, Month, 1).AddCell(Cube, 15, Product, 3, Month, 3);
             for (var i = 1; i <= 1005; i++)
             {
                 db.AddElement(Customer, i, "C" + i.ToString("0000"), "Customer " + i);

@@ -72,9 +72,16 @@ namespace OfficeStandIns
             get { return m_addIns; }
         }
 
+        /// <summary>True while the user edits a cell: Excel then refuses Goto, as it refuses any call.</summary>
+        public bool CellEditing { get; set; }
+
         /// <summary>Selects the cell of an "R1C3" reference on the active sheet.</summary>
         public void Goto(object Reference)
         {
+            if (CellEditing)
+            {
+                throw new System.Runtime.InteropServices.COMException("The application is busy.");
+            }
             Match match = Regex.Match((string)Reference, @"^R(\d+)C(\d+)$");
             ExcelWorksheet sheet = m_workbooks.Active.ActiveSheet;
             sheet.ActiveCell = sheet.Cell(int.Parse(match.Groups[1].Value), int.Parse(match.Groups[2].Value));
