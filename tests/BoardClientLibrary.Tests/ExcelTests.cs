@@ -177,6 +177,8 @@ namespace BoardClientLibrary.Tests
 
             Assert.Equal(new object[] { null, 60.0, null, 60.0 }, Enumerable.Range(3, 4).Select(c => Cell(5, c)));
             Assert.Equal(new object[] { 10.0, null, 30.0, 40.0 }, Enumerable.Range(3, 4).Select(c => Cell(6, c)));
+            Assert.Equal(0x99FFFF, Convert.ToInt32(m_sheet.Cells[5, 4].Interior.Color));
+            Assert.Equal(16777215, Convert.ToInt32(m_sheet.Cells[5, 3].Interior.Color));
         }
 
         private ExcelLayoutContext DrilledFromFood()

@@ -265,7 +265,7 @@ namespace BoardExcelUtilities
                                 currentLayout.SpreadMetaData.Rows[rowExcel - 1].EntityOrdinalPosition &&
                                 !(currentLayout.SpreadMetaData.Rows[i - 1] is DrillSpreadRowDescription)) break;
 
-                            if (currentLayout.ExcelValues()[i, colExcel].ToString() != String.Empty &&
+                            if (currentLayout.ExcelValues()[i, j - 1].ToString() != String.Empty &&
                                 currentLayout.SpreadMetaData.Rows[i - 1].EntityOrdinalPosition != currentLayout.SpreadMetaData.Rows[rowExcel - 1].EntityOrdinalPosition &&
                                 !(currentLayout.SpreadMetaData.Rows[i - 1] is LabelSpreadRowDescription))
                             {
