@@ -25,8 +25,8 @@ namespace BoardExcelUtilities
         /// <summary>
         /// Writes the layout's values into its sheet from the top-left cell of its named range, in place of those it had:
         /// the read-only cells locked, the totals in grey while they are not valid; the named range takes the new size.
-        /// keepFormats leaves the formats of the cells it empties; wrapTextColumns, wrapHeaders and expandRows ask for
-        /// wrapped columns and headings and for rows grown to their text, which the column widths of the sheet give.
+        /// keepFormats leaves the formats of the cells it empties; wrapTextColumns wraps the text of the rows below the headings,
+        /// wrapHeaders that of the headings, and expandRows fits the height of the rows to their text.
         /// </summary>
         public static void PasteDataToWorkSheet(ExcelLayoutContext currentLayout, bool keepFormats, bool areTotalsValid, bool wrapTextColumns,
             bool wrapHeaders, _Workbook workbook, bool expandRows)
@@ -48,6 +48,15 @@ namespace BoardExcelUtilities
             Range range = currentLayout.Range();
             range.Value2 = cells;
             currentLayout.AreTotalsValid = areTotalsValid;
+            ((Range)range.Range[range.Cells[1, 1], range.Cells[ExcelSpreadMetaData.HeadingRows, cols]]).WrapText = wrapHeaders;
+            if (rows > ExcelSpreadMetaData.HeadingRows)
+            {
+                ((Range)range.Range[range.Cells[ExcelSpreadMetaData.HeadingRows + 1, 1], range.Cells[rows, cols]]).WrapText = wrapTextColumns;
+            }
+            if (expandRows)
+            {
+                range.Rows.AutoFit();
+            }
 
             range.Locked = false;
             for (int r = 0; currentLayout.LockedCells != null && r < rows; r++)

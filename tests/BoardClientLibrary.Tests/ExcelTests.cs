@@ -40,10 +40,10 @@ namespace BoardClientLibrary.Tests
             return layout;
         }
 
-        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null)
+        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null, bool wrapHeaders = false)
         {
             var metaData = new ExcelSpreadMetaData { Layout = new GuidLayout(layout) };
-            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, false, false, false, false, m_workbook);
+            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, false, false, wrapHeaders, false, m_workbook);
             ExcelUtilities.DisplayResult(context, true, null, filters ?? new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
             return context;
         }
@@ -102,16 +102,17 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
-        public void TheFiltersChooseTheRowsAndYearLabelsAreWrittenAsText()
+        public void TheFiltersChooseTheRowsYearLabelsAreWrittenAsTextAndHeadingsWrap()
         {
             var filters = new ClientFilters();
             filters.Selections.Add(SalesDatabase.Name, new List<UserSelection> { SalesDatabase.Selection(SalesDatabase.Year, 2) });
 
-            var context = Run(SalesLayout(false, SalesDatabase.Year), filters: filters);
+            var context = Run(SalesLayout(false, SalesDatabase.Year), filters: filters, wrapHeaders: true);
 
             Assert.Equal(new object[] { "'2020", 65.0 }, new[] { Cell(4, 2), Cell(4, 3) });
             Assert.Equal("Total", Cell(5, 2));
             Assert.Equal(4, context.NamedRange.Size.Row);
+            Assert.Equal(new object[] { true, false }, new[] { m_sheet.Cells[3, 3].WrapText, m_sheet.Cells[4, 3].WrapText });
         }
 
         [Fact]

@@ -152,6 +152,8 @@ namespace Microsoft.Office.Interop.Excel
 
         object Locked { get; set; }
 
+        object WrapText { get; set; }
+
         object Delete([Optional] object Shift);
 
         object AutoFit();

@@ -299,7 +299,7 @@ namespace OfficeStandIns
 
         private static readonly Dictionary<string, object> s_defaultFormats = new Dictionary<string, object>
         {
-            { "FontColor", 0d }, { "InteriorColor", 16777215d }, { "HorizontalAlignment", 1d }, { "Locked", true }
+            { "FontColor", 0d }, { "InteriorColor", 16777215d }, { "HorizontalAlignment", 1d }, { "Locked", true }, { "WrapText", false }
         };
 
         private readonly ExcelWorkbook m_workbook;
@@ -411,13 +411,13 @@ namespace OfficeStandIns
             return format == null ? s_defaultFormats[property] : format.Value;
         }
 
-        /// <summary>Formats a range: colours and alignment are kept as Double, locks as Boolean.</summary>
+        /// <summary>Formats a range: colours and alignment are kept as Double, locks and text wrapping as Boolean.</summary>
         public void SetFormat(ExcelRange range, string property, object value)
         {
             m_formats.Add(new ExcelFormat
             {
                 Row1 = range.Row, Column1 = range.Column, Row2 = range.Row + range.RowCount - 1, Column2 = range.Column + range.ColumnCount - 1,
-                Property = property, Value = property == "Locked" ? (object)Convert.ToBoolean(value) : Convert.ToDouble(value)
+                Property = property, Value = property == "Locked" || property == "WrapText" ? (object)Convert.ToBoolean(value) : Convert.ToDouble(value)
             });
         }
 
@@ -620,6 +620,12 @@ namespace OfficeStandIns
         {
             get { return m_sheet.GetFormat(Row, Column, "Locked"); }
             set { m_sheet.SetFormat(this, "Locked", value); }
+        }
+
+        public object WrapText
+        {
+            get { return m_sheet.GetFormat(Row, Column, "WrapText"); }
+            set { m_sheet.SetFormat(this, "WrapText", value); }
         }
 
         /// <summary>Deletes the range's columns, moving the cells on their right to the left (the shift the callers ask for).</summary>
