@@ -192,15 +192,19 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
-        public void ADrillDownPutsItsRowsUnderTheRowDrilledFrom()
+        public void ADrillDownPutsItsRowsUnderTheRowDrilledFromWhichIsLockedButItsLabel()
         {
-            var metaData = DrilledFromFood().SpreadMetaData;
+            var context = DrilledFromFood();
+            var metaData = context.SpreadMetaData;
 
             Assert.Equal(new object[] { "Food [Drill by: Product]", "  Bread", "  Milk", "Tools" }, Enumerable.Range(2, 4).Select(r => metaData.Values[r, 1]));
             Assert.Equal(new object[] { 30.0, 30.0 }, new[] { metaData.Values[3, 2], metaData.Values[4, 2] });
             Assert.All(metaData.Rows.Skip(3).Take(2), r => Assert.Equal(1, ((DrillSpreadRowDescription)r).DrillLevel));
             Assert.Equal(new[] { 3 }, metaData.RowDrillGroups.Keys);
             Assert.Equal(metaData.Values.GetLength(0), metaData.LockedCells.GetLength(0));
+
+            ExcelUtilities.LockWorkSheetParentDrillRow(context);
+            Assert.Equal(new byte[] { 1, 0, 1 }, Enumerable.Range(0, 3).Select(c => metaData.LockedCells[2, c]));
         }
 
         [Fact]
