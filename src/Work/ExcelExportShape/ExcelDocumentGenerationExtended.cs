@@ -323,7 +323,7 @@ namespace BoardExcelUtilities
                                 {
                                     if (tuner.SelectedElement != null)
                                     {
-                                        UserSelection userSelection = new UserSelection(tuner.SelectedEntityIdx, UserSelectionMode.ID);
+                                        UserSelection userSelection = new UserSelection(tuner.SelectedEntity, UserSelectionMode.ID);
                                         userSelection.ElementsList.Add(new UserSelectionElement(tuner.SelectedElement));
 
                                         if (originalScreen.Filters.Pages[tuner.DataBaseName] != null)
