@@ -7,21 +7,19 @@ using System.Linq;
 using System.Threading;
 using BoardServerInterface;
 using BoardServerInterface.ServerActions;
-using BoardSharedStructures.BoardBaseClasses;
-using BoardSharedStructures.Structures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using BoardSharedStructures;
 using BoardBaseClasses;
 using Microsoft.Office.Interop.Excel;
 using Procedures;
-using BoardResponses;
 
 namespace BoardClientLibrary
 {
 	public class ExcelDocumentGenerationSimplified
 	{
 		private readonly List<Layout> m_layouts;
+		private readonly List<LayoutResponse> m_layoutResponses;
 		private readonly bool m_isBasedOnPivotTable;
 
 		private readonly string m_path;
@@ -56,6 +54,7 @@ namespace BoardClientLibrary
 				m_path = Utils.ParseFilePath(path, null);
 			}
 			m_layouts = layouts;
+			m_layoutResponses = layoutResposes;
 			m_isBasedOnPivotTable = isBasedOnPivotTable;
 		}
 
@@ -112,7 +111,7 @@ namespace BoardClientLibrary
 				for (int ws = 0; ws < m_layouts.Count; ws++)
 				{
 					Layout currentLayout = m_layouts[ws];
-					LayoutResponse layoutResponse = null;
+					LayoutResponse layoutResponse = m_layoutResponses == null ? null : m_layoutResponses[ws];
 					if (currentLayout != null)
 					{
 						worksheet = (Worksheet)sheets[m_layouts.IndexOf(currentLayout) + 1];
@@ -173,7 +172,7 @@ namespace BoardClientLibrary
 						try
 						{
 							metaData.ExecuteLayout(new WinLocalizer(), response, currentLayout.CoreLayout, 
-								true, true, true, m_isBasedOnPivotTable,
+								true, true, m_isBasedOnPivotTable,
 								useExcelFormulas, 1, 1);
 						}
 						catch (BoardClientException boardClientEx)

@@ -72,9 +72,16 @@ namespace OfficeStandIns
             get { return m_addIns; }
         }
 
+        /// <summary>True while the user edits a cell: Excel then refuses Goto, as it refuses any call.</summary>
+        public bool CellEditing { get; set; }
+
         /// <summary>Selects the cell of an "R1C3" reference on the active sheet.</summary>
         public void Goto(object Reference)
         {
+            if (CellEditing)
+            {
+                throw new System.Runtime.InteropServices.COMException("The application is busy.");
+            }
             Match match = Regex.Match((string)Reference, @"^R(\d+)C(\d+)$");
             ExcelWorksheet sheet = m_workbooks.Active.ActiveSheet;
             sheet.ActiveCell = sheet.Cell(int.Parse(match.Groups[1].Value), int.Parse(match.Groups[2].Value));
@@ -292,7 +299,7 @@ namespace OfficeStandIns
 
         private static readonly Dictionary<string, object> s_defaultFormats = new Dictionary<string, object>
         {
-            { "FontColor", 0d }, { "InteriorColor", 16777215d }, { "HorizontalAlignment", 1d }, { "Locked", true }
+            { "FontColor", 0d }, { "InteriorColor", 16777215d }, { "HorizontalAlignment", 1d }, { "Locked", true }, { "WrapText", false }
         };
 
         private readonly ExcelWorkbook m_workbook;
@@ -418,13 +425,13 @@ namespace OfficeStandIns
             return format == null ? s_defaultFormats[property] : format.Value;
         }
 
-        /// <summary>Formats a range: colours and alignment are kept as Double, locks as Boolean.</summary>
+        /// <summary>Formats a range: colours and alignment are kept as Double, locks and text wrapping as Boolean.</summary>
         public void SetFormat(ExcelRange range, string property, object value)
         {
             m_formats.Add(new ExcelFormat
             {
                 Row1 = range.Row, Column1 = range.Column, Row2 = range.Row + range.RowCount - 1, Column2 = range.Column + range.ColumnCount - 1,
-                Property = property, Value = property == "Locked" ? (object)Convert.ToBoolean(value) : Convert.ToDouble(value)
+                Property = property, Value = property == "Locked" || property == "WrapText" ? (object)Convert.ToBoolean(value) : Convert.ToDouble(value)
             });
         }
 
@@ -627,6 +634,12 @@ namespace OfficeStandIns
         {
             get { return m_sheet.GetFormat(Row, Column, "Locked"); }
             set { m_sheet.SetFormat(this, "Locked", value); }
+        }
+
+        public object WrapText
+        {
+            get { return m_sheet.GetFormat(Row, Column, "WrapText"); }
+            set { m_sheet.SetFormat(this, "WrapText", value); }
         }
 
         /// <summary>Deletes the range's columns, moving the cells on their right to the left (the shift the callers ask for).</summary>
