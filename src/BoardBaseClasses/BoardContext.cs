@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
 using BoardSharedStructures;
 using BoardSharedStructures.Security;
 
@@ -19,6 +22,11 @@ namespace BoardBaseClasses
         private readonly Dictionary<string, DataDictionary> _dataDictionaries = new Dictionary<string, DataDictionary>();
         private readonly StartupParameters _startupParameters = new StartupParameters();
         private ICollection<string> _availableDatabases = new List<string>();
+        private readonly Dictionary<Guid, string> _screenHashes = new Dictionary<Guid, string>();
+        private readonly Dictionary<string, TSECURITYACCESS> _folderAccessRights = new Dictionary<string, TSECURITYACCESS>();
+
+        // WPF values are kept as object, so that the context loads where WPF does not run
+        private object _mainWindow;
 
         private BoardContext()
         {
@@ -51,6 +59,82 @@ namespace BoardBaseClasses
         {
             get { return _availableDatabases; }
             set { _availableDatabases = value; }
+        }
+
+        /// <summary>
+        /// The main window of the client program, target of the workspace commands.
+        /// </summary>
+        public Window MainWindow
+        {
+            get { return (Window)_mainWindow; }
+            set { _mainWindow = value; }
+        }
+
+        /// <summary>
+        /// True when changes to screens are tracked (and saved on close).
+        /// </summary>
+        public bool CheckChanges { get; set; }
+
+        /// <summary>
+        /// True when the client serves other clients (as a proxy): images are not loaded and capsules are not saved on the way.
+        /// </summary>
+        public bool IsProxyService { get; set; }
+
+        /// <summary>
+        /// True when the client runs in faulted state: a capsule is backed up before it is saved, and databases are not renamed.
+        /// </summary>
+        public bool IsFaultedState { get; set; }
+
+        /// <summary>
+        /// True when the server grants access to its capsule folders by security profile.
+        /// </summary>
+        public bool IsSecurityFolderProfileEnabled { get; set; }
+
+        /// <summary>
+        /// The user's rights on the server's capsule folders, by folder path.
+        /// </summary>
+        public Dictionary<string, TSECURITYACCESS> FolderAccessRights
+        {
+            get { return _folderAccessRights; }
+        }
+
+        /// <summary>
+        /// Remembers the hash of a screen as saved, to tell later whether it changed.
+        /// </summary>
+        public void AddScreenHash(Guid screenGuid, string hash)
+        {
+            _screenHashes[screenGuid] = hash;
+        }
+
+        public void RemoveScreenHash(Guid screenGuid)
+        {
+            _screenHashes.Remove(screenGuid);
+        }
+
+        public bool ContainsScreenHash(Guid screenGuid)
+        {
+            return _screenHashes.ContainsKey(screenGuid);
+        }
+
+        public bool HasSameScreenHash(Guid screenGuid, string hash)
+        {
+            string saved;
+            return _screenHashes.TryGetValue(screenGuid, out saved) && saved == hash;
+        }
+
+        /// <summary>
+        /// Drops the pagers of a screen on entities that their database does not have.
+        /// </summary>
+        public static void PurgeWrongPages(Screen screen)
+        {
+            foreach (string dbName in screen.Pages.Keys.Cast<string>().ToList())
+            {
+                var dataDictionary = Current.GetDataDictionary(dbName);
+                if (dataDictionary != null)
+                {
+                    screen.Pages[dbName].RemoveAll(page => !dataDictionary.Entities.ContainsKey(page.EntityIdx));
+                }
+            }
         }
 
         /// <summary>

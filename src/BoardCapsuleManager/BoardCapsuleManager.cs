@@ -1,4 +1,10 @@
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using BoardSharedStructures;
+using BoardUtilities;
 
 namespace BoardCapsuleManager
 {
@@ -8,5 +14,113 @@ namespace BoardCapsuleManager
         /// The folder where the media of the capsules and the BLOBs of the cubes are cached, ending with a separator.
         /// </summary>
         public static readonly string TMP_MEDIA_DIRECTORY = Path.Combine(Path.GetTempPath(), "Board", "Media") + Path.DirectorySeparatorChar;
+
+        /// <summary>
+        /// True when the rights give the access asked for on the folder of a server path (or on the path, for a folder):
+        /// the rights of the nearest folder that has some apply.
+        /// </summary>
+        public static bool RequestPermission(string path, Dictionary<string, TSECURITYACCESS> folderAccessRights, TSECURITYACCESS access, bool isFolder)
+        {
+            string folder = isFolder ? path : ParentFolder(path);
+            while (folder != null)
+            {
+                TSECURITYACCESS rights;
+                if (folderAccessRights.TryGetValue(folder, out rights))
+                {
+                    return (rights & access) == access;
+                }
+                folder = ParentFolder(folder);
+            }
+            return false;
+        }
+
+        private static string ParentFolder(string path)
+        {
+            int separator = path.TrimEnd('\\', '/').LastIndexOfAny(new[] { '\\', '/' });
+            return separator < 0 ? (path.Length > 0 ? string.Empty : null) : path.Substring(0, separator);
+        }
+
+        /// <summary>
+        /// Renames databases inside a local capsule file: in its screens and procedures, and as default database of its procedures.
+        /// The names come HTML-encoded, as they stand in the XML of the entries.
+        /// </summary>
+        public static void LocalRenameCapsuleDatabases(string path, List<RenameDatabaseName> renameDbList)
+        {
+            using (var archive = new ZipArchive(File.Open(path, FileMode.Open), ZipArchiveMode.Update))
+            {
+                foreach (var entry in archive.Entries.Where(e => e.Name.EndsWith(".bscr") || e.Name.EndsWith(".bpr")).ToList())
+                {
+                    string xml;
+                    using (var reader = new StreamReader(entry.Open()))
+                    {
+                        xml = reader.ReadToEnd();
+                    }
+                    string renamed = RenameDatabasesInXml(xml, renameDbList);
+                    if (renamed != xml)
+                    {
+                        ReplaceEntry(archive, entry, TextStream(renamed));
+                    }
+                }
+
+                var capsuleEntry = archive.GetEntry("Capsule.bcps");
+                if (capsuleEntry != null)
+                {
+                    Capsule cps;
+                    using (var stream = capsuleEntry.Open())
+                    {
+                        cps = SerializationHelper.DeserializeCapsuleFromStream(stream);
+                    }
+                    RenameProceduresDatabases(cps, renameDbList);
+                    using (var stream = SerializationHelper.SerializeCapsuleToStream(cps))
+                    {
+                        stream.Position = 0;
+                        ReplaceEntry(archive, capsuleEntry, stream);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Renames the databases named as the value of an XML attribute or element.
+        /// </summary>
+        public static string RenameDatabasesInXml(string xml, List<RenameDatabaseName> renameDbList)
+        {
+            foreach (var rename in renameDbList)
+            {
+                xml = xml.Replace("\"" + rename.OldDbName + "\"", "\"" + rename.NewDbName + "\"")
+                    .Replace(">" + rename.OldDbName + "<", ">" + rename.NewDbName + "<");
+            }
+            return xml;
+        }
+
+        /// <summary>
+        /// Renames the default databases of the procedures that the capsule lists.
+        /// </summary>
+        public static void RenameProceduresDatabases(Capsule cps, List<RenameDatabaseName> renameDbList)
+        {
+            foreach (var procedure in cps.ProceduresList)
+            {
+                var rename = renameDbList.FirstOrDefault(r => WebUtility.HtmlDecode(r.OldDbName) == procedure.DefaultDatabase);
+                if (rename != null)
+                {
+                    procedure.DefaultDatabase = WebUtility.HtmlDecode(rename.NewDbName);
+                }
+            }
+        }
+
+        private static Stream TextStream(string text)
+        {
+            return new MemoryStream(System.Text.Encoding.UTF8.GetBytes(text));
+        }
+
+        private static void ReplaceEntry(ZipArchive archive, ZipArchiveEntry entry, Stream content)
+        {
+            string name = entry.FullName;
+            entry.Delete();
+            using (var target = archive.CreateEntry(name).Open())
+            {
+                content.CopyTo(target);
+            }
+        }
     }
 }

@@ -38,7 +38,7 @@ namespace BoardClientLibrary
                     {
                         if (imageSource != null && imageSource is BoardBitmapImage)
                         {
-                            if (BoardContext.Current.CurrentCapsule.MediaMetaData.Contains(((BoardBitmapImage)imageSource).ImageID))
+                            if (BoardContext.Current.CurrentCapsule.MediaMetaData.ContainsKey(((BoardBitmapImage)imageSource).ImageID))
                             {
                                 return imageSource;
                             }

@@ -43,8 +43,8 @@ namespace BoardCapsuleManager
             TemplateCellContent footerCentered = new TemplateCellContent();
             TemplateCellContent footerRight = new TemplateCellContent();
 
-            BoardClientLibrary.ReportingUtilities.SetFooterDefaultsValues(headerLeft, headerCentered, headerRight);
-            BoardClientLibrary.ReportingUtilities.SetHeaderDefaultsValues(footerLeft, footerCentered, footerRight);
+            BoardClientLibrary.ReportingUtilities.SetHeaderDefaultsValues(headerLeft, headerCentered, headerRight);
+            BoardClientLibrary.ReportingUtilities.SetFooterDefaultsValues(footerLeft, footerCentered, footerRight);
             Guid guid = Guid.NewGuid();
             AddPrintTemplate(cps, templatePage, new List<TemplateCellContent>() { headerLeft, headerCentered, headerRight, footerLeft, footerCentered, footerRight }, guid);
 

@@ -1,4 +1,4 @@
-using BoardClientLibrary.Procedures;
+using Procedures;
 using BoardSharedStructures;
 using System;
 using System.Collections.Generic;

@@ -15,9 +15,9 @@ namespace BoardCapsuleManager
     {
         private static void AdjustRatio(Capsule cps, Screen loadedScreen, bool doAdjustMaskAspectRatio)
         {
-            if(loadedScreen.ScreenType == ScreenType.Mask && !doAdjustMaskAspectRatio)
+            if(loadedScreen.ScreenType == ScreenType.Template && !doAdjustMaskAspectRatio)
                 return;
-            if(loadedScreen.AspectRatioStrategy != AdjustRatioStrategy.None)
+            if(loadedScreen.AspectRatioStrategy != AdjustRatioStrategy.DoNotAdjust)
                 loadedScreen.ScreenRatioApplied = BoardClientUtils.AdjustRatio(loadedScreen, loadedScreen.AspectRatioStrategy);
             else
                 loadedScreen.ScreenRatioApplied = null;

@@ -6,10 +6,15 @@ namespace BoardSharedStructures
     /// An error of the client shown to the user.
     /// </summary>
     [Serializable]
-    public class BoardClientException : Exception
+    public class BoardClientException : BoardException
     {
         public BoardClientException(string message)
-            : base(message)
+            : this(message, ExceptionTypeEnum.Error)
+        {
+        }
+
+        public BoardClientException(string message, ExceptionTypeEnum exceptionType)
+            : base(message, exceptionType)
         {
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
@@ -12,7 +13,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// The controls placed directly on the screen.
         /// </summary>
-        IEnumerable Children { get; }
+        IList Children { get; }
 
         /// <summary>
         /// The controls of the screen, at any depth.
@@ -26,5 +27,27 @@ namespace BoardSharedStructures
 
         Point GetPosition(UIElement control);
         void SetPosition(UIElement control, Point position);
+
+        /// <summary>
+        /// The screen the designer shows.
+        /// </summary>
+        Screen OwnerScreen { get; }
+
+        /// <summary>
+        /// Raised once every control that was asked to notify (InitializeChildrenForDesignerRenderedNotification) has drawn itself.
+        /// </summary>
+        event EventHandler DesignerRendered;
+
+        void InitializeChildrenForDesignerRenderedNotification();
+
+        /// <summary>
+        /// Marks every layout as drawn, so that DesignerRendered does not wait for them.
+        /// </summary>
+        void MarkAllLayoutsAsRendered();
+
+        /// <summary>
+        /// Draws the screen on its template (mask).
+        /// </summary>
+        void ApplyScreenTemplate();
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using BoardUtilities;
+using Procedures;
 
 namespace BoardSharedStructures
 {
@@ -15,6 +16,7 @@ namespace BoardSharedStructures
         private ClientFilters _filters;
         private readonly List<Guid> _controlsDoingDataEntry = new List<Guid>();
 
+        public Guid Guid { get; set; }
         public string ScreenName { get; set; }
         public string DefaultDatabase { get; set; }
 
@@ -83,5 +85,36 @@ namespace BoardSharedStructures
         {
             return _controlsDoingDataEntry.Contains(controlId);
         }
+
+        public ScreenType ScreenType { get; set; }
+
+        /// <summary>
+        /// The template (mask) the screen is drawn on; Guid.Empty when it has none.
+        /// </summary>
+        public Guid ScreenTemplate { get; set; }
+
+        /// <summary>
+        /// The procedure run when the screen opens.
+        /// </summary>
+        public CoreProcedure OnOpenProcedure { get; set; }
+
+        /// <summary>
+        /// The selections the screen had when it was opened.
+        /// </summary>
+        public ClientFilters OriginalSelection { get; set; }
+
+        public bool IsExecutingLayouts { get; set; }
+
+        /// <summary>
+        /// When the screen was read from the capsule (checked against newer versions saved by others).
+        /// </summary>
+        public DateTime DeserializedDateTime { get; set; }
+
+        public AdjustRatioStrategy AspectRatioStrategy { get; set; }
+
+        /// <summary>
+        /// The scale applied to fit the screen to this display; null when it is shown as designed.
+        /// </summary>
+        public Size? ScreenRatioApplied { get; set; }
     }
 }

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 
 namespace BoardUtilities
 {
-    public static class SerializationHelper
+    public static partial class SerializationHelper
     {
         /// <summary>
         /// Reads an object written by the XmlSerializer from a file.

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using BoardSharedStructures;
@@ -46,6 +47,32 @@ namespace BoardUtilities
             {
                 return key != null && Equals(key.GetValue(capsule.Name), capsule.EditingSecurityToken);
             }
+        }
+
+        /// <summary>
+        /// Drops from a screen just read the selections and pagers of databases that are left with none.
+        /// </summary>
+        public static void CleanScreen(Screen screen)
+        {
+            foreach (var filters in new[] { screen.Filters.Selections, screen.Filters.Pages })
+            {
+                foreach (string dbName in filters.Keys.Cast<string>().ToList())
+                {
+                    var selections = filters[dbName];
+                    if (selections == null || selections.Count == 0)
+                    {
+                        filters.Remove(dbName);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The version of this Board client library.
+        /// </summary>
+        public static Version GetSystemVersion()
+        {
+            return typeof(Utils).Assembly.GetName().Version;
         }
     }
 }

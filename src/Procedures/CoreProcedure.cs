@@ -1,22 +1,34 @@
+using System;
+
 namespace Procedures
 {
     /// <summary>
-    /// The header of a procedure: its identity, name and where it is kept.
+    /// The header of a procedure: its name, description and where it is kept.
     /// </summary>
+    [Serializable]
     public class CoreProcedure
     {
-        public CoreProcedure(string id, string name, string defaultDatabase, ProcedureType procedureType)
+        public CoreProcedure(string name, string description, string defaultDatabase, ProcedureType procedureType)
         {
-            ID = id;
             Name = name;
+            Description = description;
             DefaultDatabase = defaultDatabase;
             ProcedureType = procedureType;
         }
 
-        public string ID { get; set; }
         public string Name { get; set; }
         public string Description { get; set; }
         public string DefaultDatabase { get; set; }
         public ProcedureType ProcedureType { get; set; }
+
+        /// <summary>
+        /// True when the procedure runs before the layouts of its screen (as the screen's OnOpen procedure).
+        /// </summary>
+        public bool ExecuteBeforeLayouts { get; set; }
+
+        /// <summary>
+        /// When the procedure was read from the capsule.
+        /// </summary>
+        public DateTime DeserializedDateTime { get; set; }
     }
 }

@@ -9,7 +9,7 @@ using BoardSharedStructures;
 
 namespace BoardServerInterface
 {
-    public static class BoardServerInterface
+    public static partial class BoardServerInterface
     {
         private static readonly Dictionary<string, ServerDatabase> _databases = new Dictionary<string, ServerDatabase>();
 

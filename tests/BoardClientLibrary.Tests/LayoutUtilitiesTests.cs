@@ -189,15 +189,15 @@ namespace BoardClientLibrary.Tests
             var screen = Guid.NewGuid();
             var capsule = new Capsule();
             capsule.ScreenList.Add(screen, "Overview");
-            capsule.ProceduresList.Add(new CoreProcedure("p1", "Refresh", Name, ProcedureType.Capsule) { Description = "Refresh all" });
+            capsule.ProceduresList.Add(new CoreProcedure("Refresh", "Refresh all", Name, ProcedureType.Capsule));
             var layout = new ValueControlLayout { CoreLayout = SalesLayout(new InfocubeBlock { ID = A }, new InfocubeBlock { ID = B }).CoreLayout, LayoutParameterCubeId = A };
             Func<string, ActionValues> run = parameter => layout.TryExecuteActionFromLayout(Response(parameter, 0), capsule, Name, () => new List<string> { "Load#!!#Load data", "Plain" });
 
             Assert.Equal("http://board.com", run("http://board.com").NavigateUrl);
             Assert.Equal(screen, run("Overview").ScreenId);
-            Assert.Equal("p1", run("Refresh all").CoreProcedure.ID);
+            Assert.Equal("Refresh", run("Refresh all").CoreProcedure.Name);
             var databaseProcedure = run("Load data").CoreProcedure;
-            Assert.Equal(new[] { "Load", "Load data", Name }, new[] { databaseProcedure.ID, databaseProcedure.Name, databaseProcedure.DefaultDatabase });
+            Assert.Equal(new[] { "Load", "Load data", Name }, new[] { databaseProcedure.Name, databaseProcedure.Description, databaseProcedure.DefaultDatabase });
             Assert.Null(run("Plain").CoreProcedure);
             Assert.False(new ValueControlLayout().TryExecuteActionFromLayout(Response(0, 0), capsule, Name, () => null).IsActionValueLayout);
         }

@@ -8,9 +8,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using BoardCapsuleManager;
-using BoardRecordset;
 using BoardSharedStructures;
-using BoardSharedStructures.Notification;
 
 namespace BoardClientLibrary
 {

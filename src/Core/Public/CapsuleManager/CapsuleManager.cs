@@ -17,12 +17,9 @@ using BoardUtilities;
 using Procedures;
 using Procedures.Action;
 using BoardUtilities.Globalization;
-using BoardUtilities.BoardCommunication;
 using BoardServerInterface;
-using BoardSharedStructures.Grouping;
 using GalaSoft.MvvmLight.Messaging;
 using ViewModelUtils;
-using BoardSharedStructures.CommunicationLayer;
 
 namespace BoardCapsuleManager
 {
@@ -1013,7 +1010,7 @@ namespace BoardCapsuleManager
 
 		public static TypedPair<Procedure, string> LoadProcedure(Capsule cps, CoreProcedure coreProcedure)
 		{
-            if (coreProcedure.ProcedureType == ProcedureType.Global && string.IsNullOrEmpty(cps.Path) && BoardContext.Current.IsProxyService == false)
+            if (coreProcedure.ProcedureType == ProcedureType.Capsule && string.IsNullOrEmpty(cps.Path) && BoardContext.Current.IsProxyService == false)
 			{
 				SaveCapsule(cps);
 			}
@@ -1039,12 +1036,12 @@ namespace BoardCapsuleManager
 		/// <param name="cp">
 		///     Procedure information
 		///     (we use his attribute DefaultDatabase the capsule name information)
-		///     At this point the ProcedureType should be ProcedureType.Central
+		///     At this point the ProcedureType should be ProcedureType.Database
 		/// </param>
 		/// <param name="procedureToCheck">The procedure to check for default databse we use his attribute DefaultDatabase</param>
 		public static void CheckDatabaseProcedure(Capsule cps, CoreProcedure cp, Procedure procedureToCheck)
 		{
-			if (procedureToCheck != null && procedureToCheck.DefaultDatabase != cp.DefaultDatabase && cp.ProcedureType == ProcedureType.Central)
+			if (procedureToCheck != null && procedureToCheck.DefaultDatabase != cp.DefaultDatabase && cp.ProcedureType == ProcedureType.Database)
 			{
 				procedureToCheck.DefaultDatabase = cp.DefaultDatabase;
 				foreach (ActionsGroup act in procedureToCheck.AdvancedObservableDataModel.ObservableDataModel)
@@ -1064,7 +1061,7 @@ namespace BoardCapsuleManager
 
 		public static string LoadProcedureString(Capsule cps, CoreProcedure coreProcedure)
 		{
-            if (coreProcedure.ProcedureType == ProcedureType.Global && string.IsNullOrEmpty(cps.Path))
+            if (coreProcedure.ProcedureType == ProcedureType.Capsule && string.IsNullOrEmpty(cps.Path))
 			{
 				SaveCapsule(cps);
 			}
@@ -1075,7 +1072,7 @@ namespace BoardCapsuleManager
         public static CoreProcedure SaveProcedure(Capsule cps, Procedure procedure, string curProcedureString)
 		{
 			// saves the capsule first if new and not yet saved
-            if (procedure.ProcedureType == ProcedureType.Global)
+            if (procedure.ProcedureType == ProcedureType.Capsule)
 			{
 				if (cps.Path == null)
 				{
@@ -1093,7 +1090,7 @@ namespace BoardCapsuleManager
 
 
 			CoreProcedure newCoreProc = new CoreProcedure(procedure.Name, procedure.Description, procedure.DefaultDatabase, procedure.ProcedureType);
-            if (procedure.ProcedureType == ProcedureType.Global)
+            if (procedure.ProcedureType == ProcedureType.Capsule)
 			{
 				cps.ProceduresList.RemoveAll(x => x.Name == newCoreProc.Name && x.Description == newCoreProc.Description);
 				cps.ProceduresList.Add(newCoreProc);
@@ -1105,19 +1102,19 @@ namespace BoardCapsuleManager
 
 		public static void DeleteProcedure(Capsule cps, CoreProcedure procedure)
 		{
-            if (procedure.ProcedureType == ProcedureType.Global && !cps.ProceduresList.Contains(procedure))
+            if (procedure.ProcedureType == ProcedureType.Capsule && !cps.ProceduresList.Contains(procedure))
 			{
 				return;
 			}
 
-            if (procedure.ProcedureType == ProcedureType.Global)
+            if (procedure.ProcedureType == ProcedureType.Capsule)
 			{
 				cps.ProceduresList.Remove(procedure);
 			}
 
 			ProcedureManager.DeleteFromCapsule(cps, procedure);
 
-            if (procedure.ProcedureType == ProcedureType.Global)
+            if (procedure.ProcedureType == ProcedureType.Capsule)
 			{
 				SaveCapsule(cps);
 			}

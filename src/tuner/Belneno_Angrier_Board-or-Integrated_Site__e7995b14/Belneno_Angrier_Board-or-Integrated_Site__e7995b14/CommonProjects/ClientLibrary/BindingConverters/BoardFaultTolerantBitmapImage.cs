@@ -424,7 +424,7 @@ namespace BoardClientLibrary
 			}
 
 			// The image is not valid if it is not referred to in metadata
-			return BoardContext.Current.CurrentCapsule == null || BoardContext.Current.CurrentCapsule.MediaMetaData.Contains(_imageID);
+			return BoardContext.Current.CurrentCapsule == null || BoardContext.Current.CurrentCapsule.MediaMetaData.ContainsKey(_imageID);
 		}
 
 		protected override bool PreloadImage()
@@ -462,7 +462,7 @@ namespace BoardClientLibrary
 
 		public static string GetImageCachePath(Guid imageGuid)
 		{
-			return BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + "\\" + imageGuid;
+			return BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + imageGuid;
 		}
 
 		public static bool LoadImageToCache(Guid imageGuid)

@@ -1,0 +1,13 @@
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The kind of a screen: a standard screen, a template (mask) that screens are drawn on, a print page or a user's own screen.
+    /// </summary>
+    public enum ScreenType
+    {
+        Standard,
+        Template,
+        Print,
+        Personal
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace BoardSharedStructures
+{
+    /// <summary>
+    /// The access a security profile gives to a server folder.
+    /// </summary>
+    [Flags]
+    public enum TSECURITYACCESS
+    {
+        NONE = 0,
+        READ = 1,
+        WRITE = 2
+    }
+}

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
+using System.Windows.Markup;
+using BoardSharedStructures;
+using Procedures;
+
+namespace BoardUtilities
+{
+    /// <summary>
+    /// The entries of a capsule: the capsule and its tile properties in binary form, screens as XAML, procedures as XML, media as their file.
+    /// </summary>
+    public static partial class SerializationHelper
+    {
+        public static Stream SerializeCapsuleToStream(Capsule capsule)
+        {
+            return SerializeBinary(capsule);
+        }
+
+        public static Capsule DeserializeCapsuleFromStream(Stream stream)
+        {
+            return (Capsule)new BinaryFormatter().Deserialize(stream);
+        }
+
+        public static Stream SerializeCapsuleTilePropertiesToStream(CapsuleTileProperties properties)
+        {
+            return SerializeBinary(properties);
+        }
+
+        public static CapsuleTileProperties DeserializeCapsuleTilePropertiesFromStream(Stream stream)
+        {
+            return (CapsuleTileProperties)new BinaryFormatter().Deserialize(stream);
+        }
+
+        public static Stream SerializeScreenToStream(Screen screen)
+        {
+            var stream = new MemoryStream();
+            XamlWriter.Save(screen, stream);
+            return stream;
+        }
+
+        public static Screen DeserializeScreenFromStream(Stream stream)
+        {
+            return (Screen)XamlReader.Load(stream);
+        }
+
+        public static Screen DeserializeScreenFromString(string xaml)
+        {
+            return (Screen)XamlReader.Parse(xaml);
+        }
+
+        public static Stream SerializeProcedureToStream(Procedure procedure)
+        {
+            return new MemoryStream(Encoding.UTF8.GetBytes(SerializeProcedureToString(procedure)));
+        }
+
+        public static string SerializeProcedureToString(Procedure procedure)
+        {
+            using (var stream = new MemoryStream())
+            {
+                new DataContractSerializer(typeof(Procedure)).WriteObject(stream, procedure);
+                return Encoding.UTF8.GetString(stream.ToArray());
+            }
+        }
+
+        public static Procedure DeserializeProcedureFromString(string serializedProcedure)
+        {
+            using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(serializedProcedure)))
+            {
+                return (Procedure)new DataContractSerializer(typeof(Procedure)).ReadObject(stream);
+            }
+        }
+
+        /// <summary>
+        /// The text of a stream, read as UTF-8 from where it stands.
+        /// </summary>
+        public static string FromStreamToString(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
+        }
+
+        public static Stream SerializeMediaFileToStream(string path)
+        {
+            return new MemoryStream(File.ReadAllBytes(path));
+        }
+
+        /// <summary>
+        /// Writes a media file of a capsule into the temp media folder, named by its Guid.
+        /// </summary>
+        public static void DeserializeMediaFileFromStream(Stream stream, Guid guid)
+        {
+            using (var file = File.Create(BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + guid))
+            {
+                stream.CopyTo(file);
+            }
+        }
+
+        private static Stream SerializeBinary(object graph)
+        {
+            var stream = new MemoryStream();
+            new BinaryFormatter().Serialize(stream, graph);
+            return stream;
+        }
+    }
+}
