@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using BoardBaseClasses;
+using BoardCapsuleManager;
+using BoardSharedStructures;
+using BoardUtilities;
+using Procedures;
+using Procedures.Action;
+using Xunit;
+
+namespace BoardClientLibrary.Tests
+{
+    public class CapsuleStorageTests
+    {
+        private readonly string root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+
+        public CapsuleStorageTests()
+        {
+            BoardServerInterface.BoardServerInterface.Folder = Path.Combine(root, "server");
+            BoardContext.Current.IsFaultedState = false;
+        }
+
+        private class Action : ISimpleAction
+        {
+            public string DatabaseName { get; set; }
+            public bool IsSecurityCritical { get; set; }
+        }
+
+        /// <summary>
+        /// A local capsule file holding only its Capsule.bcps entry.
+        /// </summary>
+        private Capsule LocalCapsule()
+        {
+            var cps = new Capsule { Path = Path.Combine(root, "Demo.cpsx"), Location = LocationEnum.Local };
+            using (var stream = SerializationHelper.SerializeCapsuleToStream(cps))
+            {
+                stream.Position = 0;
+                Zipper.WriteInZip(stream, cps.Path, "Capsule.bcps", true);
+            }
+            return cps;
+        }
+
+        private static Capsule ReadCapsule(string path)
+        {
+            using (var stream = Zipper.ReadFromZip(path, "Capsule.bcps"))
+            {
+                return SerializationHelper.DeserializeCapsuleFromStream(stream);
+            }
+        }
+
+        private static Procedure NewProcedure(string name, string description, string db, ProcedureType type, bool securityCritical = false)
+        {
+            var procedure = new Procedure { Name = name, Description = description, DefaultDatabase = db, ProcedureType = type };
+            var group = new ActionsGroup();
+            if (securityCritical)
+            {
+                group.ObservableCollection.Add(new Action { DatabaseName = db, IsSecurityCritical = true });
+            }
+            procedure.AdvancedObservableDataModel.ObservableDataModel.Add(group);
+            return procedure;
+        }
+
+        [Fact]
+        public void DatabasesAreRenamedInTheProceduresOfALocalCapsule()
+        {
+            var cps = LocalCapsule();
+            ProcedureManager.Save(NewProcedure("Load", "Load data", "Sales & Co", ProcedureType.Capsule), cps, null);
+            cps.ProceduresList.Add(new CoreProcedure("Load", "Load data", "Sales & Co", ProcedureType.Capsule));
+            using (var stream = SerializationHelper.SerializeCapsuleToStream(cps))
+            {
+                stream.Position = 0;
+                Zipper.WriteInZip(stream, cps.Path, "Capsule.bcps", true);
+            }
+
+            CapsuleManager.RenameCapsuleDatabases(cps, new List<RenameDatabaseName> { new RenameDatabaseName { OldDbName = "Sales & Co", NewDbName = "Budget" } });
+
+            Assert.Equal("Budget", ReadCapsule(cps.Path).ProceduresList.Single().DefaultDatabase);
+            var loaded = CapsuleManager.LoadProcedure(cps, new CoreProcedure("Load", "Load data", null, ProcedureType.Capsule));
+            Assert.Equal("Budget", loaded.First.DefaultDatabase);
+        }
+
+        [Fact]
+        public void DatabasesAreNotRenamedInFaultedState()
+        {
+            var cps = LocalCapsule();
+            BoardContext.Current.IsFaultedState = true;
+
+            Assert.Throws<BoardClientException>(() => CapsuleManager.RenameCapsuleDatabases(cps, new List<RenameDatabaseName> { new RenameDatabaseName { OldDbName = "A", NewDbName = "B" } }));
+        }
+
+        [Theory]
+        [InlineData(LocationEnum.Local)]
+        [InlineData(LocationEnum.Server)]
+        public void TilePropertiesAreWrittenAndReadBack(LocationEnum location)
+        {
+            string path = location == LocationEnum.Local ? Path.Combine(root, "Tiles.cpsx") : @"Finance\Tiles.cpsx";
+            Assert.Null(CapsuleManager.GetCapsuleTileProperties(location, path));
+
+            CapsuleManager.SaveCapsuleTileProperties(location, path, new CapsuleTileProperties { Title = "Finance", PreviewImage = new byte[] { 1, 2 } });
+
+            var properties = CapsuleManager.GetCapsuleTileProperties(location, path);
+            Assert.Equal("Finance", properties.Title);
+            Assert.Equal(new byte[] { 1, 2 }, properties.PreviewImage);
+        }
+
+        [Fact]
+        public void ACapsuleProcedureIsSavedLoadedAndDeleted()
+        {
+            var cps = LocalCapsule();
+            cps.ProceduresList.Add(new CoreProcedure("Load", "Load data", "Sales", ProcedureType.Capsule));
+            ProcedureManager.Save(NewProcedure("Load", "Load data", "Sales", ProcedureType.Capsule), cps, null);
+
+            var core = new CoreProcedure("Load", null, null, ProcedureType.Capsule);
+            var loaded = CapsuleManager.LoadProcedure(cps, core);
+            Assert.Equal(new[] { "Load", "Load data", "Sales" }, new[] { loaded.First.Name, loaded.First.Description, loaded.First.DefaultDatabase });
+            Assert.Equal("Procedures/Load#!!#Load data.bpr", ProcedureManager.GetProcedurePath(cps, core));
+
+            ProcedureManager.DeleteFromCapsule(cps, core);
+            Assert.Throws<EntryNotFoundException>(() => Zipper.ReadFromZip(cps.Path, "Procedures/Load#!!#Load data.bpr"));
+            Assert.Null(CapsuleManager.LoadProcedure(cps, core));
+        }
+
+        [Fact]
+        public void ADatabaseProcedureIsSavedLoadedAndDeletedOnTheServer()
+        {
+            var cps = LocalCapsule();
+            var procedure = NewProcedure("Close", "Close month", "Sales", ProcedureType.Database);
+
+            var core = CapsuleManager.SaveProcedure(cps, procedure, SerializationHelper.SerializeProcedureToString(procedure));
+
+            Assert.Equal(new List<string> { "Close#!!#Close month" }, BoardServerInterface.BoardServerInterface.GetDatabaseProcedures("Sales"));
+            Assert.Empty(cps.ProceduresList);
+            Assert.Equal("Close month", CapsuleManager.LoadProcedure(cps, new CoreProcedure("Close", null, "Sales", ProcedureType.Database)).First.Description);
+
+            CapsuleManager.DeleteProcedure(cps, core);
+            Assert.Empty(BoardServerInterface.BoardServerInterface.GetDatabaseProcedures("Sales"));
+        }
+
+        [Fact]
+        public void ASecurityCriticalProcedureIsRefusedInALocalCapsuleOnly()
+        {
+            var cps = LocalCapsule();
+
+            Assert.Throws<BoardClientException>(() => CapsuleManager.SaveProcedure(cps, NewProcedure("Mail", "Mail", "Sales", ProcedureType.Capsule, true), null));
+
+            cps.Location = LocationEnum.Server;
+            cps.Path = @"Finance\Demo.cpsx";
+            var procedure = NewProcedure("Mail", "Mail", "Sales", ProcedureType.Capsule, true);
+            ProcedureManager.Save(procedure, cps, "<procedure/>");
+            Assert.Equal("<procedure/>", BoardServerInterface.BoardServerInterface.LoadCapsuleProcedure(cps.Path, "Procedures/Mail.bpr"));
+        }
+
+        [Fact]
+        public void ACentralProcedureTakesTheDatabaseOfItsHeader()
+        {
+            var procedure = NewProcedure("Load", "Load", "Sales", ProcedureType.Database);
+            procedure.AdvancedObservableDataModel.ObservableDataModel[0].ObservableCollection.Add(new Action { DatabaseName = "Sales" });
+
+            CapsuleManager.CheckDatabaseProcedure(null, new CoreProcedure("Load", "Load", "Budget", ProcedureType.Capsule), procedure);
+            Assert.Equal("Sales", procedure.DefaultDatabase);
+
+            CapsuleManager.CheckDatabaseProcedure(null, new CoreProcedure("Load", "Load", "Budget", ProcedureType.Database), procedure);
+            Assert.Equal("Budget", procedure.DefaultDatabase);
+            Assert.Equal("Budget", procedure.AdvancedObservableDataModel.ObservableDataModel[0].ObservableCollection[0].DatabaseName);
+        }
+
+        [Fact]
+        public void MediaIsExtractedToTheTempFolderAndDeleted()
+        {
+            var cps = LocalCapsule();
+            var guid = Guid.NewGuid();
+            string image = Path.Combine(root, "logo.png");
+            File.WriteAllBytes(image, new byte[] { 137, 80, 78, 71 });
+            using (var stream = SerializationHelper.SerializeMediaFileToStream(image))
+            {
+                Zipper.WriteInZip(stream, cps.Path, @"Media\" + guid + ".bmf", true);
+            }
+            cps.MediaMetaData.Add(guid, new MediaMetaData("logo.png"));
+
+            CapsuleManager.GetMedia(cps, guid);
+            Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + guid));
+
+            MediaMetaDataManager.DeleteMedia(cps, guid);
+            Assert.Empty(cps.MediaMetaData);
+            Assert.Throws<EntryNotFoundException>(() => Zipper.ReadFromZip(cps.Path, @"Media\" + guid + ".bmf"));
+        }
+
+        [Fact]
+        public void PrintTemplatesAreAddedUpdatedAndDeleted()
+        {
+            var cps = new Capsule();
+            PrintTemplateManager.CreateEmptyPrintTemplate(cps);
+
+            var empty = PrintTemplateManager.GetPrintTemplate(cps, cps.SelectedPrintTemplate);
+            Assert.Equal(new[] { "@Title", "", "", "", "", "@PageNumber" }, empty.TemplateCells.Select(c => c.CellTextContent));
+            Assert.Equal(TemplateCellPositionEnum.Header_Left, empty.TemplateCells[0].TemplateCellPosition);
+            Assert.Equal(TemplateCellPositionEnum.Footer_Right, empty.TemplateCells[5].TemplateCellPosition);
+
+            var guid = Guid.NewGuid();
+            PrintTemplateManager.AddPrintTemplate(cps, new TemplatePageContent(), new List<TemplateCellContent>(), guid);
+            var cells = new List<TemplateCellContent> { new TemplateCellContent { CellTextContent = "Budget" } };
+            PrintTemplateManager.UpdatePrintTemplate(cps, new TemplatePageContent(), cells, guid);
+            Assert.Same(cells, PrintTemplateManager.GetPrintTemplate(cps, guid).TemplateCells);
+
+            PrintTemplateManager.DeletePrintTemplate(cps, guid);
+            Assert.Null(PrintTemplateManager.GetPrintTemplate(cps, guid));
+            Assert.Throws<ArgumentException>(() => PrintTemplateManager.AddPrintTemplate(cps, null, null, cps.SelectedPrintTemplate));
+        }
+
+        [Fact]
+        public void TheBuiltInTileIconsAreListed()
+        {
+            string icon = TileIconUtils.GetRandomIcon(Guid.Empty);
+
+            Assert.StartsWith("pack://application:,,,/BoardClientLibrary;component/resources/defaulttileicons/", icon);
+            Assert.EndsWith("white.png", icon);
+            Assert.True(TileIconUtils.ImageExists(icon));
+            Assert.True(TileIconUtils.ImageExists(icon.Replace("white", "blue")));
+            Assert.False(TileIconUtils.ImageExists(icon.Replace("white", "red")));
+        }
+    }
+}
