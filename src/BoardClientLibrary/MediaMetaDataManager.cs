@@ -59,7 +59,7 @@ namespace BoardCapsuleManager
                 if (BoardUtilities.URIValidator.WhatKindOfUri(filePath) != BoardUtilities.URIValidator.KindOfUri.File)
                 {
                     BoardSharedStructures.ServiceLocator.MessageBoxService.Show("Unable to retrieve the image from this path.");
-                    return guid;
+                    return Guid.Empty;
                 }
                 string name = Path.GetFileName(filePath);
 
@@ -75,7 +75,7 @@ namespace BoardCapsuleManager
                         var res = BoardSharedStructures.ServiceLocator.MessageBoxService.Show(String.Format(BoardUtilities.Globalization.Localize.Me("Do you want to overwrite the existing image ('{0}')?"), name), "", 
                             MessageBoxButton.YesNo, MessageBoxImage.Question, false);
                         if (res != MessageBoxResult.Yes)
-                            break;
+                            return Guid.Empty;
 
                         if (Environment.UserInteractive) BoardUtilities.MouseManager.SetWait();
 
@@ -119,6 +119,7 @@ namespace BoardCapsuleManager
             catch (Exception)
             {
                 BoardSharedStructures.ServiceLocator.MessageBoxService.Show("Cannot add media file.");
+                guid = Guid.Empty;
             }
             finally
             {

@@ -247,6 +247,7 @@ namespace BoardCapsuleManager
                             {
                                 return false;
                             }
+                            return true;
                         }
                         CapsuleManager.SaveScreen(cps, scr, saveRes.Second);
                         if (cps.NotYetSavedScreens.ContainsKey(scr.Guid))

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Windows;
 using BoardUtilities;
 using Procedures;
@@ -7,7 +8,8 @@ using Procedures;
 namespace BoardSharedStructures
 {
     /// <summary>
-    /// A screen of a capsule: its controls (on the page designer), its database and its selections.
+    /// A screen of a capsule: its controls (on the page designer), its database and its selections. It is saved as XAML;
+    /// what it holds only while open is left out.
     /// </summary>
     [Serializable]
     public class Screen
@@ -51,6 +53,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// The pagers of the screen, per database.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public GenericSerializableHashtable<string, List<UserSelection>> Pages
         {
             get { return Filters.Pages; }
@@ -59,8 +62,10 @@ namespace BoardSharedStructures
         /// <summary>
         /// The filters as the server last resolved them.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ServerFilters ServerFilters { get; set; }
 
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public MasterSelection CurrentMasterSelection { get; set; }
 
         /// <summary>
@@ -76,6 +81,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// The controls with data entered and not yet saved.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public List<Guid> ControlsDoingDataEntry
         {
             get { return _controlsDoingDataEntry; }
@@ -101,13 +107,16 @@ namespace BoardSharedStructures
         /// <summary>
         /// The selections the screen had when it was opened.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public ClientFilters OriginalSelection { get; set; }
 
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public bool IsExecutingLayouts { get; set; }
 
         /// <summary>
         /// When the screen was read from the capsule (checked against newer versions saved by others).
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public DateTime DeserializedDateTime { get; set; }
 
         public AdjustRatioStrategy AspectRatioStrategy { get; set; }
@@ -115,6 +124,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// The scale applied to fit the screen to this display; null when it is shown as designed.
         /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Size? ScreenRatioApplied { get; set; }
     }
 }

@@ -8,6 +8,13 @@ namespace Procedures
     [Serializable]
     public class CoreProcedure
     {
+        /// <summary>
+        /// An empty header, to be filled in (as when read from XAML).
+        /// </summary>
+        public CoreProcedure()
+        {
+        }
+
         public CoreProcedure(string name, string description, string defaultDatabase, ProcedureType procedureType)
         {
             Name = name;

@@ -136,13 +136,13 @@ namespace BoardServerInterface
         }
 
         /// <summary>
-        /// Adds an image file to a capsule; an image with that Guid is replaced only when forced.
+        /// Adds an image file to a capsule, in place of the image with that Guid if it has one.
         /// </summary>
         public static void AddMedia(string capsulePath, string filePath, Guid mediaGuid, bool force)
         {
             string target = MediaEntry(capsulePath, mediaGuid);
             Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.Copy(filePath, target, force);
+            File.Copy(filePath, target, true);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace BoardServerInterface
 
         private static string ToLocalPath(string serverPath)
         {
-            return serverPath.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);
+            return serverPath.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar).TrimStart(Path.DirectorySeparatorChar);
         }
 
         private static void WriteEntry(string file, Stream content)

@@ -91,6 +91,18 @@ namespace BoardClientLibrary.Tests
         }
 
         [Theory]
+        [InlineData(@"Finance\Budget\Demo.cpsx", TSECURITYACCESS.WRITE, true)]
+        [InlineData(@"Finance\Demo.cpsx", TSECURITYACCESS.WRITE, false)]
+        [InlineData(@"Finance\Demo.cpsx", TSECURITYACCESS.READ, true)]
+        [InlineData(@"Sales\Demo.cpsx", TSECURITYACCESS.READ, false)]
+        public void TheRightsOfTheNearestFolderGrantAccessToAServerCapsule(string path, TSECURITYACCESS access, bool granted)
+        {
+            var rights = new Dictionary<string, TSECURITYACCESS> { { "Finance", TSECURITYACCESS.READ }, { @"Finance\Budget", TSECURITYACCESS.READ | TSECURITYACCESS.WRITE } };
+
+            Assert.Equal(granted, BoardCapsuleManager.BoardCapsuleManager.RequestPermission(path, rights, access, false));
+        }
+
+        [Theory]
         [InlineData(LocationEnum.Local)]
         [InlineData(LocationEnum.Server)]
         public void TilePropertiesAreWrittenAndReadBack(LocationEnum location)
