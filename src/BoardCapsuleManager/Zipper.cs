@@ -14,7 +14,7 @@ namespace BoardCapsuleManager
         /// </summary>
         public static Stream ReadFromZip(string zipPath, string entryName)
         {
-            using (var archive = ZipFile(zipPath, ZipArchiveMode.Read))
+            using (var archive = OpenZip(zipPath, ZipArchiveMode.Read))
             {
                 var entry = archive.GetEntry(entryName);
                 if (entry == null)
@@ -37,7 +37,7 @@ namespace BoardCapsuleManager
         /// </summary>
         public static void WriteInZip(Stream content, string zipPath, string entryName, bool overwrite)
         {
-            using (var archive = ZipFile(zipPath, ZipArchiveMode.Update))
+            using (var archive = OpenZip(zipPath, ZipArchiveMode.Update))
             {
                 var existing = archive.GetEntry(entryName);
                 if (existing != null)
@@ -60,7 +60,7 @@ namespace BoardCapsuleManager
         /// </summary>
         public static void DeleteInZip(string zipPath, string entryName)
         {
-            using (var archive = ZipFile(zipPath, ZipArchiveMode.Update))
+            using (var archive = OpenZip(zipPath, ZipArchiveMode.Update))
             {
                 var entry = archive.GetEntry(entryName);
                 if (entry != null)
@@ -70,7 +70,7 @@ namespace BoardCapsuleManager
             }
         }
 
-        private static ZipArchive ZipFile(string zipPath, ZipArchiveMode mode)
+        private static ZipArchive OpenZip(string zipPath, ZipArchiveMode mode)
         {
             var file = mode == ZipArchiveMode.Read ? File.OpenRead(zipPath) : File.Open(zipPath, FileMode.OpenOrCreate);
             return new ZipArchive(file, mode);
