@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 
 namespace BoardUtilities
 {
-    public static class SerializationHelper
+    public static partial class SerializationHelper
     {
         /// <summary>
         /// A serializable object as Base64 text; the binder, if any, maps the types.
