@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Data;
-using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -22,14 +19,10 @@ using System.Windows.Interop;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using System.Windows.Xps.Packaging;
 using System.Xml;
-using ActiproSoftware.Windows.DocumentManagement;
 using BoardBaseClasses;
 using BoardClientLibrary.DataStructures;
-using BoardClientLibrary.ToolboxControls;
 using BoardClientLibrary.ToolboxControls.Pager;
-using BoardServerInterface;
 using BoardSharedStructures;
 using BoardUtilities;
 using Infragistics.Windows.DataPresenter;
@@ -38,9 +31,7 @@ using Shape = Microsoft.Office.Interop.PowerPoint.Shape;
 using Procedures;
 using BoardUtilities.Globalization;
 using Word = Microsoft.Office.Interop.Word;
-using System.Windows.Xps.Serialization;
 using HTMLConverter;
-using System.Printing;
 
 namespace BoardClientLibrary
 {

@@ -12,8 +12,6 @@ using BoardSharedStructures.Security;
 using BoardUtilities.Globalization;
 using System.Windows.Media;
 using System.Text.RegularExpressions;
-using System.Windows.Media.Animation;
-using System.Windows.Controls;
 
 namespace BoardClientLibrary
 {

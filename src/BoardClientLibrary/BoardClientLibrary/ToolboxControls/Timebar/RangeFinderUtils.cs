@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BoardUtilities;
 using BoardSharedStructures;
 using BoardSharedStructures.DBManagement;
 
