@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Threading;
 using BoardSharedStructures;
 using BoardSharedStructures.Security;
 
@@ -24,6 +25,7 @@ namespace BoardBaseClasses
         private ICollection<string> _availableDatabases = new List<string>();
         private readonly Dictionary<Guid, string> _screenHashes = new Dictionary<Guid, string>();
         private readonly Dictionary<string, TSECURITYACCESS> _folderAccessRights = new Dictionary<string, TSECURITYACCESS>();
+        private readonly ProcedureRunnersContext _procedureRunnersContext = new ProcedureRunnersContext();
 
         // WPF values are kept as object, so that the context loads where WPF does not run
         private object _mainWindow;
@@ -119,6 +121,62 @@ namespace BoardBaseClasses
         }
 
         /// <summary>
+        /// True while the client is connected to the server, in the session SessionID.
+        /// </summary>
+        public bool IsConnected { get; set; }
+
+        public Guid SessionID { get; set; }
+
+        /// <summary>
+        /// The dispatcher of the client's user interface thread.
+        /// </summary>
+        public Dispatcher UIDispatcher { get; set; }
+
+        /// <summary>
+        /// The procedures running on the client, and the count of those handed to the server.
+        /// </summary>
+        public ProcedureRunnersContext ProcedureRunnersContext
+        {
+            get { return _procedureRunnersContext; }
+        }
+
+        /// <summary>
+        /// Raised when procedures start or stop running, on the client or on the server.
+        /// </summary>
+        public event EventHandler ProcedureRunnersChanged;
+
+        /// <summary>
+        /// Raised to close the window shown while a procedure runs; the window listens to it.
+        /// </summary>
+        public event EventHandler ProcedureRunningWindowClosing;
+
+        public void NotifyProcedureRunners()
+        {
+            var handler = ProcedureRunnersChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        public void CloseProcedureRunningWindow()
+        {
+            var handler = ProcedureRunningWindowClosing;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// The server the client was started for.
+        /// </summary>
+        public HostDescription GetCurrentHostDescription()
+        {
+            return new HostDescription { Host = StartupParameters.Host, Title = StartupParameters.Host };
+        }
+
+        /// <summary>
         /// Remembers the hash of a screen as saved, to tell later whether it changed.
         /// </summary>
         public void AddScreenHash(Guid screenGuid, string hash)
@@ -171,6 +229,28 @@ namespace BoardBaseClasses
         public bool DoesTheScreenExist(System.Guid screenGuid)
         {
             return CurrentCapsule != null && CurrentCapsule.Screens.ContainsKey(screenGuid);
+        }
+
+        /// <summary>
+        /// The data dictionaries loaded from the server, by database.
+        /// </summary>
+        public List<KeyValuePair<string, DataDictionary>> GetLoadedDictionaries()
+        {
+            lock (DDLock)
+            {
+                return _dataDictionaries.ToList();
+            }
+        }
+
+        /// <summary>
+        /// Forgets the data dictionary of a database, so that it is loaded again when next asked for.
+        /// </summary>
+        public void RemoveDataDictionary(string dbName)
+        {
+            lock (DDLock)
+            {
+                _dataDictionaries.Remove(dbName);
+            }
         }
 
         /// <summary>

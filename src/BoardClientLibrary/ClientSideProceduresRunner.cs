@@ -11,7 +11,7 @@ using Procedures.Action;
 using System.Windows;
 using BoardServerInterface;
 using Procedures;
-using BoardSilverlightSharedStructures;
+using Procedures.ProceduresWindows;
 using BoardCapsuleManager;
 using System.Windows.Threading;
 using ActiproSoftware.Windows.DocumentManagement;

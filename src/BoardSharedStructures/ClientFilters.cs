@@ -150,6 +150,22 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
+        /// Puts the member of each tuner in the pagers of its database, in place of the pager on the same entity.
+        /// </summary>
+        public static void ConvertTunersIntoPages(ClientFilters filters, IEnumerable<TunerElement> tuners)
+        {
+            if (filters == null || tuners == null)
+            {
+                return;
+            }
+
+            foreach (var tuner in tuners)
+            {
+                MergeFilters(filters, UserSelection.Create(tuner.Entity.Idx, UserSelectionMode.Include, PagerActionEnum.None, new List<int> { tuner.Element }), tuner.DataBaseName, false);
+            }
+        }
+
+        /// <summary>
         /// Puts the selects and pagers that other has on a database in filters, each in place of the one on the same entity.
         /// </summary>
         public static void MergeFilters(ClientFilters filters, ClientFilters other, string dbName)

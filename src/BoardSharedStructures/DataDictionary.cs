@@ -38,6 +38,11 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
+        /// The version of the server's cache of the dictionary; empty when it has none.
+        /// </summary>
+        public string CacheVersion { get; set; }
+
+        /// <summary>
         /// The names of the expressions of the database.
         /// </summary>
         public List<string> Expressions

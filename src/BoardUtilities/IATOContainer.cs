@@ -7,6 +7,8 @@ namespace BoardUtilities
     /// </summary>
     public interface IATOContainer
     {
+        System.Guid ID { get; }
+
         bool IsActive { get; set; }
 
         /// <summary>

@@ -6,6 +6,11 @@ namespace BoardUtilities
     public enum LocationEnum
     {
         Local,
-        Server
+        Server,
+
+        /// <summary>
+        /// No capsule.
+        /// </summary>
+        Undefined
     }
 }

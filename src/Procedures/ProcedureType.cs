@@ -12,6 +12,11 @@ namespace Procedures
         /// <summary>
         /// A procedure of a database run from an action layout.
         /// </summary>
-        MRU
+        MRU,
+
+        /// <summary>
+        /// A standard function of Board, run as a procedure: nothing to lock.
+        /// </summary>
+        StandardFunction
     }
 }

@@ -16,7 +16,7 @@ namespace BoardSharedStructures
 
 namespace BoardServerInterface
 {
-    public class BoardServerService
+    public partial class BoardServerService
     {
         public BoardSharedStructures.Element GetElementByIdx(string dbName, int entityIdx, int elementIdx)
         {

@@ -22,10 +22,8 @@ namespace BoardClientLibrary.Tests
             BoardContext.Current.IsFaultedState = false;
         }
 
-        private class Action : ISimpleAction
+        private class Action : TestAction
         {
-            public string DatabaseName { get; set; }
-            public bool IsSecurityCritical { get; set; }
         }
 
         /// <summary>

@@ -129,6 +129,7 @@ namespace BoardClientLibrary.Tests
                 Tuners = tuners;
             }
 
+            public Guid ID { get; } = Guid.NewGuid();
             public bool IsActive { get; set; } = true;
             public IEnumerable<object> AllChildren { get { return Tuners; } }
             public IEnumerable<ITunerState> Tuners { get; private set; }

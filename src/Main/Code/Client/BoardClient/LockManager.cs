@@ -5,7 +5,7 @@ using System.Threading;
 using BoardBaseClasses;
 using BoardCapsuleManager;
 using BoardSharedStructures;
-using BoardSilverlightSharedStructures;
+using BoardUtilities;
 using BoardUtilities.Globalization;
 using Procedures;
 
@@ -103,7 +103,7 @@ namespace BoardClientLibrary
 			if (coreProcedure == null || coreProcedure.ProcedureType == ProcedureType.StandardFunction)
 				return true;
 
-			if (coreProcedure.ProcedureType == ProcedureType.Anonymous)
+			if (coreProcedure.ProcedureType == ProcedureType.Capsule)
 			{
 				if (currentCapsule != null && currentCapsule.Path != null)
 					return Add(_lockedProcedures, "Procedure", currentCapsule.Path, coreProcedure, () => RefreshProcedureOnServer(currentCapsule.Path, coreProcedure));
@@ -122,7 +122,7 @@ namespace BoardClientLibrary
 			if (coreProcedure == null || coreProcedure.ProcedureType == ProcedureType.StandardFunction)
 				return;
 
-			if (coreProcedure.ProcedureType == ProcedureType.Anonymous)
+			if (coreProcedure.ProcedureType == ProcedureType.Capsule)
 			{
 				if (currentCapsule != null)
 					Remove(_lockedProcedures, currentCapsule.Path, coreProcedure, () => RemoveProcedureOnServer(currentCapsule.Path, coreProcedure));
@@ -302,7 +302,7 @@ namespace BoardClientLibrary
 
 		private void RefreshProcedureOnServer(string key, CoreProcedure coreProcedure)
 		{
-			if (coreProcedure.ProcedureType == ProcedureType.Anonymous)
+			if (coreProcedure.ProcedureType == ProcedureType.Capsule)
 				BoardServerInterface.BoardServerInterface.LockCapsuleProcedure(key, coreProcedure.Name, coreProcedure.Description, DateTime.Now);
 			else if (coreProcedure.ProcedureType == ProcedureType.Database)
 				ServiceLocator.BoardServerService.LockDatabaseProcedure(key, coreProcedure.Name);
@@ -310,7 +310,7 @@ namespace BoardClientLibrary
 
 		private void RemoveProcedureOnServer(string key, CoreProcedure coreProcedure)
 		{
-			if (coreProcedure.ProcedureType == ProcedureType.Anonymous)
+			if (coreProcedure.ProcedureType == ProcedureType.Capsule)
 				BoardServerInterface.BoardServerInterface.UnlockCapsuleProcedure(key, coreProcedure.Name, coreProcedure.Description);
 			else if (coreProcedure.ProcedureType == ProcedureType.Database)
 				ServiceLocator.BoardServerService.UnlockDatabaseProcedure(key, coreProcedure.Name);
