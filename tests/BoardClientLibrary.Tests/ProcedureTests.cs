@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using System.Windows.Threading;
 using BoardBaseClasses;
 using BoardSharedStructures;
 using BoardUtilities;
@@ -51,23 +49,8 @@ namespace BoardClientLibrary.Tests
 
     public class ProcedureTests
     {
-        // The user interface's dispatcher runs on a thread of its own, so that no test thread gets one
-        private static readonly Dispatcher UiDispatcher = StartDispatcher();
-
-        private static Dispatcher StartDispatcher()
-        {
-            Dispatcher dispatcher = null;
-            using (var started = new ManualResetEventSlim())
-            {
-                new Thread(() => { dispatcher = Dispatcher.CurrentDispatcher; started.Set(); Dispatcher.Run(); }) { IsBackground = true }.Start();
-                started.Wait();
-            }
-            return dispatcher;
-        }
-
         public ProcedureTests()
         {
-            BoardContext.Current.UIDispatcher = UiDispatcher;
             BoardContext.Current.IsConnected = true;
             BoardContext.Current.SessionID = Guid.NewGuid();
             BoardMailboxChecker.Current.PollingDelay = 5;
@@ -88,11 +71,6 @@ namespace BoardClientLibrary.Tests
             return procedure;
         }
 
-        private static bool InMailbox(MailboxMessage message)
-        {
-            return BoardServerInterface.BoardServerInterface.GetMessages().Any(m => m.Guid == message.Guid);
-        }
-
         [Fact]
         public void ANewDataDictionaryMessageReloadsThatDictionary()
         {
@@ -106,6 +84,131 @@ namespace BoardClientLibrary.Tests
 
             Assert.Same(changed, BoardContext.Current.GetDataDictionary("Budget"));
             Assert.Equal(1, BoardMailboxChecker.Current.PollingDelay);
+        }
+
+        /// <summary>
+        /// A runner whose server calls the tests make, as its run does at each point.
+        /// </summary>
+        private class Runner : ClientProcedureRunner
+        {
+            public Runner(Procedure procedure)
+                : base(procedure, null, Guid.Empty, null)
+            {
+                Context.SessionID = BoardContext.Current.SessionID;
+                Context.CallStack.Push(procedure.AdvancedObservableDataModel.ObservableDataModel[0]);
+            }
+
+            public void Freeze() { RunFrozenProcedureOnServer(); }
+            public void Checkpoint() { UpdateCheckpointProcedure(); }
+            public void DropCheckpoint() { DeleteCheckpointProcedure(); }
+            public void Fail(string lastAction, string message) { ReportFailedProcedure(lastAction, new BoardClientException(message)); }
+        }
+
+        [Fact]
+        public void AFrozenProcedureRunsOnTheServerFromItsCallStackAndStops()
+        {
+            TestAction.Log.Clear();
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load" }, new TestAction { Name = "calc" } }, new[] { new TestAction { Name = "mail" } }));
+
+            runner.Freeze();
+
+            Assert.Equal(new[] { "load", "calc", "mail" }, TestAction.Log);
+            Assert.Contains(BoardServerInterface.BoardServerInterface.GetMessages().OfType<CurrentProcedureStoppedMessage>(), m => m.SessionID == runner.Context.SessionID);
+        }
+
+        [Fact]
+        public void ACheckpointIsWrittenReadBackAndDeleted()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load" } }));
+
+            runner.Checkpoint();
+            var readBack = SerializationHelper.DeserializeProcedureContextFromString(BoardServerInterface.BoardServerInterface.GetCheckpointProcedure(runner.Context.ContextGuid));
+            Assert.Equal("Close month", readBack.Procedure.Description);
+            Assert.Same(readBack.Procedure.AdvancedObservableDataModel.ObservableDataModel[0], readBack.CallStack.Peek());
+
+            runner.DropCheckpoint();
+            Assert.Null(BoardServerInterface.BoardServerInterface.GetCheckpointProcedure(runner.Context.ContextGuid));
+        }
+
+        [Fact]
+        public void AFailedProcedureIsReportedWithItsLastAction()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load" } }));
+
+            runner.Fail("1. load", "No such file");
+
+            var failed = BoardServerInterface.BoardServerInterface.GetMessages().OfType<FailedProcedureMessage>().Single(m => m.ContextID == runner.Context.ContextGuid);
+            Assert.StartsWith("Close month failed at ", failed.Message);
+            Assert.EndsWith("(1. load): No such file", failed.Message);
+        }
+
+        private class RecordingService : IAngryBoardServerService
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            public void ReportFailedProcedure(Guid contextGuid, string description, string time, string lastAction, string message) { Calls.Add("failed " + description + " " + lastAction + " " + message); }
+            public void RunFrozenProcedure(string serializedContext) { Calls.Add("frozen " + SerializationHelper.DeserializeProcedureContextFromString(serializedContext).Procedure.Name); }
+            public void UpdateCheckpointProcedure(string serializedContext) { Calls.Add("checkpoint " + SerializationHelper.DeserializeProcedureContextFromString(serializedContext).Procedure.Name); }
+            public void DeleteCheckpointProcedure(Guid contextGuid) { Calls.Add("delete " + contextGuid); }
+        }
+
+        private class AngryRunner : AngryBoardProcedureRunner
+        {
+            public AngryRunner(IAngryBoardServerService service, Procedure procedure)
+                : base(service, procedure, null, Guid.Empty, null)
+            {
+            }
+
+            public void CallTheServer()
+            {
+                UpdateCheckpointProcedure();
+                RunFrozenProcedureOnServer();
+                ReportFailedProcedure("1. load", new BoardClientException("No such file"));
+                DeleteCheckpointProcedure();
+            }
+        }
+
+        [Fact]
+        public void AnotherBackendTakesTheRunnersServerCalls()
+        {
+            var service = new RecordingService();
+            var runner = new AngryRunner(service, NewProcedure(new[] { new TestAction { Name = "load" } }));
+
+            runner.CallTheServer();
+
+            Assert.Equal(new[] { "checkpoint Close", "frozen Close", "failed Close month 1. load No such file", "delete " + runner.Context.ContextGuid }, service.Calls);
+            Assert.Null(BoardServerInterface.BoardServerInterface.GetCheckpointProcedure(runner.Context.ContextGuid));
+        }
+
+        [Fact]
+        public void AMessageWithoutAHandlerIsRefused()
+        {
+            Assert.Throws<BoardClientException>(() => MessaggeHelper.ExecuteMessage(new NewDataDictionaryMessage { DbName = "Sales" }));
+        }
+
+        [Fact]
+        public void AFrozenProcedureMessageWhoseContextIsGoneIsDeleted()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "ask", Side = ProcedureExecutionSide.clientSide } }));
+            runner.Freeze();
+            var frozen = BoardServerInterface.BoardServerInterface.GetMessages().OfType<FrozenProcedureMessage>().Single(m => m.ContextID == runner.Context.ContextGuid);
+            Assert.NotNull(BoardServerInterface.BoardServerInterface.GetFrozenProcedure(frozen.ContextID));
+            BoardServerInterface.BoardServerInterface.DeleteFrozenProcedure(frozen.ContextID);
+
+            MessaggeHelper.ExecuteMessage(frozen);
+
+            Assert.DoesNotContain(BoardServerInterface.BoardServerInterface.GetMessages(), m => m.Guid == frozen.Guid);
+            Assert.Equal(1, BoardMailboxChecker.Current.PollingDelay);
+        }
+
+        [Fact]
+        public void ABatchRunOfAProcedureTheDatabaseDoesNotHaveReportsItAndEnds()
+        {
+            var errors = new List<Exception>();
+
+            SyncronousProcedureRunner.RunProcedure("Missing", "Sales", errors.Add);
+
+            Assert.Equal("Procedure not found", errors.Single().Message);
         }
     }
 }
