@@ -1,19 +1,12 @@
-using System.Collections.Generic;
-
 namespace BoardClientLibrary
 {
   #region Using
 
-  using BoardCommunicationLayer;
-  using BoardServerInterface;
   using BoardSharedStructures;
-  using BoardSilverlightSharedStructures;
   using BoardUtilities;
   using BoardUtilities.Globalization;
   using System;
-  using System.Diagnostics.CodeAnalysis;
   using System.IO;
-  using System.Linq;
   using System.Printing;
   using System.Windows;
   using System.Windows.Controls;
@@ -64,9 +57,9 @@ namespace BoardClientLibrary
         }
         else
         {
-          IBoardPageDesigner designer = GenerateViewBox(screen.PageDesigner, settings.Stretch, new Size(printingDlg.PrintableAreaWidth, printingDlg.PrintableAreaHeight));
+          IBoardPageDesigner designer = GenerateViewBox((UIElement)screen.PageDesigner, settings.Stretch, new Size(printingDlg.PrintableAreaWidth, printingDlg.PrintableAreaHeight));
           m_Vbox.LayoutUpdated += vbox_LayoutUpdated;
-          m_Vbox.Tag = new LayoutUpdatedArgs(printingDlg, screen.PageDesigner, designer);
+          m_Vbox.Tag = new LayoutUpdatedArgs(printingDlg, (UIElement)screen.PageDesigner, designer);
           m_Vbox.UpdateLayout();
           return;
         }
@@ -81,7 +74,7 @@ namespace BoardClientLibrary
       BoardPrintJobSettings settings,
       PrintDialog printingDlg)
     {
-      IBoardPageDesigner designer = GenerateViewBox(screen.PageDesigner, settings.Stretch, new Size(printingDlg.PrintableAreaWidth, printingDlg.PrintableAreaHeight));
+      IBoardPageDesigner designer = GenerateViewBox((UIElement)screen.PageDesigner, settings.Stretch, new Size(printingDlg.PrintableAreaWidth, printingDlg.PrintableAreaHeight));
       try
       {
         printingDlg.PrintVisual(m_Vbox, "Board");
@@ -92,7 +85,7 @@ namespace BoardClientLibrary
       }
       finally
       {
-        this.RestoreOriginalSituation(screen.PageDesigner, designer);
+        this.RestoreOriginalSituation((UIElement)screen.PageDesigner, designer);
       }
     }
 

@@ -10,6 +10,8 @@ namespace BoardBaseClasses
     {
         private BoardControlProperties _configurationProperties;
 
+        public Guid ID { get; set; }
+
         /// <summary>
         /// The settings of the control; its CornerRadius and *FontSize properties are scaled with the screen.
         /// </summary>

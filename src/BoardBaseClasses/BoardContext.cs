@@ -55,6 +55,16 @@ namespace BoardBaseClasses
         public bool IsWebEnvironment { get; set; }
 
         /// <summary>
+        /// True when the user may not print or export.
+        /// </summary>
+        public bool DenyExportAndPrint { get; set; }
+
+        /// <summary>
+        /// The server the client is connected to.
+        /// </summary>
+        public HostDescription SelectedHost { get; set; }
+
+        /// <summary>
         /// How many modal dialogs are open.
         /// </summary>
         public int OpenedModalWindows { get; set; }

@@ -7,5 +7,10 @@ namespace BoardBaseClasses
     {
         public double Width { get; set; }
         public double Height { get; set; }
+
+        /// <summary>
+        /// The note of the control, a XAML Section; printed with it when asked.
+        /// </summary>
+        public string Annotation { get; set; }
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Documents;
+using Block = System.Windows.Documents.Block;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Xml;
@@ -13,10 +14,7 @@ using System.Printing;
 using BoardBaseClasses;
 using BoardSharedStructures;
 using BoardUtilities;
-using Procedures;
 using Procedures.Action;
-using BoardUIUtilities;
-using System.Windows.Controls;
 using BoardServerInterface;
 
 

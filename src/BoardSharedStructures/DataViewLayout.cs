@@ -10,6 +10,11 @@ namespace BoardSharedStructures
     public class DataViewLayout : Layout
     {
         /// <summary>
+        /// The row formatter of the data view, kept with the layout; null for none.
+        /// </summary>
+        public SelectedRowFormatter EntityBasedRowFormatterForSerialization { get; set; }
+
+        /// <summary>
         /// Takes a copy of the query and the settings of another layout, to show its drill-down in a data view.
         /// </summary>
         public Layout FillFromLayoutForDrill(Layout layout)

@@ -9,6 +9,11 @@ namespace BoardSharedStructures
         T,
         V,
         G,
-        M
+        M,
+
+        /// <summary>
+        /// A row of a member (not a total or a heading).
+        /// </summary>
+        CLCntElem
     }
 }

@@ -11,6 +11,17 @@ namespace BoardSharedStructures
     {
         private List<LayoutEntityByPage> _entitiesByPage;
 
+        public MasterSelection()
+        {
+        }
+
+        public MasterSelection(List<LayoutEntityByPage> entitiesByPage, string database, Guid masterGuid)
+        {
+            _entitiesByPage = entitiesByPage;
+            Database = database;
+            MasterGuid = masterGuid;
+        }
+
         public string Database { get; set; }
 
         /// <summary>

@@ -14,8 +14,15 @@ namespace BoardSharedStructures
         private object _pageDesigner;
         private ClientFilters _filters;
         private readonly List<Guid> _controlsDoingDataEntry = new List<Guid>();
+        private List<Guid> _printList;
 
+        public Guid Guid { get; set; }
         public string ScreenName { get; set; }
+
+        /// <summary>
+        /// The master control of the screen; Guid.Empty when it has none.
+        /// </summary>
+        public Guid MasterGuid { get; set; }
         public string DefaultDatabase { get; set; }
 
         /// <summary>
@@ -82,6 +89,54 @@ namespace BoardSharedStructures
         public bool IsControlDoingDataEntry(Guid controlId)
         {
             return _controlsDoingDataEntry.Contains(controlId);
+        }
+
+        /// <summary>
+        /// The pager whose members a print goes through, page by page; Guid.Empty for none.
+        /// </summary>
+        public Guid SelectedPager { get; set; }
+
+        /// <summary>
+        /// The controls that are printed and exported, in their order.
+        /// </summary>
+        public List<Guid> PrintList
+        {
+            get { return _printList ?? (_printList = new List<Guid>()); }
+            set { _printList = value; }
+        }
+
+        public bool PrintCoverPage { get; set; }
+        public bool PrintAnnotations { get; set; }
+        public bool IsLandscapeDocument { get; set; }
+
+        /// <summary>
+        /// True to print the Word document once it is made.
+        /// </summary>
+        public bool AutoPrintDocFile { get; set; }
+
+        /// <summary>
+        /// Where the exports are saved; the PowerPoint template is applied to the new presentations.
+        /// </summary>
+        public string SaveRTFFilePath { get; set; }
+        public string SavePPTFilePath { get; set; }
+        public string SaveTemplatePPTFilePath { get; set; }
+        public string SaveDOCFilePath { get; set; }
+        public string SaveTemplateDOCFilePath { get; set; }
+
+        /// <summary>
+        /// The control of the screen with an ID; null when there is none.
+        /// </summary>
+        public FrameworkElement GetElementFromID(Guid id)
+        {
+            foreach (object item in ScreenObjects)
+            {
+                BoardBaseClasses.BoardBaseControl control = item as BoardBaseClasses.BoardBaseControl;
+                if (control != null && control.ID == id)
+                {
+                    return control;
+                }
+            }
+            return null;
         }
     }
 }

@@ -12,6 +12,11 @@ namespace BoardSharedStructures
         private List<int> _elementsIdx;
 
         /// <summary>
+        /// The kind of the row: CLCntElem for the row of a member.
+        /// </summary>
+        public LTVGenum LTVGtype { get; set; }
+
+        /// <summary>
         /// The member of each entity by row, in their order; 0 where the row totals the entity.
         /// </summary>
         public List<int> ElementsIdx

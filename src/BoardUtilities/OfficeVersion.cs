@@ -13,6 +13,17 @@ namespace BoardUtilities
         /// <summary>
         /// Office 2010 and later.
         /// </summary>
-        OfficeXPAndLater
+        OfficeXPAndLater,
+        Office2010 = OfficeXPAndLater,
+
+        /// <summary>
+        /// Word and Excel 2003, 2007, 2010 and later.
+        /// </summary>
+        Word11,
+        Word12,
+        Word14,
+        Excel11,
+        Excel12,
+        Excel14
     }
 }

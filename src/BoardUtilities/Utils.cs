@@ -10,6 +10,14 @@ namespace BoardUtilities
     public static class Utils
     {
         /// <summary>
+        /// A file path with its environment variables (%TEMP%, ...) expanded.
+        /// </summary>
+        public static string ParseFilePath(string path, Procedures.ProcedureContext context = null)
+        {
+            return System.Environment.ExpandEnvironmentVariables(path);
+        }
+
+        /// <summary>
         /// A copy of what the clipboard holds, in each of its formats.
         /// </summary>
         public static object SaveClipboardContent()
@@ -57,6 +65,18 @@ namespace BoardUtilities
         {
             Window mainWindow = BoardContext.Current.MainWindow;
             return mainWindow == null ? null : mainWindow.Content as Grid;
+        }
+
+        /// <summary>
+        /// Lays out the screen's controls so that each can be drawn as a picture at its size.
+        /// </summary>
+        public static void InitializeScreenForImageGeneration(Screen screen)
+        {
+            UIElement designer = screen.PageDesigner as UIElement;
+            if (designer != null)
+            {
+                designer.UpdateLayout();
+            }
         }
     }
 }

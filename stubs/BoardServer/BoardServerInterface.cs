@@ -122,6 +122,16 @@ namespace BoardServerInterface
             return new MemoryStream(File.ReadAllBytes(Path.Combine(Folder, "BLOBs", dbName, blob.CubeName, blob.Key)));
         }
 
+        internal static RowFormatter EntityRowsFormatLoad(string dbName, int entityIdx, string name)
+        {
+            RowFormatter formatter = GetDatabase(dbName).RowFormatters.FirstOrDefault(f => f.EntityIdx == entityIdx && f.Name == name);
+            if (formatter == null)
+            {
+                throw new InvalidOperationException(string.Format("The row formatter '{0}' does not exist.", name));
+            }
+            return formatter;
+        }
+
         internal static Element GetElementByIdx(string dbName, int entityIdx, int elementIdx)
         {
             return GetDatabase(dbName).GetElements(entityIdx).FirstOrDefault(e => e.Idx == elementIdx);

@@ -23,6 +23,11 @@ namespace BoardServerInterface
         public string Name { get; private set; }
         public DataDictionary DataDictionary { get; private set; }
 
+        /// <summary>
+        /// The row formatters saved in the database.
+        /// </summary>
+        public List<RowFormatter> RowFormatters { get; } = new List<RowFormatter>();
+
         public ServerDatabase AddElement(int entityIdx, int idx, string code, string description)
         {
             if (!_elements.ContainsKey(entityIdx))

@@ -22,5 +22,13 @@ namespace BoardServerInterface
         {
             return BoardServerInterface.GetElementByIdx(dbName, entityIdx, elementIdx);
         }
+
+        /// <summary>
+        /// A row formatter of an entity saved in a database.
+        /// </summary>
+        public BoardSharedStructures.RowFormatter EntityRowsFormatLoad(string dbName, int entityIdx, string name)
+        {
+            return BoardServerInterface.EntityRowsFormatLoad(dbName, entityIdx, name);
+        }
     }
 }

@@ -8,5 +8,24 @@ namespace BoardClientLibrary
     public interface IBoardToolboxControlWithLayout
     {
         Layout Layout { get; }
+
+        System.Guid ID { get; }
+
+        /// <summary>
+        /// The last result of the layout.
+        /// </summary>
+        LayoutResponse Result { get; }
+
+        /// <summary>
+        /// The selection of one of its rows that the control hands to the screen; null for none.
+        /// </summary>
+        MasterSelection MasterSelection { get; set; }
+
+        bool IsLayoutRendered { get; set; }
+
+        /// <summary>
+        /// False when the layout could not be shown (e.g. it went beyond the row limit).
+        /// </summary>
+        bool IsEnabled { get; }
     }
 }

@@ -12,5 +12,17 @@ namespace BoardClientLibrary
         /// The member the pager shows when the screen opens.
         /// </summary>
         int GetInitialSelectedElementIdx();
+
+        /// <summary>
+        /// How many members the pager goes through, and the position of the one it shows.
+        /// </summary>
+        int ElementsCount { get; }
+        int CurrentPosition { get; }
+
+        /// <summary>
+        /// Shows the first (next) member; the screen is rendered again for it.
+        /// </summary>
+        void MoveToFirst();
+        void MoveToNextElement();
     }
 }

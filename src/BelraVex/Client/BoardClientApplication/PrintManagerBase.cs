@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 using BoardSharedStructures;
 using System.Windows.Documents;
 using BoardBaseClasses;
 using System.IO;
 using System.Windows;
-using BoardClientLibrary.BoardReportInputSourceService;
-using BoardReportLayoutService;
 using BoardUtilities.Globalization;
 using BoardUtilities;
-using System.Windows.Controls;
 using System.Diagnostics;
 using System.Reflection;
 
@@ -366,7 +362,7 @@ namespace BoardClientLibrary
                                                             m_dwFoPagination.Result.SpreadRowAttributes[m_dwPaginationPosition],
                                                             true);
 
-                m_dwFoPagination.MasterSelection = new BoardBaseClasses.MasterSelection(listDrillDownLayoutEntity, m_dwFoPagination.Layout.CoreLayout.DatabaseName, m_dwFoPagination.ID);
+                m_dwFoPagination.MasterSelection = new MasterSelection(listDrillDownLayoutEntity, m_dwFoPagination.Layout.CoreLayout.DatabaseName, m_dwFoPagination.ID);
 
                 ScreenEventArgs sea = new ScreenEventArgs(m_screen.Guid, m_dwFoPagination.ID, m_dwFoPagination.Layout.CoreLayout.DatabaseName);
 
@@ -591,9 +587,9 @@ namespace BoardClientLibrary
         {
             if (m_screen != null && m_screen.PageDesigner != null)
             {
-                RearrangeScreenObjects(m_screen.PageDesigner);
+                RearrangeScreenObjects((FrameworkElement)m_screen.PageDesigner);
 
-                BoardClientUtils.NavigateVisualTree(m_screen.PageDesigner,
+                BoardClientUtils.NavigateVisualTree((FrameworkElement)m_screen.PageDesigner,
                                               (o, param) =>
                                               {
                                                   if (o is IBoardWYSIWYGPrintingObject)

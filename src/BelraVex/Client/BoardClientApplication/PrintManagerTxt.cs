@@ -1,8 +1,6 @@
 using System;
-using BoardBaseClasses;
 using BoardSharedStructures;
 using BoardUtilities;
-using BoardUtilities.Globalization;
 using System.Windows;
 using System.IO;
 

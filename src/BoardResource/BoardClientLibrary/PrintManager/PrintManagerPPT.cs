@@ -80,7 +80,7 @@ namespace BoardClientLibrary
 
         public override string GetExtension()
         {
-            BoardUtilities.OfficeVersion ver = ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.PowerPoint);
+            BoardUtilities.OfficeVersion ver = ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Powerpoint);
             if (ver == BoardUtilities.OfficeVersion.Office2007 || ver == BoardUtilities.OfficeVersion.Office2010)
                 return ".pptx";
             else if (ver == BoardUtilities.OfficeVersion.Office2003)

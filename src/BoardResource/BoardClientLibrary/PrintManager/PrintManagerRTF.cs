@@ -1,11 +1,8 @@
 using System;
-using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Documents;
-using System.Windows.Markup;
 using System.IO;
 using BoardUtilities;
-using BoardBaseClasses;
 using BoardSharedStructures;
 
 

@@ -13,7 +13,7 @@ namespace BoardClientLibrary
 
         private Object m_instance;
 
-        public PrintManagerExcel(BoardSharedStructures.Screen screen, BoardClientLibrary.Procedures.Action.ISyncronizedAction action, Boolean useExcelFormulas)
+        public PrintManagerExcel(BoardSharedStructures.Screen screen, Procedures.Action.ISyncronizedAction action, Boolean useExcelFormulas)
         {
             m_action = action;
             m_screen = screen;
@@ -101,11 +101,11 @@ namespace BoardClientLibrary
             BoardUtilities.OfficeVersion officeVersion;
 
             excelProcessesList = Process.GetProcessesByName("Excel");
-            officeVersion = BoardClientUtils.FindOfficeVersion(BoardUtilities.OfficeApplication.Excel);
+            officeVersion = ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Excel);
 
             if (officeVersion == BoardUtilities.OfficeVersion.Excel14 || officeVersion == BoardUtilities.OfficeVersion.Excel12)
             {
-                processId = BoardClientLibrary.BoardExcelUtilities.ExcelDocumentGenerationExtended.CloseExcelInstance(m_instance);
+                processId = BoardExcelUtilities.ExcelDocumentGenerationExtended.CloseExcelInstance(m_instance);
             }
             else
             {
@@ -166,7 +166,7 @@ namespace BoardClientLibrary
         protected override Boolean GenerateCore()
         {
             BoardUtilities.OfficeVersion officeVersion;
-            officeVersion = BoardClientUtils.FindOfficeVersion(BoardUtilities.OfficeApplication.Excel);
+            officeVersion = ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Excel);
 
             try
             {
@@ -175,7 +175,7 @@ namespace BoardClientLibrary
                 if ((officeVersion == BoardUtilities.OfficeVersion.Excel14) || (officeVersion == BoardUtilities.OfficeVersion.Excel12))
                 {
                     List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
-                    BoardClientLibrary.BoardExcelUtilities.ExcelDocumentGenerationExtended excelDocumentGeneration = new BoardClientLibrary.BoardExcelUtilities.ExcelDocumentGenerationExtended(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), null, false, FileCreationPath);
+                    BoardExcelUtilities.ExcelDocumentGenerationExtended excelDocumentGeneration = new BoardExcelUtilities.ExcelDocumentGenerationExtended(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), null, false, FileCreationPath);
 
                     if (m_instance == null)
                     {

@@ -4,12 +4,10 @@ namespace BoardClientLibrary
     using System.Collections;
 
     using System.Diagnostics;
-    using System.Runtime.InteropServices;
     using System.Windows.Controls;
 
     using System.Threading;
     using System.Windows;
-    using Microsoft.Office;
 
     using Word = Microsoft.Office.Interop.Word;
 
@@ -26,7 +24,7 @@ namespace BoardClientLibrary
         private Word.Range m_range;
         private string m_templatePath;
 
-        public PrintManagerWord(BoardSharedStructures.Screen screen, BoardUtilities.OfficeVersion officeVersion, BoardClientLibrary.Procedures.Action.ISyncronizedAction action)
+        public PrintManagerWord(BoardSharedStructures.Screen screen, BoardUtilities.OfficeVersion officeVersion, Procedures.Action.ISyncronizedAction action)
         {
             m_action = action;
             m_screen = screen;
