@@ -11,6 +11,7 @@ using System.Windows.Media.Imaging;
 using BoardBaseClasses;
 using BoardSharedStructures;
 using BoardUtilities;
+using BoardUtilities.Globalization;
 using PowerPoint = Microsoft.Office.Interop.PowerPoint;
 using Word = Microsoft.Office.Interop.Word;
 
@@ -54,6 +55,19 @@ namespace BoardClientLibrary
             return application == OfficeApplication.Word
                 ? new[] { OfficeVersion.Word11, OfficeVersion.Word12, OfficeVersion.Word14 }[index]
                 : new[] { OfficeVersion.Excel11, OfficeVersion.Excel12, OfficeVersion.Excel14 }[index];
+        }
+
+        /// <summary>
+        /// The file types offered by the dialogs that ask where to export a report.
+        /// </summary>
+        public static string GetXPSDialogFilter()
+        {
+            return Localize.Me("XPS Document") + " (*.xps)|*.xps";
+        }
+
+        public static string GetPDFDialogFilter()
+        {
+            return Localize.Me("PDF Document") + " (*.pdf)|*.pdf";
         }
 
         /// <summary>

@@ -2,16 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using BoardClientCommunicationCore;
-using BoardClientLibrary.ExcelInterop;
-using BoardControls;
 using BoardSharedStructures;
 using BoardUtilities;
-using BoardWPFLinkedControlsV4;
-using Bars;
 using BoardBaseClasses;
 using System.Windows.Controls;
-using BoardObjects;
 
 
 namespace BoardClientLibrary

@@ -18,7 +18,6 @@ using BoardSharedStructures;
 using BoardUtilities;
 using BoardUtilities.Globalization;
 using Infragistics.Windows.DataPresenter;
-using Infragistics.Windows.Editors;
 using Infragistics.Windows.Reporting;
 using Infragistics.Windows.Reporting.Events;
 using Microsoft.Win32;

@@ -4,12 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Data;
 
 using BoardBaseClasses;
-using BoardCommunicationLayer;
 using BoardServerInterface;
 using BoardSharedStructures;
-using BoardSharedStructures.ViewObjects;
 using BoardUtilities;
-using ValetClient;
 using ValetSharedStructures;
 using System.Text.RegularExpressions;
 using Infragistics.Windows.Reporting;

@@ -6,12 +6,9 @@ using System.Windows.Documents;
 using System.Windows.Media;
 
 using BoardBaseClasses;
-using BoardCommunicationLayer;
 using BoardServerInterface;
 using BoardSharedStructures;
-using BoardSharedStructures.ViewObjects;
 using BoardUtilities;
-using ValetClient;
 using ValetSharedStructures;
 using Infragistics.Windows.Reporting;
 using Infragistics.Windows.DataPresenter;
