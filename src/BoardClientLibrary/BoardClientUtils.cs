@@ -1425,7 +1425,7 @@ namespace BoardClientLibrary
         /// </summary>
         /// <param name="entity">The entity.</param>
         /// <returns></returns>
-        public static List<Entity> FindDirectRelations(Entity entity)
+        public static List<Entity> FindDirectRelations(this Entity entity)
         {
             List<Entity> directRelations = new List<Entity>();
             foreach (Entity item in (List<Entity>)entity.MoreAggregate)

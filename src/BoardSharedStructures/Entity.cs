@@ -75,14 +75,6 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// The entities one level above this one in its tree.
-        /// </summary>
-        public List<Entity> FindDirectRelations()
-        {
-            return MoreAggregate.FindAll(e => e.Level == Level + 1);
-        }
-
-        /// <summary>
         /// The index of this entity and those of the entities below it in its tree.
         /// </summary>
         public List<int> GetLessAggregateIdxs()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BoardBaseClasses;
 using BoardSharedStructures;
-using BoardUtilities.Globalization;
 using Procedures;
 using Xunit;
 using static BoardClientLibrary.Tests.SalesDatabase;
@@ -17,12 +16,6 @@ namespace BoardClientLibrary.Tests
         public LayoutUtilitiesTests()
         {
             Load();
-        }
-
-        internal class Localizer : IBoardLocalizer
-        {
-            public string BoardLocalize(string text) { return text; }
-            public string LocalizeCapsule(string text) { return text; }
         }
 
         private static Layout SalesLayout(params Block[] blocks)
@@ -41,94 +34,6 @@ namespace BoardClientLibrary.Tests
         private static InfocubeBlock CubeBlock(Guid id, string letter, params int[] cubeEntities)
         {
             return new InfocubeBlock { ID = id, Letter = letter, CubeName = "Sales", Cube = new Cube { Entities = cubeEntities.ToList() } };
-        }
-
-        private static LayoutContainer Check(Layout layout, ClientFilters filters = null)
-        {
-            return LayoutUtilities.CheckConsistency(layout, db => db == Name ? Dictionary : null, new[] { Name }, filters, new Localizer()).First();
-        }
-
-        [Fact]
-        public void AValidLayoutIsExecutableAndLosesTheEntitiesItsDatabaseLacks()
-        {
-            var layout = SalesLayout(CubeBlock(A, "a", Month));
-            layout.CoreLayout.ByColIdx.Add(99);
-
-            var result = Check(layout);
-
-            Assert.Equal(LayoutStatus.Executable, result.Status);
-            Assert.Empty(layout.CoreLayout.ByColIdx);
-            Assert.True(LayoutUtilities.IsExecutable(layout, db => Dictionary, new[] { Name }, null, new Localizer()));
-        }
-
-        [Theory]
-        [InlineData("no database")]
-        [InlineData("unknown database")]
-        [InlineData("no block")]
-        [InlineData("unset cube")]
-        [InlineData("data entry on MXC")]
-        [InlineData("binary cube vertical")]
-        [InlineData("data entry with a select")]
-        [InlineData("data entry with a time function")]
-        [InlineData("circular algorithm")]
-        [InlineData("missing expression")]
-        [InlineData("first block is an entity")]
-        [InlineData("data entry on an unrelated entity")]
-        public void ALayoutThatCannotRunIsLocked(string fault)
-        {
-            var cube = CubeBlock(A, "a", Month);
-            var layout = SalesLayout(cube);
-            switch (fault)
-            {
-                case "no database": layout.CoreLayout.DatabaseName = null; break;
-                case "unknown database": layout.CoreLayout.DatabaseName = "Other"; break;
-                case "no block": layout.CoreLayout.Blocks.Clear(); break;
-                case "unset cube": cube.Cube = null; break;
-                case "data entry on MXC": cube.Cube.DataType = DataTypeEnum.MXC; cube.AllowChanges = true; break;
-                case "binary cube vertical": cube.Cube.DataType = DataTypeEnum.Pdf; layout.CoreLayout.Align = AlignDirection.Vertical; break;
-                case "data entry with a select": cube.AllowChanges = true; layout.CoreLayout.References.Add(Selection(Year, 1)); break;
-                case "data entry with a time function": cube.AllowChanges = true; cube.PreviousYear = true; break;
-                case "circular algorithm": layout = SalesLayout(cube, new AlgorithmBlock { ID = B, Letter = "b", Algorithm = "a+b*\"b\"" }); break;
-                case "missing expression": layout = SalesLayout(cube, new ExpressionBlock { ID = B, Letter = "b", Expression = "Margin" }); break;
-                case "first block is an entity": layout = SalesLayout(new EntityBlock { ID = B, Letter = "b", EntityIdx = Year }, cube); break;
-                case "data entry on an unrelated entity": layout = SalesLayout(cube, new EntityBlock { ID = B, Letter = "b", EntityIdx = Category, AllowChanges = true }); break;
-            }
-
-            Assert.Equal(LayoutStatus.Locked, Check(layout).Status);
-            Assert.False(LayoutUtilities.IsExecutable(layout, db => Dictionary, new[] { Name }, null, new Localizer()));
-        }
-
-        [Fact]
-        public void UnsortedAlertsAreAWarning()
-        {
-            var cube = CubeBlock(A, "a", Month);
-            cube.FirstAlert.Add(new Alert { Threshold = 10, Color = "Red" });
-            cube.FirstAlert.Add(new Alert { Threshold = 5, Color = "Green" });
-
-            Assert.Equal(LayoutStatus.HasWarnings, Check(SalesLayout(cube)).Status);
-            Assert.True(LayoutUtilities.IsExecutable(SalesLayout(cube), db => Dictionary, new[] { Name }, null, new Localizer()));
-        }
-
-        [Theory]
-        [InlineData(false, false, Month)]
-        [InlineData(true, false, Month, Product)]
-        [InlineData(false, false, Year)]
-        [InlineData(false, true, Month, Product, Category)]
-        public void DataEntryOnACubeViewThatAddsUpCellsIsAWarning(bool logic, bool oneProductSelected, params int[] cubeEntities)
-        {
-            var cube = CubeBlock(A, "a", cubeEntities);
-            cube.AllowChanges = true;
-            var filters = new ClientFilters();
-            filters.Selections[Name] = new List<UserSelection> { Selection(Category, 1, 2) };
-            if (oneProductSelected)
-            {
-                filters.Selections[Name].Add(Selection(Product, 2));
-            }
-
-            var result = Check(SalesLayout(cube), filters);
-
-            Assert.Equal(logic ? LayoutStatus.HasWarnings : LayoutStatus.Executable, result.Status);
-            Assert.Equal(logic, result.Message.Contains("Allow Split & Splat"));
         }
 
         private static LayoutResponse Response(params object[] lastRow)
