@@ -41,6 +41,32 @@ namespace BoardClientLibrary
         }
 
         /// <summary>
+        /// Places the three cells of a print header; the left one shows the title.
+        /// </summary>
+        public static void SetHeaderDefaultsValues(TemplateCellContent left, TemplateCellContent center, TemplateCellContent right)
+        {
+            SetDefaultsValues(left, TemplateCellPositionEnum.Header_Left, "@Title");
+            SetDefaultsValues(center, TemplateCellPositionEnum.Header_Center, string.Empty);
+            SetDefaultsValues(right, TemplateCellPositionEnum.Header_Right, string.Empty);
+        }
+
+        /// <summary>
+        /// Places the three cells of a print footer; the right one shows the page number.
+        /// </summary>
+        public static void SetFooterDefaultsValues(TemplateCellContent left, TemplateCellContent center, TemplateCellContent right)
+        {
+            SetDefaultsValues(left, TemplateCellPositionEnum.Footer_Left, string.Empty);
+            SetDefaultsValues(center, TemplateCellPositionEnum.Footer_Center, string.Empty);
+            SetDefaultsValues(right, TemplateCellPositionEnum.Footer_Right, "@PageNumber");
+        }
+
+        private static void SetDefaultsValues(TemplateCellContent cell, TemplateCellPositionEnum position, string text)
+        {
+            cell.TemplateCellPosition = position;
+            cell.CellTextContent = text;
+        }
+
+        /// <summary>
         /// The installed version of an Office application, in its own values: Word11/12/14, Excel11/12/14, and
         /// Office2003/2007/2010 for PowerPoint; NotFound or NotSupported as BoardClientUtils.FindOfficeVersion gives them.
         /// </summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
@@ -28,14 +29,26 @@ namespace BoardSharedStructures
         void SetPosition(UIElement control, Point position);
 
         /// <summary>
-        /// Raised once every control waited for (see InitializeChildrenForDesignerRenderedNotification) has rendered its layout.
+        /// The screen the designer shows.
         /// </summary>
-        event System.EventHandler DesignerRendered;
+        Screen OwnerScreen { get; }
 
         /// <summary>
-        /// Starts waiting for the controls whose layouts are marked as not rendered.
+        /// Raised once every control that was asked to notify (InitializeChildrenForDesignerRenderedNotification) has drawn itself.
         /// </summary>
+        event EventHandler DesignerRendered;
+
         void InitializeChildrenForDesignerRenderedNotification();
+
+        /// <summary>
+        /// Marks every layout as drawn, so that DesignerRendered does not wait for them.
+        /// </summary>
+        void MarkAllLayoutsAsRendered();
+
+        /// <summary>
+        /// Draws the screen on its template (mask).
+        /// </summary>
+        void ApplyScreenTemplate();
 
         /// <summary>
         /// Marks the layouts of all the controls (or of those on a database) as to be rendered again.

@@ -8,6 +8,7 @@ namespace BoardSharedStructures
         /// The members listed (the name the print managers use for Include).
         /// </summary>
         Values = Include,
-        Sel
+        Sel,
+        ID
     }
 }

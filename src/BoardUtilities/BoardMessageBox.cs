@@ -19,16 +19,16 @@ namespace BoardUtilities
         }
 
         /// <summary>
-        /// Shows the text, localized only when asked (a text already localized by the caller is not localized again).
+        /// Shows a text; showTrace adds the stack trace of the caller.
         /// </summary>
-        public static void Show(string text, bool localize)
+        public static void Show(string text, bool showTrace)
         {
-            MessageBox.Show(localize ? Localize.Me(text) : text);
+            Show(showTrace ? text + System.Environment.NewLine + System.Environment.StackTrace : text);
         }
 
-        public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage image, bool localize)
+        public static MessageBoxResult Show(string text, string caption, MessageBoxButton button, MessageBoxImage image, bool showTrace)
         {
-            return localize ? Show(text, caption, button, image) : MessageBox.Show(text, Localize.Me(caption), button, image);
+            return Show(showTrace ? text + System.Environment.NewLine + System.Environment.StackTrace : text, caption, button, image);
         }
     }
 }

@@ -1,23 +1,33 @@
+using System.Threading;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace BoardUtilities
 {
     /// <summary>
-    /// Shows the wait cursor over the whole client while a long operation runs.
+    /// Shows the wait cursor over the client while work is done; off a thread of the user interface it does nothing.
     /// </summary>
     public static class MouseManager
     {
         public static void SetWait()
         {
-            Mouse.OverrideCursor = Cursors.Wait;
+            if (Dispatcher.FromThread(Thread.CurrentThread) != null)
+            {
+                SetOverrideCursor(true);
+            }
         }
 
-        /// <summary>
-        /// Gives back to each control its own cursor.
-        /// </summary>
         public static void SetToNull()
         {
-            Mouse.OverrideCursor = null;
+            if (Dispatcher.FromThread(Thread.CurrentThread) != null)
+            {
+                SetOverrideCursor(false);
+            }
+        }
+
+        private static void SetOverrideCursor(bool wait)
+        {
+            Mouse.OverrideCursor = wait ? Cursors.Wait : null;
         }
     }
 }

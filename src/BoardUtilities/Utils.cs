@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -15,6 +16,14 @@ namespace BoardUtilities
         public static string ParseFilePath(string path, Procedures.ProcedureContext context = null)
         {
             return System.Environment.ExpandEnvironmentVariables(path);
+        }
+
+        /// <summary>
+        /// The settings of the control that shows a layout.
+        /// </summary>
+        public static object GetConfigurationPropertiesFromLayout(Layout layout)
+        {
+            return layout.ConfigurationProperties;
         }
 
         /// <summary>
@@ -68,6 +77,31 @@ namespace BoardUtilities
         }
 
         /// <summary>
+        /// Drops from a screen just read the selections and pagers of databases that are left with none.
+        /// </summary>
+        public static void CleanScreen(Screen screen)
+        {
+            foreach (var filters in new[] { screen.Filters.Selections, screen.Filters.Pages })
+            {
+                foreach (string dbName in filters.Keys.Cast<string>().ToList())
+                {
+                    var selections = filters[dbName];
+                    if (selections == null || selections.Count == 0)
+                    {
+                        filters.Remove(dbName);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The version of this Board client library.
+        /// </summary>
+        public static Version GetSystemVersion()
+        {
+            return typeof(Utils).Assembly.GetName().Version;
+        }
+
         /// Lays out the screen's controls so that each can be drawn as a picture at its size.
         /// </summary>
         public static void InitializeScreenForImageGeneration(Screen screen)

@@ -27,5 +27,10 @@ namespace BoardClientLibrary
         /// False when the layout could not be shown (e.g. it went beyond the row limit).
         /// </summary>
         bool IsEnabled { get; }
+
+        /// <summary>
+        /// The container of tuners the control lies in; null when it lies in none.
+        /// </summary>
+        BoardUtilities.IATOContainer GetMyATOContainer();
     }
 }
