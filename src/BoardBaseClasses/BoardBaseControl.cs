@@ -6,7 +6,7 @@ namespace BoardBaseClasses
     /// <summary>
     /// The base of the controls of a screen.
     /// </summary>
-    public class BoardBaseControl : UserControl, IDisposable
+    public class BoardBaseControl : BoardBindableUserControl, IDisposable
     {
         private BoardControlProperties _configurationProperties;
 

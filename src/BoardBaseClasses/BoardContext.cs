@@ -50,6 +50,11 @@ namespace BoardBaseClasses
         }
 
         public Capsule CurrentCapsule { get; set; }
+
+        /// <summary>
+        /// The capsule of the user's blackboard screens.
+        /// </summary>
+        public Capsule CurrentBlackBoardCapsule { get; set; }
         public Screen CurrentScreen { get; set; }
         public bool IsDesignMode { get; set; }
 
@@ -181,6 +186,23 @@ namespace BoardBaseClasses
         public bool DoesTheScreenExist(System.Guid screenGuid)
         {
             return CurrentCapsule != null && CurrentCapsule.Screens.ContainsKey(screenGuid);
+        }
+
+        /// <summary>
+        /// The capsule (the current one or the blackboard's) that has a screen; null when neither has it.
+        /// </summary>
+        public Capsule GetCapsuleFromScreenID(Guid screenGuid)
+        {
+            return new[] { CurrentCapsule, CurrentBlackBoardCapsule }.FirstOrDefault(c => c != null && c.Screens.ContainsKey(screenGuid));
+        }
+
+        /// <summary>
+        /// A screen of the current capsule or of the blackboard's; null when neither has it.
+        /// </summary>
+        public Screen GetScreen(Guid screenGuid)
+        {
+            Capsule capsule = GetCapsuleFromScreenID(screenGuid);
+            return capsule == null ? null : capsule.Screens[screenGuid];
         }
 
         /// <summary>

@@ -15,7 +15,6 @@ using BoardBaseClasses;
 using BoardSharedStructures;
 using BoardUtilities;
 using Procedures.Action;
-using BoardServerInterface;
 
 
 namespace BoardClientLibrary

@@ -60,6 +60,21 @@ namespace BoardClientLibrary
             SetDefaultsValues(right, TemplateCellPositionEnum.Footer_Right, "@PageNumber");
         }
 
+        /// <summary>
+        /// Sizes the three columns of a print header or footer: a cell without text gives its room to the others.
+        /// </summary>
+        public static void SetColumnsWidths(ColumnDefinition leftCol, TemplateCellContent left, ColumnDefinition centerCol, TemplateCellContent center, ColumnDefinition rightCol, TemplateCellContent right)
+        {
+            leftCol.Width = CellWidth(left);
+            centerCol.Width = CellWidth(center);
+            rightCol.Width = CellWidth(right);
+        }
+
+        private static GridLength CellWidth(TemplateCellContent cell)
+        {
+            return string.IsNullOrEmpty(cell.CellTextContent) ? new GridLength(0) : new GridLength(1, GridUnitType.Star);
+        }
+
         private static void SetDefaultsValues(TemplateCellContent cell, TemplateCellPositionEnum position, string text)
         {
             cell.TemplateCellPosition = position;

@@ -32,6 +32,7 @@ namespace BoardSharedStructures
     public enum ExceptionTypeEnum
     {
         Error,
+        ErrorMessage = Error,
         ExclamationException
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using BoardUtilities;
 using Procedures;
@@ -18,6 +19,7 @@ namespace BoardSharedStructures
         private ClientFilters _filters;
         private readonly List<Guid> _controlsDoingDataEntry = new List<Guid>();
         private List<Guid> _printList;
+        private object _printingMargin;
 
         public Guid Guid { get; set; }
         public string ScreenName { get; set; }
@@ -163,6 +165,76 @@ namespace BoardSharedStructures
         public string SavePPTFilePath { get; set; }
         public string SaveTemplatePPTFilePath { get; set; }
         public string SaveDOCFilePath { get; set; }
+        public string SaveXPSFilePath { get; set; }
+        public string SavePDFFilePath { get; set; }
+
+        /// <summary>
+        /// The page orientation of the screen's reports; neither set leaves it to the printer.
+        /// </summary>
+        public bool IsPortraitDocument { get; set; }
+
+        /// <summary>
+        /// True to fit wide data views to the width of the page.
+        /// </summary>
+        public bool FitDataViewToPage { get; set; }
+
+        /// <summary>
+        /// The resolution (dots per inch) the controls are drawn at in reports; 0 for the screen's.
+        /// </summary>
+        public double DPIResolution { get; set; }
+
+        /// <summary>
+        /// The margins of the screen's report pages (a Thickness, kept as object so that the screen loads without WPF); null for the default.
+        /// </summary>
+        public object PrintingMargin
+        {
+            get { return _printingMargin; }
+            set { _printingMargin = value; }
+        }
+
+        public Thickness GetScreenPrintingMargin()
+        {
+            return _printingMargin == null ? Utils.DefaultPrintMarginsPortrait : (Thickness)_printingMargin;
+        }
+
+        /// <summary>
+        /// For each control of the screen, the elements that hold it, from the innermost out.
+        /// </summary>
+        public Dictionary<object, List<object>> GenerateContainerStructure()
+        {
+            var structure = new Dictionary<object, List<object>>();
+            foreach (object control in ScreenObjects)
+            {
+                var holders = new List<object>();
+                for (object parent = LogicalParent(control); parent != null && parent != _pageDesigner; parent = LogicalParent(parent))
+                {
+                    holders.Add(parent);
+                }
+                structure[control] = holders;
+            }
+            return structure;
+        }
+
+        /// <summary>
+        /// Brings a control into view before it is printed: the tab of each container page that holds it is selected.
+        /// </summary>
+        public void ActivateControl(FrameworkElement control, Dictionary<object, List<object>> structure)
+        {
+            List<object> holders;
+            if (structure.TryGetValue(control, out holders))
+            {
+                foreach (System.Windows.Controls.TabItem tab in holders.OfType<System.Windows.Controls.TabItem>())
+                {
+                    tab.IsSelected = true;
+                }
+            }
+        }
+
+        private static object LogicalParent(object element)
+        {
+            DependencyObject dependencyObject = element as DependencyObject;
+            return dependencyObject == null ? null : LogicalTreeHelper.GetParent(dependencyObject);
+        }
         public string SaveTemplateDOCFilePath { get; set; }
 
         /// <summary>

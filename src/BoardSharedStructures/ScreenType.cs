@@ -8,6 +8,12 @@ namespace BoardSharedStructures
         Standard,
         Template,
         Print,
-        Personal
+        Personal,
+
+        /// <summary>
+        /// The names the print managers use for Print and Personal (the user's blackboard).
+        /// </summary>
+        printManagement = Print,
+        blackboard = Personal
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -111,6 +112,36 @@ namespace BoardUtilities
             {
                 designer.UpdateLayout();
             }
+        }
+
+        /// <summary>
+        /// The margins of a report page when the screen sets none.
+        /// </summary>
+        public static Thickness DefaultPrintMarginsPortrait
+        {
+            get { return new Thickness(60, 20, 20, 50); }
+        }
+
+        /// <summary>
+        /// The layouts of some controls of the current screen, in the order of their Guids.
+        /// </summary>
+        public static List<Layout> GenerateLayoutCollectionBasedOnScreen(List<Guid> controlIds)
+        {
+            return ControlsWithLayout(controlIds).Select(c => c.Layout).ToList();
+        }
+
+        /// <summary>
+        /// The last results of the layouts of some controls of the current screen, in the order of their Guids.
+        /// </summary>
+        public static List<LayoutResponse> GenerateLayoutResponsesCollectionBasedOnScreen(List<Guid> controlIds)
+        {
+            return ControlsWithLayout(controlIds).Select(c => c.Result).ToList();
+        }
+
+        private static IEnumerable<BoardClientLibrary.IBoardToolboxControlWithLayout> ControlsWithLayout(List<Guid> controlIds)
+        {
+            var controls = BoardContext.Current.CurrentScreen.ScreenObjects.OfType<BoardClientLibrary.IBoardToolboxControlWithLayout>().ToList();
+            return controlIds.SelectMany(id => controls.Where(c => c.ID == id));
         }
     }
 }

@@ -1,10 +1,8 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Windows;
 using BoardSharedStructures;
 using BoardUtilities;
-using BoardBaseClasses;
 using System.Windows.Controls;
 
 

@@ -1,7 +1,6 @@
 using System;
 using BoardSharedStructures;
 using BoardUtilities;
-using System.Windows;
 using System.IO;
 
 namespace BoardClientLibrary

@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using System.Windows.Interop;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using BoardBaseClasses;
@@ -793,12 +792,12 @@ namespace BoardClientLibrary
         {
             WorkspaceCommands.GoToScreen.Execute(scrID, Application.Current.MainWindow);
             m_screen = BoardContext.Current.CurrentScreen;
-            m_screen.PageDesigner.LayoutUpdated += new EventHandler(PrintManagerInfragistics_LayoutUpdated);
-            m_screen.PageDesigner.UpdateLayout();
+            ((FrameworkElement)m_screen.PageDesigner).LayoutUpdated += new EventHandler(PrintManagerInfragistics_LayoutUpdated);
+            ((FrameworkElement)m_screen.PageDesigner).UpdateLayout();
         }
         void PrintManagerInfragistics_LayoutUpdated(object sender, EventArgs e)
         {
-            m_screen.PageDesigner.LayoutUpdated -= PrintManagerInfragistics_LayoutUpdated;
+            ((FrameworkElement)m_screen.PageDesigner).LayoutUpdated -= PrintManagerInfragistics_LayoutUpdated;
             AttachHandlersAndRefresh();
         }
         private void AttachHandlersAndRefresh()
@@ -819,7 +818,7 @@ namespace BoardClientLibrary
 
                 Utils.InitializeScreenForImageGeneration(m_screen);
 
-                var root = (FrameworkElement)m_screen.PageDesigner.Parent;
+                var root = (FrameworkElement)((FrameworkElement)m_screen.PageDesigner).Parent;
                 if (root != null)
                     PrintElement(root);
                 if (m_sortedScreenList.Count == 1)

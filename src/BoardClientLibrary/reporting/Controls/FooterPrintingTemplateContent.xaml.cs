@@ -4,12 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Data;
 
 using BoardBaseClasses;
-using BoardServerInterface;
 using BoardSharedStructures;
-using BoardUtilities;
 using ValetSharedStructures;
 using System.Text.RegularExpressions;
-using Infragistics.Windows.Reporting;
 using Infragistics.Windows.DataPresenter;
 
 

@@ -2,13 +2,10 @@ using System;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Media;
 
 using BoardBaseClasses;
-using BoardServerInterface;
 using BoardSharedStructures;
-using BoardUtilities;
 using ValetSharedStructures;
 using Infragistics.Windows.Reporting;
 using Infragistics.Windows.DataPresenter;
