@@ -128,6 +128,9 @@ namespace BoardClientLibrary
             catch (PrintSystemException)
             {
                 queue = null;
+            }
+            if (queue == null)
+            {
                 return false;
             }
             printingDlg.PrintQueue = queue;
