@@ -165,6 +165,7 @@ namespace BoardSharedStructures
         public string SavePPTFilePath { get; set; }
         public string SaveTemplatePPTFilePath { get; set; }
         public string SaveDOCFilePath { get; set; }
+        public string SaveTemplateDOCFilePath { get; set; }
         public string SaveXPSFilePath { get; set; }
         public string SavePDFFilePath { get; set; }
 
@@ -235,7 +236,6 @@ namespace BoardSharedStructures
             DependencyObject dependencyObject = element as DependencyObject;
             return dependencyObject == null ? null : LogicalTreeHelper.GetParent(dependencyObject);
         }
-        public string SaveTemplateDOCFilePath { get; set; }
 
         /// <summary>
         /// The control of the screen with an ID; null when there is none.
