@@ -94,10 +94,10 @@ namespace BoardServerInterface
             var rows = Combinations(database, layout.ByRowIdx, filters);
             var colMembers = Combinations(database, layout.ByColIdx, filters);
             var rowAttributes = new List<SpreadRowAttribute> { new SpreadRowAttribute(), new SpreadRowAttribute() };
-            rowAttributes.AddRange(rows.Select(r => new SpreadRowAttribute { ElementsIdx = r }));
+            rowAttributes.AddRange(rows.Select(r => new SpreadRowAttribute { ElementsIdx = r, LTVGtype = LTVGenum.CLCntElem }));
             if (layout.DownTotal)
             {
-                rowAttributes.Add(new SpreadRowAttribute { ElementsIdx = layout.ByRowIdx.Select(e => 0).ToList() });
+                rowAttributes.Add(new SpreadRowAttribute { ElementsIdx = layout.ByRowIdx.Select(e => 0).ToList(), LTVGtype = LTVGenum.T });
             }
 
             var cols = layout.ByRowIdx.Select(e => new SpreadColAttribute { LTVGtype = LTVGenum.L }).ToList();
