@@ -6,9 +6,11 @@ namespace BoardBaseClasses
     /// <summary>
     /// The base of the controls of a screen.
     /// </summary>
-    public class BoardBaseControl : UserControl, IDisposable
+    public class BoardBaseControl : BoardBindableUserControl, IDisposable
     {
         private BoardControlProperties _configurationProperties;
+
+        public Guid ID { get; set; }
 
         /// <summary>
         /// The settings of the control; its CornerRadius and *FontSize properties are scaled with the screen.

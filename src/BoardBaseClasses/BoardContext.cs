@@ -52,6 +52,11 @@ namespace BoardBaseClasses
         }
 
         public Capsule CurrentCapsule { get; set; }
+
+        /// <summary>
+        /// The capsule of the user's blackboard screens.
+        /// </summary>
+        public Capsule CurrentBlackBoardCapsule { get; set; }
         public Screen CurrentScreen { get; set; }
         public bool IsDesignMode { get; set; }
 
@@ -59,6 +64,16 @@ namespace BoardBaseClasses
         /// True when the client runs in a browser (XBAP): dialogs are then emulated inside the main window.
         /// </summary>
         public bool IsWebEnvironment { get; set; }
+
+        /// <summary>
+        /// True when the user may not print or export.
+        /// </summary>
+        public bool DenyExportAndPrint { get; set; }
+
+        /// <summary>
+        /// The server the client is connected to.
+        /// </summary>
+        public HostDescription SelectedHost { get; set; }
 
         /// <summary>
         /// How many modal dialogs are open.
@@ -251,6 +266,23 @@ namespace BoardBaseClasses
             {
                 _dataDictionaries.Remove(dbName);
             }
+        }
+
+        /// <summary>
+        /// The capsule (the current one or the blackboard's) that has a screen; null when neither has it.
+        /// </summary>
+        public Capsule GetCapsuleFromScreenID(Guid screenGuid)
+        {
+            return new[] { CurrentCapsule, CurrentBlackBoardCapsule }.FirstOrDefault(c => c != null && c.Screens.ContainsKey(screenGuid));
+        }
+
+        /// <summary>
+        /// A screen of the current capsule or of the blackboard's; null when neither has it.
+        /// </summary>
+        public Screen GetScreen(Guid screenGuid)
+        {
+            Capsule capsule = GetCapsuleFromScreenID(screenGuid);
+            return capsule == null ? null : capsule.Screens[screenGuid];
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// The row formatter of the data view, kept with the layout; null for none.
         /// </summary>
-        public EntityBasedRowFormatter EntityBasedRowFormatterForSerialization { get; set; }
+        public SelectedRowFormatter EntityBasedRowFormatterForSerialization { get; set; }
 
         /// <summary>
         /// Takes a copy of the query and the settings of another layout, to show its drill-down in a data view.

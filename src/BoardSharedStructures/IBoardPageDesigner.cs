@@ -8,7 +8,7 @@ namespace BoardSharedStructures
     /// <summary>
     /// The surface of a screen that holds and places its controls.
     /// </summary>
-    public interface IBoardPageDesigner
+    public interface IBoardPageDesigner : BoardBaseClasses.IBoardConfigurableControl
     {
         /// <summary>
         /// The controls placed directly on the screen.
@@ -49,5 +49,17 @@ namespace BoardSharedStructures
         /// Draws the screen on its template (mask).
         /// </summary>
         void ApplyScreenTemplate();
+
+        /// <summary>
+        /// Marks the layouts of all the controls (or of those on a database) as to be rendered again.
+        /// </summary>
+        void MarkAllLayoutsAsNotRendered();
+        void MarkAllLayoutsAsNotRendered(string database);
+
+        /// <summary>
+        /// Puts the controls in (and back from) the state in which they are printed.
+        /// </summary>
+        void PrepareForPrinting();
+        void PrintingCompleted();
     }
 }

@@ -94,10 +94,10 @@ namespace BoardServerInterface
             var rows = Combinations(database, layout.ByRowIdx, filters);
             var colMembers = Combinations(database, layout.ByColIdx, filters);
             var rowAttributes = new List<SpreadRowAttribute> { new SpreadRowAttribute(), new SpreadRowAttribute() };
-            rowAttributes.AddRange(rows.Select(r => new SpreadRowAttribute { ElementsIdx = r }));
+            rowAttributes.AddRange(rows.Select(r => new SpreadRowAttribute { ElementsIdx = r, LTVGtype = LTVGenum.CLCntElem }));
             if (layout.DownTotal)
             {
-                rowAttributes.Add(new SpreadRowAttribute { ElementsIdx = layout.ByRowIdx.Select(e => 0).ToList() });
+                rowAttributes.Add(new SpreadRowAttribute { ElementsIdx = layout.ByRowIdx.Select(e => 0).ToList(), LTVGtype = LTVGenum.T });
             }
 
             var cols = layout.ByRowIdx.Select(e => new SpreadColAttribute { LTVGtype = LTVGenum.L }).ToList();
@@ -209,6 +209,16 @@ namespace BoardServerInterface
         {
             GetDatabase(dbName);
             return new MemoryStream(File.ReadAllBytes(Path.Combine(Folder, "BLOBs", dbName, blob.CubeName, blob.Key)));
+        }
+
+        internal static RowFormatter EntityRowsFormatLoad(string dbName, int entityIdx, string name)
+        {
+            RowFormatter formatter = GetDatabase(dbName).RowFormatters.FirstOrDefault(f => f.EntityIdx == entityIdx && f.Name == name);
+            if (formatter == null)
+            {
+                throw new InvalidOperationException(string.Format("The row formatter '{0}' does not exist.", name));
+            }
+            return formatter;
         }
 
         internal static Element GetElementByIdx(string dbName, int entityIdx, int elementIdx)

@@ -3,10 +3,10 @@ using System;
 namespace BoardSharedStructures
 {
     /// <summary>
-    /// A row formatter of a data view, named, for the rows of one entity.
+    /// The row formatter a data view uses: its name, for the rows of one entity.
     /// </summary>
     [Serializable]
-    public class EntityBasedRowFormatter
+    public class SelectedRowFormatter
     {
         public int EntityIdx { get; set; }
         public string Name { get; set; }
