@@ -143,7 +143,7 @@ namespace BoardBaseClasses
         public Guid SessionID { get; set; }
 
         /// <summary>
-        /// The dispatcher of the client's user interface thread.
+        /// The dispatcher of the client's user interface thread; the client program sets it.
         /// </summary>
         public Dispatcher UIDispatcher { get; set; }
 

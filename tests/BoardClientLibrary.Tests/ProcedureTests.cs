@@ -210,5 +210,17 @@ namespace BoardClientLibrary.Tests
 
             Assert.Equal("Procedure not found", errors.Single().Message);
         }
+
+        [Fact]
+        public void AProcedureWithAnActionForTheClientNeedsItsAttention()
+        {
+            var serverOnly = ProcedureAnalyzer.Analyze(null, NewProcedure(new[] { new TestAction { Name = "load" } }), false);
+            var withClient = ProcedureAnalyzer.Analyze(null, NewProcedure(new[] { new TestAction { Name = "load" }, new TestAction { Name = "ask", Side = ProcedureExecutionSide.clientSide } }), false);
+
+            Assert.False(serverOnly.RequiresMyAttention);
+            Assert.Null(serverOnly.CantDoFastDisconnectWhenUnattendedReason);
+            Assert.True(withClient.RequiresMyAttention);
+            Assert.Equal("The action 'ask' runs on the client.", withClient.CantDoFastDisconnectWhenUnattendedReason);
+        }
     }
 }
