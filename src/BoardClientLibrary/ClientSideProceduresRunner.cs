@@ -343,6 +343,7 @@ namespace Procedures
                             if (elapsedLastCheckpointTime.TotalSeconds > 10)
                             {
                                 UpdateCheckpointProcedure();
+                                lastCheckpointTime = DateTime.Now;
                             }
                         }
                     }

@@ -77,7 +77,7 @@ namespace BoardClientLibrary
 		{
 			if (! _lockedDbManagerResources.ContainsKey(database))
 				return;
-			foreach (var entry in _lockedDbManagerResources.ToList())
+			foreach (var entry in _lockedDbManagerResources.Where(e => e.Key == database).ToList())
 				foreach (var items in entry.Value.ToList())
 					RemoveDbManager(entry.Key, items.Item1, items.Item2);
 		}
