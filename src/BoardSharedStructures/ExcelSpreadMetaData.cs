@@ -57,14 +57,6 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// The cells changed by data entry since the layout last ran.
-        /// </summary>
-        public List<IntPoint> ChangedCells
-        {
-            get { return _changedCells; }
-        }
-
-        /// <summary>
         /// Takes the result of the layout into Values. pivotTable: true builds the descriptions of the rows and columns
         /// and the locked cells anew (a first run); false keeps those of the sheet, with its drill-downs, and refreshes
         /// only the values. dynamic: the rows follow the result (always so in Excel). With useExcelFormulas the total
@@ -103,7 +95,7 @@ namespace BoardSharedStructures
 
         public void ClearChangedCells()
         {
-            ChangedCells.Clear();
+            _changedCells.Clear();
         }
 
         public void ClearRowDrillGroups()
