@@ -12,11 +12,6 @@ namespace BoardSharedStructures
         public string Title { get; set; }
 
         /// <summary>
-        /// The colour of the tile, as #AARRGGBB.
-        /// </summary>
-        public string BackgroundColor { get; set; }
-
-        /// <summary>
         /// The preview image, as the bytes of an image file.
         /// </summary>
         public byte[] PreviewImage { get; set; }
