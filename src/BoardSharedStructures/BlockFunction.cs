@@ -6,7 +6,6 @@ namespace BoardSharedStructures
     public enum BlockFunction
     {
         None,
-        YearToDate,
-        MonthToDate
+        YearToDate
     }
 }

@@ -6,8 +6,6 @@ namespace BoardSharedStructures
     public enum DataTypeEnum
     {
         Numeric,
-        Text,
-        Date,
         MXC,
         RichText,
         Picture,

@@ -8,7 +8,6 @@ namespace BoardSharedStructures
     [Flags]
     public enum TSECURITYACCESS
     {
-        NONE = 0,
         READ = 1,
         WRITE = 2
     }
