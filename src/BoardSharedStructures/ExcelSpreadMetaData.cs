@@ -234,7 +234,7 @@ namespace BoardSharedStructures
                     locked[r, c] = r + HeadingRows < cells.GetLength(0) ? cells[r + HeadingRows, c - 1] : (byte)0;
                 }
             }
-            LockedCells = InsertRows(LockedCells, locked, row - 1);
+            LockedCells = ArrayInsertRow(LockedCells, locked, row - 1);
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace BoardSharedStructures
         /// </summary>
         public void InsertEmptyLockedCells(int row, int rowsUpperBound, int colsUpperBound)
         {
-            LockedCells = InsertRows(LockedCells, new byte[RowDrillGroups[row].GetLength(0), LockedCells.GetLength(1)], row - 1);
+            LockedCells = ArrayInsertRow(LockedCells, new byte[RowDrillGroups[row].GetLength(0), LockedCells.GetLength(1)], row - 1);
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace BoardSharedStructures
         /// </summary>
         public void RemoveLockedCells(int row)
         {
-            LockedCells = RemoveRows(LockedCells, row, row + DrillRowsCount(row) - 1);
+            LockedCells = ArrayRemoveRow(LockedCells, row, row + DrillRowsCount(row) - 1);
         }
 
         public bool ExistDrillRegion()
@@ -322,25 +322,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// The array with the rows of another put after its row at (0-based).
         /// </summary>
-        public static object[,] ArrayInsertRow(object[,] array, object[,] rows, int at)
-        {
-            return InsertRows(array, rows, at);
-        }
-
-        /// <summary>
-        /// The array without its rows from to to (0-based, both included).
-        /// </summary>
-        public static object[,] ArrayRemoveRow(object[,] array, int from, int to)
-        {
-            return RemoveRows(array, from, to);
-        }
-
-        public static object[,] ArrayRemoveLastRow(object[,] array)
-        {
-            return RemoveRows(array, array.GetLength(0) - 1, array.GetLength(0) - 1);
-        }
-
-        private static T[,] InsertRows<T>(T[,] array, T[,] rows, int at)
+        public static T[,] ArrayInsertRow<T>(T[,] array, T[,] rows, int at)
         {
             T[,] result = new T[array.GetLength(0) + rows.GetLength(0), array.GetLength(1)];
             for (int r = 0; r < result.GetLength(0); r++)
@@ -364,7 +346,10 @@ namespace BoardSharedStructures
             return result;
         }
 
-        private static T[,] RemoveRows<T>(T[,] array, int from, int to)
+        /// <summary>
+        /// The array without its rows from to to (0-based, both included).
+        /// </summary>
+        public static T[,] ArrayRemoveRow<T>(T[,] array, int from, int to)
         {
             int count = to - from + 1;
             T[,] result = new T[array.GetLength(0) - count, array.GetLength(1)];
@@ -376,6 +361,11 @@ namespace BoardSharedStructures
                 }
             }
             return result;
+        }
+
+        public static object[,] ArrayRemoveLastRow(object[,] array)
+        {
+            return ArrayRemoveRow(array, array.GetLength(0) - 1, array.GetLength(0) - 1);
         }
 
         /// <summary>
