@@ -179,8 +179,7 @@ namespace BoardSharedStructures
                 attributes.RemoveAt(attributes.Count - 1);
             }
             values = ArrayLabelInsertIndentation(values, 1, row - 1);
-            var parent = Rows[row - 1] as DrillSpreadRowDescription;
-            int level = (parent == null ? 0 : parent.DrillLevel) + 1;
+            int level = DrillLevelOf(row - 1) + 1;
             var guidLayout = new GuidLayout(layout, row);
             Rows.InsertRange(row, attributes.Select((a, i) => new DrillSpreadRowDescription
             {
@@ -307,8 +306,7 @@ namespace BoardSharedStructures
         /// </summary>
         public object[,] ArrayLabelInsertIndentation(object[,] values, int level, int parentRow)
         {
-            var parent = Rows[parentRow] as DrillSpreadRowDescription;
-            string indentation = new string(' ', 2 * (level + (parent == null ? 0 : parent.DrillLevel)));
+            string indentation = new string(' ', 2 * (level + DrillLevelOf(parentRow)));
             foreach (int c in GetLabelColumn(false).Where(c => c < values.GetLength(1)))
             {
                 for (int r = 0; r < values.GetLength(0); r++)
@@ -374,12 +372,20 @@ namespace BoardSharedStructures
         private int DrillRowsCount(int row)
         {
             int count = 0;
-            while (row + count < Rows.Count && Rows[row + count] is DrillSpreadRowDescription
-                   && ((DrillSpreadRowDescription)Rows[row + count]).DrillLevel > ((Rows[row - 1] as DrillSpreadRowDescription) ?? new DrillSpreadRowDescription()).DrillLevel)
+            while (row + count < Rows.Count && DrillLevelOf(row + count) > DrillLevelOf(row - 1))
             {
                 count++;
             }
             return count;
+        }
+
+        /// <summary>
+        /// The drill level of the row (0-based, as in Values); 0 for a row of the layout.
+        /// </summary>
+        private int DrillLevelOf(int row)
+        {
+            var drill = Rows[row] as DrillSpreadRowDescription;
+            return drill == null ? 0 : drill.DrillLevel;
         }
 
         private void ShiftDrillGroups(int row, int count)
