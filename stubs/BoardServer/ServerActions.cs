@@ -45,17 +45,13 @@ namespace BoardServerInterface.ServerActions
 {
     /// <summary>
     /// What asks the server for an action: a screen, a user's event or a viewer, and the screen it comes from.
+    /// The server stand-in does not tell them apart.
     /// </summary>
     public class ActionSource
     {
         public ActionSource(ContextType contextType, System.Guid screenGuid)
         {
-            ContextType = contextType;
-            ScreenGuid = screenGuid;
         }
-
-        public ContextType ContextType { get; private set; }
-        public System.Guid ScreenGuid { get; private set; }
     }
 
     public enum ContextType
