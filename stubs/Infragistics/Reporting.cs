@@ -62,7 +62,7 @@ namespace Infragistics.Windows.Reporting
         public Size PageSize { get; set; }
 
         /// <summary>
-        /// The pages made; a range of 0 to 0 (the default) makes them all.
+        /// The pages made: from the first up to PageTo; a PageTo of 0 (the default) makes them all.
         /// </summary>
         public PageRange PageRange { get; set; }
     }
@@ -91,13 +91,12 @@ namespace Infragistics.Windows.Reporting
         public object PageFooter { get; set; }
 
         // The pages of this section, left to right and then top to bottom.
-        internal IEnumerable<ReportPagePresenter> CreatePages(Report report, Size area)
+        internal IEnumerable<ReportPagePresenter> CreatePages(Size area)
         {
             Visual content = SourceVisual;
-            DataTemplate template = PageContentTemplate ?? report.PageContentTemplate;
-            if (template != null)
+            if (PageContentTemplate != null)
             {
-                var root = (FrameworkElement)template.LoadContent();
+                var root = (FrameworkElement)PageContentTemplate.LoadContent();
                 root.DataContext = SourceVisual;
                 content = root;
             }
@@ -202,7 +201,7 @@ namespace Infragistics.Windows.Reporting
         public ReportSettings ReportSettings { get; private set; }
 
         /// <summary>
-        /// Content template of the sections that have none.
+        /// Content template of the sections that have none; the library sets it to null, so the stand-in does not read it.
         /// </summary>
         public DataTemplate PageContentTemplate { get; set; }
 
@@ -257,7 +256,6 @@ namespace Infragistics.Windows.Reporting
 
             Thickness margin = ReportSettings.Margin;
             var area = new Size(Math.Max(pageSize.Width - margin.Left - margin.Right, 1), Math.Max(pageSize.Height - margin.Top - margin.Bottom, 1));
-            int firstPage = Math.Max(ReportSettings.PageRange.PageFrom, 1);
             int lastPage = ReportSettings.PageRange.PageTo > 0 ? ReportSettings.PageRange.PageTo : int.MaxValue;
 
             var document = new FixedDocument();
@@ -267,13 +265,11 @@ namespace Infragistics.Windows.Reporting
             {
                 if (PhysicalPageNumber == lastPage)
                     break;
-                foreach (ReportPagePresenter presenter in section.CreatePages(this, area))
+                foreach (ReportPagePresenter presenter in section.CreatePages(area))
                 {
                     if (PhysicalPageNumber == lastPage)
                         break;
                     presenter.PageNumber = ++PhysicalPageNumber;
-                    if (PhysicalPageNumber < firstPage)
-                        continue;
                     var page = new FixedPage { Width = pageSize.Width, Height = pageSize.Height };
                     FixedPage.SetLeft(presenter, margin.Left);
                     FixedPage.SetTop(presenter, margin.Top);
