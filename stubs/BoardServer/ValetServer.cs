@@ -24,11 +24,11 @@ namespace BoardServerInterface
         private static readonly Dictionary<string, List<Tuple<BoardConnectorQuery, DataTable>>> _connectorQueries = new Dictionary<string, List<Tuple<BoardConnectorQuery, DataTable>>>();
 
         /// <summary>
-        /// The folder of the server's Valet files: the remote sources and, under each database, the saved protocols.
+        /// The folder of the server's Valet files, in its folder: the remote sources and, under each database, the saved protocols.
         /// </summary>
         public static string ValetFolder
         {
-            get { return Path.Combine(Path.GetTempPath(), "BoardServerStandIn", "Valet"); }
+            get { return Path.Combine(Folder, "Valet"); }
         }
 
         /// <summary>
