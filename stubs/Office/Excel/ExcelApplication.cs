@@ -176,9 +176,6 @@ namespace OfficeStandIns
 
         public ExcelWorksheet ActiveSheet { get; set; }
 
-        /// <summary>How many times the workbook was printed.</summary>
-        public int Printed { get; private set; }
-
         public void Activate()
         {
             m_workbooks.Active = this;
@@ -202,19 +199,15 @@ namespace OfficeStandIns
             new XElement("workbook", m_properties.ToXml(), m_sheets.Cast<ExcelWorksheet>().Select(s => s.ToXml())).Save(m_path);
         }
 
+        /// <summary>Closes without saving: the library closes with SaveChanges false.</summary>
         public void Close(object SaveChanges, object Filename, object RouteWorkbook)
         {
-            if (Equals(SaveChanges, true))
-            {
-                m_path = Filename as string ?? m_path;
-                Save();
-            }
             m_workbooks.Remove(this);
         }
 
+        /// <summary>The stand-in has no printer: nothing is printed.</summary>
         public void PrintOutEx()
         {
-            Printed++;
         }
 
         public static ExcelWorkbook Load(ExcelWorkbooks workbooks, string path)
@@ -312,13 +305,8 @@ namespace OfficeStandIns
         public ExcelWorksheet(ExcelWorkbook workbook, string name)
         {
             m_workbook = workbook;
-            m_names = new ExcelNames(this);
+            m_names = new ExcelNames();
             Name = name;
-        }
-
-        public ExcelWorkbook Workbook
-        {
-            get { return m_workbook; }
         }
 
         public Application Application
@@ -751,12 +739,6 @@ namespace OfficeStandIns
     internal class ExcelNames : Names, IEnumerable
     {
         private readonly List<ExcelName> m_names = new List<ExcelName>();
-        private readonly ExcelWorksheet m_sheet;
-
-        public ExcelNames(ExcelWorksheet sheet)
-        {
-            m_sheet = sheet;
-        }
 
         public int Count
         {
@@ -773,7 +755,7 @@ namespace OfficeStandIns
             object NameLocal, object RefersToLocal, object CategoryLocal, object RefersToR1C1, object RefersToR1C1Local)
         {
             ExcelRange range = RefersTo as ExcelRange;
-            ExcelName name = new ExcelName(this, m_sheet) { Name = (string)Name, Value = range == null ? (string)RefersTo : "=" + range.Address };
+            ExcelName name = new ExcelName(this) { Name = (string)Name, Value = range == null ? (string)RefersTo : "=" + range.Address };
             m_names.Add(name);
             return name;
         }
@@ -787,12 +769,10 @@ namespace OfficeStandIns
     internal class ExcelName : Name
     {
         private readonly ExcelNames m_names;
-        private readonly ExcelWorksheet m_sheet;
 
-        public ExcelName(ExcelNames names, ExcelWorksheet sheet)
+        public ExcelName(ExcelNames names)
         {
             m_names = names;
-            m_sheet = sheet;
         }
 
         public string Name { get; set; }
@@ -800,28 +780,15 @@ namespace OfficeStandIns
         /// <summary>The reference, like "=Sheet1!$A$1:$B$2".</summary>
         public string Value { get; set; }
 
+        /// <summary>The library never reads it.</summary>
         public Range RefersToRange
         {
-            get
-            {
-                Match match = Regex.Match(Value, @"^=(?:'?([^'!]+)'?!)?\$?([A-Z]+)\$?(\d+)(?::\$?([A-Z]+)\$?(\d+))?$");
-                ExcelWorksheet sheet = match.Groups[1].Success ? (ExcelWorksheet)m_sheet.Workbook.Sheets[match.Groups[1].Value] : m_sheet;
-                int row = int.Parse(match.Groups[3].Value);
-                int column = ColumnNumber(match.Groups[2].Value);
-                int lastRow = match.Groups[5].Success ? int.Parse(match.Groups[5].Value) : row;
-                int lastColumn = match.Groups[4].Success ? ColumnNumber(match.Groups[4].Value) : column;
-                return new ExcelRange(sheet, row, column, lastRow - row + 1, lastColumn - column + 1);
-            }
+            get { throw new NotSupportedException(); }
         }
 
         public void Delete()
         {
             m_names.Remove(this);
-        }
-
-        private static int ColumnNumber(string name)
-        {
-            return name.Aggregate(0, (number, letter) => number * 26 + letter - 'A' + 1);
         }
     }
 }
