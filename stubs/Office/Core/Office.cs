@@ -61,42 +61,24 @@ namespace OfficeStandIns
     }
 
     /// <summary>
-    /// The object of a Board Office add-in: it keeps the server it was connected to and the filters of the
-    /// last refresh (the real add-in runs the document's layouts again on that server with those filters).
+    /// The object of a Board Office add-in: it refreshes once connected to a server (the real add-in runs the
+    /// document's layouts again on that server with the filters given).
     /// </summary>
     public class BoardAddIn
     {
-        public string Host { get; private set; }
-
-        public object Port { get; private set; }
-
-        public string User { get; private set; }
-
-        public string Password { get; private set; }
-
-        public bool UseSSL { get; private set; }
-
-        public bool UseWinEncryption { get; private set; }
-
-        public object RefreshedFilters { get; private set; }
+        private bool m_connected;
 
         public void Connect(string host, object port, string user, string password, bool useSSL, bool useWinEncryption)
         {
-            Host = host;
-            Port = port;
-            User = user;
-            Password = password;
-            UseSSL = useSSL;
-            UseWinEncryption = useWinEncryption;
+            m_connected = true;
         }
 
         public void RefreshSTA(object filters)
         {
-            if (Host == null)
+            if (!m_connected)
             {
                 throw new InvalidOperationException("The Board add-in is not connected");
             }
-            RefreshedFilters = filters;
         }
     }
 
