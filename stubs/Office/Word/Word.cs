@@ -42,10 +42,6 @@ namespace Microsoft.Office.Interop.Word
 
         InlineShapes InlineShapes { get; }
 
-        Styles Styles { get; }
-
-        PageSetup PageSetup { get; }
-
         void PrintOut([Optional] ref object Background, [Optional] ref object Append, [Optional] ref object Range,
             [Optional] ref object OutputFileName, [Optional] ref object From, [Optional] ref object To, [Optional] ref object Item,
             [Optional] ref object Copies, [Optional] ref object Pages, [Optional] ref object PageType, [Optional] ref object PrintToFile,
