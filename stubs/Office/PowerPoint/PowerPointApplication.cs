@@ -75,9 +75,6 @@ namespace OfficeStandIns
         /// <summary>The file of the template applied, whose design the presentation takes.</summary>
         public string Template { get; private set; }
 
-        /// <summary>How many times the presentation was printed.</summary>
-        public int Printed { get; private set; }
-
         public Slides Slides
         {
             get { return this; }
@@ -135,9 +132,9 @@ namespace OfficeStandIns
             Template = FileName;
         }
 
+        /// <summary>The stand-in has no printer: nothing is printed.</summary>
         public void PrintOut(int From, int To, string PrintToFile, int Copies, MsoTriState Collate)
         {
-            Printed++;
         }
 
         public void SaveAs(string FileName, PpSaveAsFileType FileFormat, MsoTriState EmbedTrueTypeFonts)
