@@ -3,7 +3,6 @@
 // applications, their COM add-ins list holding the Board add-in, and the plain XML file they save to.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
@@ -27,23 +26,22 @@ namespace OfficeStandIns
     /// </summary>
     internal class OfficeAddIns : COMAddIns
     {
-        private readonly List<OfficeAddIn> m_addIns = new List<OfficeAddIn>();
+        private readonly OfficeAddIn m_addIn;
 
         public OfficeAddIns(string progId)
         {
-            m_addIns.Add(new OfficeAddIn(progId));
+            m_addIn = new OfficeAddIn(progId);
         }
 
         /// <summary>The add-in with a ProgID, or null.</summary>
         public COMAddIn Item(ref object Index)
         {
-            string progId = (string)Index;
-            return m_addIns.Find(a => a.ProgId == progId);
+            return Equals(Index, m_addIn.ProgId) ? m_addIn : null;
         }
 
         public IEnumerator GetEnumerator()
         {
-            return m_addIns.GetEnumerator();
+            return new[] { m_addIn }.GetEnumerator();
         }
     }
 
