@@ -11,8 +11,8 @@ namespace BoardBaseClasses
     {
         private Thread _thread;
 
-        public event EventHandler<BoardWorkEventArgs<TArgument, TResult>> DoWork;
-        public event EventHandler<BoardWorkEventArgs<TArgument, TResult>> RunWorkerCompleted;
+        public event EventHandler DoWork;
+        public event EventHandler RunWorkerCompleted;
         public event EventHandler<Exception> RunWorkerFailed;
 
         public bool WorkerSupportsCancellation { get; set; }
@@ -25,14 +25,13 @@ namespace BoardBaseClasses
         public void RunWorkerAsync()
         {
             var context = SynchronizationContext.Current;
-            var args = new BoardWorkEventArgs<TArgument, TResult>();
             _thread = new Thread(() =>
             {
                 try
                 {
                     if (DoWork != null)
                     {
-                        DoWork(this, args);
+                        DoWork(this, EventArgs.Empty);
                     }
                 }
                 catch (ThreadAbortException)
@@ -44,7 +43,7 @@ namespace BoardBaseClasses
                     Raise(context, () => { if (RunWorkerFailed != null) RunWorkerFailed(this, exception); });
                     return;
                 }
-                Raise(context, () => { if (RunWorkerCompleted != null) RunWorkerCompleted(this, args); });
+                Raise(context, () => { if (RunWorkerCompleted != null) RunWorkerCompleted(this, EventArgs.Empty); });
             });
             _thread.IsBackground = true;
             _thread.Start();
@@ -73,14 +72,5 @@ namespace BoardBaseClasses
                 raise();
             }
         }
-    }
-
-    /// <summary>
-    /// The argument of the work of a BoardBackgroundWorker and the result it sets.
-    /// </summary>
-    public class BoardWorkEventArgs<TArgument, TResult> : EventArgs
-    {
-        public TArgument Argument { get; set; }
-        public TResult Result { get; set; }
     }
 }
