@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Printing;
-using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -17,7 +16,7 @@ using Word = Microsoft.Office.Interop.Word;
 
 namespace BoardClientLibrary
 {
-    public static partial class ReportingUtilities
+    public static class ReportingUtilities
     {
         /// <summary>
         /// The name under which a document keeps the filters of the screen it was made from (read by the Board add-ins).
@@ -147,9 +146,8 @@ namespace BoardClientLibrary
         /// </summary>
         public static string GetElementTitle(FrameworkElement element)
         {
-            PropertyInfo layoutProperty = element.GetType().GetProperty("Layout");
-            Layout layout = layoutProperty == null ? null : layoutProperty.GetValue(element, null) as Layout;
-            return layout == null ? string.Empty : LayoutUtilities.GetToolboxControlTitle(BoardContext.Current.CurrentScreen, layout);
+            var control = element as IBoardToolboxControlWithLayout;
+            return control == null || control.Layout == null ? string.Empty : LayoutUtilities.GetToolboxControlTitle(BoardContext.Current.CurrentScreen, control.Layout);
         }
 
         /// <summary>
