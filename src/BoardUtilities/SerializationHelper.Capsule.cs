@@ -16,7 +16,7 @@ namespace BoardUtilities
     {
         public static Stream SerializeCapsuleToStream(Capsule capsule)
         {
-            return SerializeBinary(capsule);
+            return new MemoryStream(SerializeToBytes(capsule, false));
         }
 
         public static Capsule DeserializeCapsuleFromStream(Stream stream)
@@ -26,7 +26,7 @@ namespace BoardUtilities
 
         public static Stream SerializeCapsuleTilePropertiesToStream(CapsuleTileProperties properties)
         {
-            return SerializeBinary(properties);
+            return new MemoryStream(SerializeToBytes(properties, false));
         }
 
         public static CapsuleTileProperties DeserializeCapsuleTilePropertiesFromStream(Stream stream)
@@ -98,13 +98,6 @@ namespace BoardUtilities
             {
                 stream.CopyTo(file);
             }
-        }
-
-        private static Stream SerializeBinary(object graph)
-        {
-            var stream = new MemoryStream();
-            new BinaryFormatter().Serialize(stream, graph);
-            return stream;
         }
     }
 }
