@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using BoardSharedStructures;
 using Microsoft.Office.Interop.Excel;
 
