@@ -5,14 +5,20 @@ namespace BoardUtilities.Globalization
     /// </summary>
     public static class Localize
     {
+        private static IBoardLocalizer _localizer;
+
         /// <summary>
-        /// The localizer of the client program; without one, texts are shown as they are written.
+        /// The localizer of the client program; until it sets one, a WinLocalizer, by which texts are shown as they are written.
         /// </summary>
-        public static IBoardLocalizer Localizer { get; set; }
+        public static IBoardLocalizer Localizer
+        {
+            get { return _localizer ?? new WinLocalizer(); }
+            set { _localizer = value; }
+        }
 
         public static string Me(string text)
         {
-            return Localizer == null ? text : Localizer.BoardLocalize(text);
+            return _localizer == null ? text : _localizer.BoardLocalize(text);
         }
 
         /// <summary>
@@ -20,7 +26,7 @@ namespace BoardUtilities.Globalization
         /// </summary>
         public static string CapsuleWithCheckDesignMode(string text)
         {
-            return Localizer == null || BoardBaseClasses.BoardContext.Current.IsDesignMode ? text : Localizer.LocalizeCapsule(text);
+            return _localizer == null || BoardBaseClasses.BoardContext.Current.IsDesignMode ? text : _localizer.LocalizeCapsule(text);
         }
     }
 
