@@ -5,10 +5,5 @@ namespace BoardUILibrary
     /// </summary>
     public enum ModalWindowResultEnum
     {
-        None,
-        OK,
-        Cancel,
-        Yes,
-        No
     }
 }
