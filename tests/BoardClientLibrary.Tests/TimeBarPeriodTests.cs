@@ -35,6 +35,21 @@ namespace BoardClientLibrary.Tests
                 "201802", new DateTime(2018, 1, 14), 21, 7);
         }
 
+        [Theory]
+        [InlineData("201751", "201803", "201751 201752 201801 201802 201803")]
+        [InlineData("202051", "202103", "202051 202052 202053 202101 202102 202103")]
+        public void WeekKeysFollowTheirCodesAcrossTheYearEnd(string from, string to, string keys)
+        {
+            var week = new WeekProperties();
+            Tuple<DateTime, DateTime> range = week.GetStartEndDateTimeFromCodes(from, to);
+            var found = new List<string>();
+            for (DateTime start = range.Item1; start < range.Item2; start = week.GetKeyForLookupInDictionaryAndNextDate(start).Value)
+            {
+                found.Add(week.GetKeyForLookupInDictionaryAndNextDate(start).Key);
+            }
+            Assert.Equal(keys, string.Join(" ", found));
+        }
+
         [Fact]
         public void Month()
         {

@@ -113,7 +113,7 @@ namespace BoardClientLibrary
             // be the same week# as whatever Thursday, Friday or Saturday are,
             // and we always get those right
             DayOfWeek day = cal.GetDayOfWeek(time);
-            if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday && rule == CalendarWeekRule.FirstFourDayWeek)
+            if (mod(day - firstDayOfWeek, 7) < 3 && rule == CalendarWeekRule.FirstFourDayWeek)
             {
                 time = time.AddDays(3);
             }

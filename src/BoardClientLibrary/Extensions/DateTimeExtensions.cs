@@ -24,14 +24,6 @@ namespace BoardClientLibrary
             return date.AddDays(7 * weeks - CalendarUtils.mod(date.DayOfWeek - firstDayOfWeek, 7));
         }
 
-        /// <summary>
-        /// The week number of the date in its year.
-        /// </summary>
-        public static int WeeksInYear(this DateTime date, CalendarWeekRule rule, DayOfWeek firstDayOfWeek)
-        {
-            return CalendarUtils.GetIso8601WeekOfYear(date, rule, firstDayOfWeek);
-        }
-
         public static DateTime AddQuarters(this DateTime date, int quarters)
         {
             return date.AddMonths(3 * quarters);

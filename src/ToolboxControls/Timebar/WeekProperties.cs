@@ -44,7 +44,7 @@ namespace BoardClientLibrary.ToolboxControls.Timebar
         public KeyValuePair<string, DateTime> GetKeyForLookupInDictionaryAndNextDate(DateTime date)
         {
             return new KeyValuePair<string, DateTime>(
-                date.ToString(TimeBarEntityProperties.PATTERN_YEAR) + date.WeeksInYear(_weekRule, _firstDayOfWeek).ToString("D2"),
+                CalendarUtils.GetWeekCodeFromDay(date, _weekRule, _firstDayOfWeek),
                 date.AddWeeks(1, _firstDayOfWeek));
         }
 
