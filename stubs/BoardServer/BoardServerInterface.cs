@@ -79,10 +79,11 @@ namespace BoardServerInterface
 
         /// <summary>
         /// Runs a layout as a spread: two heading rows (block headings, then the members by column), a row for each combination
-        /// of the active members by row and, with DownTotal, a row of totals; a label column for each entity by row, then for
-        /// each visible cube block a column for each combination of the members by column and, with RowTotal, a total column.
-        /// Each value is the sum of the block's cube cells under the row's and column's members, the layout's pages and
-        /// the filters; a cell of a block without data entry is locked.
+        /// of the active members by row (a member under the member of an entity of the axis that aggregates it) and, with
+        /// DownTotal, a row of totals; a label column for each entity by row, then for each visible cube block a column for
+        /// each combination of the members by column and, with RowTotal, a total column. Each value is the sum of the block's
+        /// cube cells under the row's and column's members, the layout's pages and the filters, the layout's selects and the
+        /// block's own; a cell of a block without data entry is locked.
         /// </summary>
         public static LayoutResponse ExecuteLayoutToSpread(CoreLayout layout, Guid controlGuid, string dbName, ClientFilters clientFilters,
             ActionSource actionSource, string client, object options, Guid screenGuid)
@@ -90,7 +91,8 @@ namespace BoardServerInterface
             var database = GetDatabase(dbName);
             var pages = layout.EntitiesByPage.Select(p => (p.EntityIdx, p.CurrentElementIdx)).ToList();
             var filters = Filters(clientFilters ?? new ClientFilters(), dbName)
-                .Concat(pages.Select(p => UserSelection.Create(p.Item1, UserSelectionMode.Include, PagerActionEnum.None, new List<int> { p.Item2 }))).ToList();
+                .Concat(pages.Select(p => UserSelection.Create(p.Item1, UserSelectionMode.Include, PagerActionEnum.None, new List<int> { p.Item2 })))
+                .Concat(layout.References).ToList();
             var rows = Combinations(database, layout.ByRowIdx, filters);
             var colMembers = Combinations(database, layout.ByColIdx, filters);
             var rowAttributes = new List<SpreadRowAttribute> { new SpreadRowAttribute(), new SpreadRowAttribute() };
@@ -127,7 +129,7 @@ namespace BoardServerInterface
                         continue;
                     }
                     var members = Members(layout.ByRowIdx, rowMembers).Concat(Members(layout.ByColIdx, cols[c].ElementsIdx)).Concat(pages);
-                    values[r, c] = database.Sum(block.CubeName, members, filters);
+                    values[r, c] = database.Sum(block.CubeName, members, filters.Concat(block.ReferTo.Where(s => s.EntityIdx != -1)));
                     cellsInfo.Add(new CellInfo { Row = r, Column = c, IsLocked = !block.AllowChanges });
                 }
             }
@@ -149,9 +151,12 @@ namespace BoardServerInterface
             var result = new List<List<int>> { new List<int>() };
             foreach (var entityIdx in entities)
             {
-                var active = database.GetActiveElements(entityIdx, filters);
-                var members = database.GetElements(entityIdx).Where(e => active.Contains(e.Idx)).ToList();
-                result = result.SelectMany(r => members.Select(e => r.Concat(new[] { e.Idx }).ToList())).ToList();
+                result = result.SelectMany(r =>
+                    {
+                        var active = database.GetActiveElements(entityIdx, filters.Concat(r.Select((m, i) =>
+                            UserSelection.Create(entities[i], UserSelectionMode.Include, PagerActionEnum.None, new List<int> { m }))));
+                        return database.GetElements(entityIdx).Where(e => active.Contains(e.Idx)).Select(e => r.Concat(new[] { e.Idx }).ToList());
+                    }).ToList();
             }
             return result;
         }

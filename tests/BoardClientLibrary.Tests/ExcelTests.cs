@@ -116,6 +116,23 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void TheLayoutSelectChoosesTheRowsTheBlockSelectItsCellsAndRowsCrossOnlyRelatedMembers()
+        {
+            var layout = SalesLayout(false, SalesDatabase.Category);
+            layout.CoreLayout.ByRowIdx.Add(SalesDatabase.Product);
+            layout.CoreLayout.References.Add(SalesDatabase.Selection(SalesDatabase.Product, 1, 3));
+            var january = new InfocubeBlock { ID = Guid.NewGuid(), Heading = "January", CubeName = SalesDatabase.Cube };
+            january.ReferTo.Add(SalesDatabase.Selection(SalesDatabase.Month, 2));
+            layout.CoreLayout.Blocks.Add(january.ID, january);
+
+            Run(layout);
+
+            Assert.Equal(new object[] { "Food", "Bread", 30.0, 20.0 }, Enumerable.Range(2, 4).Select(c => Cell(4, c)));
+            Assert.Equal(new object[] { "Tools", "Hammer", 20.0, null }, Enumerable.Range(2, 4).Select(c => Cell(5, c)));
+            Assert.Equal(new object[] { 50.0, 20.0 }, new[] { Cell(6, 4), Cell(6, 5) });
+        }
+
+        [Fact]
         public void AServerErrorIsWrittenInTheTopLeftCell()
         {
             Run(SalesLayout(), "Nowhere");
