@@ -60,7 +60,7 @@ namespace BoardUtilities
         {
             using (var stream = new MemoryStream())
             {
-                new DataContractSerializer(typeof(Procedure)).WriteObject(stream, procedure);
+                new NetDataContractSerializer().WriteObject(stream, procedure);
                 return Encoding.UTF8.GetString(stream.ToArray());
             }
         }
@@ -69,7 +69,7 @@ namespace BoardUtilities
         {
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(serializedProcedure)))
             {
-                return (Procedure)new DataContractSerializer(typeof(Procedure)).ReadObject(stream);
+                return (Procedure)new NetDataContractSerializer().ReadObject(stream);
             }
         }
 

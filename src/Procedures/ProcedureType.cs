@@ -10,13 +10,13 @@ namespace Procedures
         TriggerType,
 
         /// <summary>
-        /// A procedure of a database run from an action layout.
-        /// </summary>
-        MRU,
-
-        /// <summary>
         /// A standard function of Board, run as a procedure: nothing to lock.
         /// </summary>
-        StandardFunction
+        StandardFunction,
+
+        /// <summary>
+        /// A procedure of a database run from an action layout: another name of Database, where it is kept.
+        /// </summary>
+        MRU = Database
     }
 }

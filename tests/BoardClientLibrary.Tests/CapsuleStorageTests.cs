@@ -149,6 +149,36 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void AProcedureKeepsItsStepsInALocalCapsuleAndOnTheServer()
+        {
+            var cps = LocalCapsule();
+            var procedure = NewProcedure("Load", "Load data", "Sales", ProcedureType.Capsule);
+            procedure.AdvancedObservableDataModel.ObservableDataModel[0].ObservableCollection.Add(new TestAction { Name = "load", DatabaseName = "Sales" });
+            procedure.AdvancedObservableDataModel.ObservableDataModel[0].ObservableCollection.Add(new TestAction { Name = "calc", DatabaseName = "Sales" });
+            procedure.AdvancedObservableDataModel.ObservableDataModel.Add(new ActionsGroup { ObservableCollection = { new TestAction { Name = "mail", DatabaseName = "Sales" } } });
+            Func<Procedure, IEnumerable<string>> steps = p => p.AdvancedObservableDataModel.ObservableDataModel.SelectMany(g => g.ObservableCollection).Select(a => a.Name);
+
+            cps.ProceduresList.Add(new CoreProcedure("Load", "Load data", "Sales", ProcedureType.Capsule));
+            ProcedureManager.Save(procedure, cps, null);
+            Assert.Equal(new[] { "load", "calc", "mail" }, steps(CapsuleManager.LoadProcedure(cps, new CoreProcedure("Load", null, null, ProcedureType.Capsule)).First));
+
+            procedure.ProcedureType = ProcedureType.Database;
+            CapsuleManager.SaveProcedure(cps, procedure, SerializationHelper.SerializeProcedureToString(procedure));
+            Assert.Equal(new[] { "load", "calc", "mail" }, steps(CapsuleManager.LoadProcedure(cps, new CoreProcedure("Load", null, "Sales", ProcedureType.Database)).First));
+        }
+
+        [Fact]
+        public void TheDatabaseProcedureOfAnActionLayoutIsLoaded()
+        {
+            var procedure = NewProcedure("Refresh", "Refresh data", "Sales", ProcedureType.Database);
+            CapsuleManager.SaveProcedure(null, procedure, SerializationHelper.SerializeProcedureToString(procedure));
+
+            var core = LayoutUtilities.GetCoreProcedure(BoardServerInterface.BoardServerInterface.GetDatabaseProcedures("Sales"), "Refresh data", "Sales");
+
+            Assert.Equal("Refresh data", CapsuleManager.LoadProcedure(LocalCapsule(), core).First.Description);
+        }
+
+        [Fact]
         public void ASecurityCriticalProcedureIsRefusedInALocalCapsuleOnly()
         {
             var cps = LocalCapsule();
