@@ -39,7 +39,17 @@ namespace BoardBaseClasses
                     Thread.Sleep(TimeSpan.FromSeconds(PollingDelay));
                     if (BoardContext.Current.IsConnected)
                     {
-                        BoardServerInterface.BoardServerInterface.GetMessages().ForEach(handleMessage);
+                        BoardServerInterface.BoardServerInterface.GetMessages().ForEach(message =>
+                        {
+                            try
+                            {
+                                handleMessage(message);
+                            }
+                            catch (BoardClientException)
+                            {
+                                // The handler refused this message only: the next ones are still handed to it.
+                            }
+                        });
                     }
                 }
             };

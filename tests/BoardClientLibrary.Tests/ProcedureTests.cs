@@ -202,6 +202,26 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void TheMailboxGoesOnAfterARefusedMessage()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "ask", Side = ProcedureExecutionSide.clientSide } }));
+            runner.Fail("1. ask", "No such file");
+            runner.Freeze();
+            BoardServerInterface.BoardServerInterface.DeleteFrozenProcedure(runner.Context.ContextGuid);
+            var frozen = BoardServerInterface.BoardServerInterface.GetMessages().OfType<FrozenProcedureMessage>().Single(m => m.ContextID == runner.Context.ContextGuid);
+            BoardMailboxChecker.Current.PollingDelay = 1;
+
+            BoardMailboxChecker.Current.Start(MessaggeHelper.ExecuteMessage);
+            for (int i = 0; i < 50 && BoardServerInterface.BoardServerInterface.GetMessages().Any(m => m.Guid == frozen.Guid); i++)
+            {
+                System.Threading.Thread.Sleep(100);
+            }
+            BoardMailboxChecker.Current.Stop();
+
+            Assert.DoesNotContain(BoardServerInterface.BoardServerInterface.GetMessages(), m => m.Guid == frozen.Guid);
+        }
+
+        [Fact]
         public void ABatchRunOfAProcedureTheDatabaseDoesNotHaveReportsItAndEnds()
         {
             var errors = new List<Exception>();
