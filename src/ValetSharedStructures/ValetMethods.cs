@@ -112,7 +112,7 @@ namespace ValetSharedStructures
         }
 
         /// <summary>
-        /// Writes the first worksheet of a workbook as a tab-delimited text file, through Excel.
+        /// Writes the first worksheet of a workbook as a tab-delimited text file, through Excel; a date as yyyy-MM-dd.
         /// </summary>
         /// <param name="xlsPath">The workbook.</param>
         /// <param name="csvPath">The text file written.</param>
@@ -126,7 +126,7 @@ namespace ValetSharedStructures
             {
                 Worksheet sheet = workbook.Worksheets[1];
                 Range used = sheet.UsedRange;
-                object cells = used.Value2;
+                object cells = used.Value;
                 object[,] table = cells as object[,] ?? new object[,] { { cells } };
                 int row0 = table.GetLowerBound(0);
                 int column0 = table.GetLowerBound(1);
@@ -134,7 +134,7 @@ namespace ValetSharedStructures
                 {
                     for (int i = row0; i <= table.GetUpperBound(0); i++)
                     {
-                        writer.WriteLine(string.Join("\t", Enumerable.Range(column0, table.GetLength(1)).Select(j => Convert.ToString(table[i, j], CultureInfo.InvariantCulture))));
+                        writer.WriteLine(string.Join("\t", Enumerable.Range(column0, table.GetLength(1)).Select(j => table[i, j] is DateTime ? ((DateTime)table[i, j]).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : Convert.ToString(table[i, j], CultureInfo.InvariantCulture))));
                     }
                 }
             }

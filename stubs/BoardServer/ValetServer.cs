@@ -133,7 +133,7 @@ namespace BoardServerInterface
             var fileName = (tableName ?? table.TableName) + ".csv";
             Directory.CreateDirectory(ValetFolder);
             File.WriteAllLines(Path.Combine(ValetFolder, fileName), new[] { string.Join("\t", columns) }
-                .Concat(table.Rows.Cast<DataRow>().Select(r => string.Join("\t", columns.Select(c => Convert.ToString(r[c], CultureInfo.InvariantCulture))))));
+                .Concat(table.Rows.Cast<DataRow>().Select(r => string.Join("\t", columns.Select(c => r[c] is DateTime ? ((DateTime)r[c]).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : Convert.ToString(r[c], CultureInfo.InvariantCulture))))));
             return fileName;
         }
 
@@ -146,9 +146,8 @@ namespace BoardServerInterface
             var valet = GetValet(dbName);
             var renewed = Cloner.Clone(valetParams);
             renewed.Warnings.Clear();
-            double number;
             foreach (var col in renewed.ColsParams.Values.Where(c => c.ColType == ColTypeEnum.Cube && !c.ColIgnore
-                && !valet.Values[c.ColID].All(v => v.Length == 0 || double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out number))))
+                && !valet.Values[c.ColID].All(v => v.Length == 0 || Number(v) != null)))
             {
                 renewed.Warnings.Add(string.Format("The column '{0}' does not hold numbers: it cannot be a cube.", col.SourceName));
             }
@@ -169,8 +168,8 @@ namespace BoardServerInterface
         /// <summary>
         /// Blends the database's Valet session into it: entity columns go into the entity with their Board name (made when
         /// missing), with a member for each new code (described by their collateral column); cube columns make the cubes
-        /// missing; active relations relate the entities and their members. With replace, an entity keeps only the members
-        /// of the source.
+        /// missing; active relations relate the entities and their members; each row's cube values are loaded at its members.
+        /// With replace, an entity keeps only the members of the source.
         /// </summary>
         public static ServerResponse ValetBlend(string dbName, ValetParamsClass valetParams, bool replace)
         {
@@ -225,6 +224,18 @@ namespace BoardServerInterface
                     database.Relate(child.Idx, ElementIdx(database, child, valet.Values[relation.Second][i]), parent.Idx, ElementIdx(database, parent, valet.Values[relation.First][i]));
                 }
             }
+            foreach (var col in valetParams.ColsParams.Values.Where(c => !c.ColIgnore && c.ColType == ColTypeEnum.Cube))
+            {
+                for (int i = 0; i < valet.Values[col.ColID].Length; i++)
+                {
+                    var value = Number(valet.Values[col.ColID][i]);
+                    if (value != null)
+                    {
+                        database.AddCell(col.BoardName, value.Value, entities.Where(e => valet.Values[e.Key][i].Length > 0)
+                            .SelectMany(e => new[] { e.Value.Idx, ElementIdx(database, e.Value, valet.Values[e.Key][i]) }).ToArray());
+                    }
+                }
+            }
             return new ServerResponse();
         }
 
@@ -256,6 +267,16 @@ namespace BoardServerInterface
                 throw new InvalidOperationException(string.Format("No source was uploaded to the database '{0}'.", dbName));
             }
             return valet;
+        }
+
+        /// <summary>
+        /// A value of the source as a number, read as detection reads it (in the invariant culture or the current one); null when it is none.
+        /// </summary>
+        private static double? Number(string value)
+        {
+            double number;
+            return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out number)
+                || double.TryParse(value, NumberStyles.Float, CultureInfo.CurrentCulture, out number) ? number : (double?)null;
         }
 
         private static int ElementIdx(ServerDatabase database, Entity entity, string code)

@@ -23,6 +23,12 @@ namespace BoardClientLibrary.Tests
                                    + "P4;Saw;TOOL;Feb 2020;7;3\n"
                                    + "P1;Bread;FOOD;Feb 2020;2;4\n";
 
+        private const string Stores = "Store;Region;Date;Qty;Revenue\n"
+                                    + "S1;North;2021-03-01;4;10.5\n"
+                                    + "S2;South;2021-03-02;3;8\n"
+                                    + "S3;South;2021-03-15;2;5\n"
+                                    + "S1;North;2021-03-15;7;12\n";
+
         /// <summary>
         /// The Valet service of the client program, whose server steps go to the Board server.
         /// </summary>
@@ -61,6 +67,25 @@ namespace BoardClientLibrary.Tests
                 .AddElement(1, 1, "FOOD", "Food").AddElement(1, 2, "TOOL", "Tools")
                 .AddElement(2, 1, "P1", "Bread").AddElement(2, 2, "P2", "Milk").AddElement(2, 3, "P3", "Hammer"));
             return dd;
+        }
+
+        /// <summary>
+        /// Loads the database afresh, empty.
+        /// </summary>
+        private static ServerDatabase LoadEmpty()
+        {
+            var database = new ServerDatabase(Db, new DataDictionary());
+            Server.Load(database);
+            return database;
+        }
+
+        /// <summary>
+        /// The value of a cube at a member of an entity, by their names and the member's code.
+        /// </summary>
+        private static double? CubeValue(ServerDatabase database, string cube, string entity, string code)
+        {
+            int idx = database.DataDictionary.Entities.Values.Single(e => e.Extended == entity).Idx;
+            return database.Sum(cube, new[] { (idx, database.GetElements(idx).Single(e => e.Code == code).Idx) }, new UserSelection[0]);
         }
 
         private static string WriteFile(string name, string text, Encoding encoding = null)
@@ -275,6 +300,41 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void ABlendLoadsTheCubeValuesOfEachRowAtItsMembers()
+        {
+            var database = LoadEmpty();
+
+            Assert.True(new ClientValetService().Blend(Built(text: Stores), false));
+
+            Assert.Equal(22.5, CubeValue(database, "Revenue", "Store", "S1"));
+            Assert.Equal(11, CubeValue(database, "Qty", "Region", "North"));
+        }
+
+        [Fact]
+        public void InItalianTheDatesOfASqlSourceAndDecimalCommasAreDetectedAndBlended()
+        {
+            var database = LoadEmpty();
+            var deliveries = new DataTable("Deliveries");
+            deliveries.Columns.Add("Store");
+            deliveries.Columns.Add("Date", typeof(DateTime));
+            deliveries.Rows.Add("S1", new DateTime(2021, 3, 1));
+            deliveries.Rows.Add("S2", new DateTime(2021, 3, 15));
+            Server.LoadOdbcTable("StoresOdbc", deliveries);
+
+            "it-IT".CreateCultureRunner().DisposeAndExecute(() =>
+            {
+                var sql = new ValetModel { SelectedDatabase = Db, ConnectionString = "StoresOdbc", Statement = "SELECT * FROM Deliveries" };
+                sql.BuildModel(Read(sql));
+                Assert.True(new ClientValetService().Blend(sql, false));
+                Assert.True(new ClientValetService().Blend(Built(text: "Store;Margin\nS1;10,5\nS2;2\n"), false));
+            });
+
+            int day = database.DataDictionary.Entities.Values.Single(e => e.Extended == "Day").Idx;
+            Assert.Equal(new[] { "20210301", "20210315" }, database.GetElements(day).Select(e => e.Code));
+            Assert.Equal(10.5, CubeValue(database, "Margin", "Store", "S1"));
+        }
+
+        [Fact]
         public void AReplacingBlendKeepsOnlyTheMembersOfTheSource()
         {
             var dd = LoadShop();
@@ -396,6 +456,22 @@ namespace BoardClientLibrary.Tests
             Assert.Equal("Product\tAmount", File.ReadLines(filename).First());
             Assert.Equal(new[] { ColTypeEnum.Entity, ColTypeEnum.Cube }, valet.Params.ColsParams.Values.Select(c => c.ColType).ToArray());
             Assert.Equal(new[] { "10.5", "3" }, valet.Values[1]);
+        }
+
+        [Fact]
+        public void TheDateColumnOfAWorkbookIsTheDayEntity()
+        {
+            LoadShop();
+            var path = Path.Combine(Path.GetTempPath(), "ValetTests", "deliveries.xls");
+            var workbook = new Microsoft.Office.Interop.Excel.Application().Workbooks.Add();
+            Microsoft.Office.Interop.Excel.Worksheet sheet = workbook.Worksheets[1];
+            sheet.Range[sheet.Cells[1, 1], sheet.Cells[3, 2]].Value2 = new object[,] { { "Store", "Date" }, { "S1", new DateTime(2021, 3, 1) }, { "S2", new DateTime(2021, 3, 15) } };
+            workbook.SaveAs(path, Microsoft.Office.Interop.Excel.XlFileFormat.xlWorkbookNormal);
+
+            var valet = Read(new ValetModel { SelectedDatabase = Db, FileName = path });
+
+            Assert.Equal("Day", valet.Params.ColsParams[1].BoardName);
+            Assert.Equal(new[] { "20210301", "20210315" }, valet.Values[1]);
         }
     }
 }

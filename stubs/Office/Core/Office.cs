@@ -81,13 +81,13 @@ namespace OfficeStandIns
     }
 
     /// <summary>
-    /// Values in the stand-ins' XML files: strings, numbers (as Double) and booleans keep their type.
+    /// Values in the stand-ins' XML files: strings, numbers (as Double), booleans and dates keep their type.
     /// </summary>
     internal static class OfficeFile
     {
         public static XElement Value(string name, object value, params object[] attributes)
         {
-            string type = value is double ? "Double" : value is bool ? "Boolean" : "String";
+            string type = value is double ? "Double" : value is bool ? "Boolean" : value is DateTime ? "DateTime" : "String";
             return new XElement(name, attributes, new XAttribute("type", type), Convert.ToString(value, CultureInfo.InvariantCulture));
         }
 
@@ -99,6 +99,8 @@ namespace OfficeStandIns
                     return double.Parse(element.Value, CultureInfo.InvariantCulture);
                 case "Boolean":
                     return bool.Parse(element.Value);
+                case "DateTime":
+                    return DateTime.Parse(element.Value, CultureInfo.InvariantCulture);
                 default:
                     return element.Value;
             }

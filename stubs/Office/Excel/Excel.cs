@@ -147,7 +147,10 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>A cell by its 1-based row and column in the range; Range[cell1, cell2] the range between two cells.</summary>
         dynamic this[object RowIndex, object ColumnIndex] { get; set; }
 
-        /// <summary>The value of one cell, or an object[,] with lower bounds 1 over the range.</summary>
+        /// <summary>The value of one cell, or an object[,] with lower bounds 1 over the range; a date as DateTime.</summary>
+        object Value { get; }
+
+        /// <summary>As Value, but a date as its serial number.</summary>
         object Value2 { get; set; }
 
         Font Font { get; }

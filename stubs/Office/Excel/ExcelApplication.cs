@@ -385,13 +385,9 @@ namespace OfficeStandIns
             return value;
         }
 
-        /// <summary>Numbers and dates are kept as Double, as Excel keeps them; null or "" empties the cell.</summary>
+        /// <summary>Numbers are kept as Double and dates as DateTime, as Excel keeps them; null or "" empties the cell.</summary>
         public void SetValue(int row, int column, object value)
         {
-            if (value is DateTime)
-            {
-                value = ((DateTime)value).ToOADate();
-            }
             TypeCode typeCode = Convert.GetTypeCode(value);
             if (typeCode >= TypeCode.SByte && typeCode <= TypeCode.Decimal)
             {
@@ -571,24 +567,16 @@ namespace OfficeStandIns
             }
         }
 
+        /// <summary>As Value2, but a date comes as DateTime.</summary>
+        public object Value
+        {
+            get { return GetValues(v => v); }
+        }
+
+        /// <summary>A date comes as its serial number.</summary>
         public object Value2
         {
-            get
-            {
-                if (RowCount == 1 && ColumnCount == 1)
-                {
-                    return m_sheet.GetValue(Row, Column);
-                }
-                object[,] values = (object[,])Array.CreateInstance(typeof(object), new[] { RowCount, ColumnCount }, new[] { 1, 1 });
-                for (int i = 0; i < RowCount; i++)
-                {
-                    for (int j = 0; j < ColumnCount; j++)
-                    {
-                        values[i + 1, j + 1] = m_sheet.GetValue(Row + i, Column + j);
-                    }
-                }
-                return values;
-            }
+            get { return GetValues(v => v is DateTime ? ((DateTime)v).ToOADate() : v); }
             set
             {
                 Array values = value as Array;
@@ -600,6 +588,23 @@ namespace OfficeStandIns
                     }
                 }
             }
+        }
+
+        private object GetValues(Func<object, object> convert)
+        {
+            if (RowCount == 1 && ColumnCount == 1)
+            {
+                return convert(m_sheet.GetValue(Row, Column));
+            }
+            object[,] values = (object[,])Array.CreateInstance(typeof(object), new[] { RowCount, ColumnCount }, new[] { 1, 1 });
+            for (int i = 0; i < RowCount; i++)
+            {
+                for (int j = 0; j < ColumnCount; j++)
+                {
+                    values[i + 1, j + 1] = convert(m_sheet.GetValue(Row + i, Column + j));
+                }
+            }
+            return values;
         }
 
         public Font Font
