@@ -63,6 +63,16 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void ALineHeightThatIsNotANumberIsLeftOutOfTheHtml()
+        {
+            const string xaml = "<FlowDocument><Section LineHeight=\"Auto\" FontSize=\"12\"><Paragraph>a</Paragraph></Section>" +
+                "<Section LineHeight=\"16.5\"><Paragraph>b</Paragraph></Section></FlowDocument>";
+
+            Assert.Equal("<html><body><div style=\"font-size:12px;\"><p>a</p></div><div style=\"line-height:16.5px;\"><p>b</p></div></body></html>",
+                HtmlFromXamlConverter.ConvertXamlToHtml(xaml, true));
+        }
+
+        [Fact]
         public void TracesFixTheEntitiesOfACubeForTheLayoutAnalysis()
         {
             var id = Guid.NewGuid();

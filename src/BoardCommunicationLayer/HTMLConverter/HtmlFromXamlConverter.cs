@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
@@ -89,7 +90,12 @@ namespace HTMLConverter
             foreach (XAttribute attribute in element.Attributes().Where(a => Styles.ContainsKey(a.Name.LocalName)))
             {
                 string property = Styles[attribute.Name.LocalName];
-                style.Append(property).Append(':').Append(ToCss(property, attribute.Value)).Append(';');
+                string value = ToCss(property, attribute.Value);
+                if (value == null)
+                {
+                    continue;
+                }
+                style.Append(property).Append(':').Append(value).Append(';');
                 if (property == "border-width")
                 {
                     style.Append("border-style:solid;");
@@ -114,7 +120,7 @@ namespace HTMLConverter
                     return value;
                 case "font-size":
                 case "line-height":
-                    return value + "px";
+                    return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out _) ? value + "px" : null;
                 case "margin":
                 case "padding":
                 case "border-width":
