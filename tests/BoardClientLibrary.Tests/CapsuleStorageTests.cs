@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Resources;
 using BoardBaseClasses;
 using BoardCapsuleManager;
 using BoardSharedStructures;
@@ -229,6 +230,15 @@ namespace BoardClientLibrary.Tests
             Assert.True(TileIconUtils.ImageExists(icon));
             Assert.True(TileIconUtils.ImageExists(icon.Replace("white", "blue")));
             Assert.False(TileIconUtils.ImageExists(icon.Replace("white", "red")));
+        }
+
+        [Fact]
+        public void TheFancyWindowBannersAreBuiltIn()
+        {
+            var resources = new ResourceManager("BoardClientLibrary.g", typeof(TileIconUtils).Assembly);
+
+            Assert.NotNull(resources.GetObject("fancywindow/bannerhorizontal.png"));
+            Assert.NotNull(resources.GetObject("fancywindow/bannerhorizontalgrayscale.png"));
         }
     }
 }
