@@ -3,6 +3,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Security;
+using System.Text.RegularExpressions;
 using BoardSharedStructures;
 using BoardUtilities;
 
@@ -14,6 +16,10 @@ namespace BoardCapsuleManager
         /// The folder where the media of the capsules and the BLOBs of the cubes are cached, ending with a separator.
         /// </summary>
         public static readonly string TMP_MEDIA_DIRECTORY = Path.Combine(Path.GetTempPath(), "Board", "Media") + Path.DirectorySeparatorChar;
+
+        private static readonly Regex DatabaseValues = new Regex(@"(?<head>\s(DefaultDatabase|DatabaseName|Database|DbName)="")(?<value>[^""]*)(?<tail>"")|(?<head><(?<tag>(\w+:)?(\w+\.)?(DefaultDatabase|DatabaseName|Database|DbName))>)(?<value>[^<]*)(?<tail></\k<tag>>)");
+        private static readonly Regex ScreenFilters = new Regex(@"<Screen\.Filters>.*?</Screen\.Filters>", RegexOptions.Singleline);
+        private static readonly Regex FiltersKeys = new Regex(@"(?<head>\sx:Key="")(?<value>[^""]*)(?<tail>"")");
 
         /// <summary>
         /// True when the rights give the access asked for on the folder of a server path (or on the path, for a folder):
@@ -42,7 +48,7 @@ namespace BoardCapsuleManager
 
         /// <summary>
         /// Renames databases inside a local capsule file: in its screens and procedures, and as default database of its procedures.
-        /// The names come HTML-encoded, as they stand in the XML of the entries.
+        /// The names come HTML-encoded.
         /// </summary>
         public static void LocalRenameCapsuleDatabases(string path, List<RenameDatabaseName> renameDbList)
         {
@@ -81,14 +87,18 @@ namespace BoardCapsuleManager
         }
 
         /// <summary>
-        /// Renames the databases named as the value of an XML attribute or element.
+        /// Renames the databases named by the database members of a screen or procedure (as XML attributes or elements)
+        /// and by the keys of the screen's filters; the names may come HTML-encoded.
         /// </summary>
         public static string RenameDatabasesInXml(string xml, List<RenameDatabaseName> renameDbList)
         {
             foreach (var rename in renameDbList)
             {
-                xml = xml.Replace("\"" + rename.OldDbName + "\"", "\"" + rename.NewDbName + "\"")
-                    .Replace(">" + rename.OldDbName + "<", ">" + rename.NewDbName + "<");
+                string oldName = WebUtility.HtmlDecode(rename.OldDbName);
+                string newName = SecurityElement.Escape(WebUtility.HtmlDecode(rename.NewDbName));
+                MatchEvaluator renameValue = m => WebUtility.HtmlDecode(m.Groups["value"].Value) == oldName ? m.Groups["head"].Value + newName + m.Groups["tail"].Value : m.Value;
+                xml = DatabaseValues.Replace(xml, renameValue);
+                xml = ScreenFilters.Replace(xml, f => FiltersKeys.Replace(f.Value, renameValue));
             }
             return xml;
         }

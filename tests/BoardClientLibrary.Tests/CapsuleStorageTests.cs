@@ -79,6 +79,43 @@ namespace BoardClientLibrary.Tests
             Assert.Equal("Budget", loaded.First.DefaultDatabase);
         }
 
+        [Theory]
+        [InlineData(LocationEnum.Local)]
+        [InlineData(LocationEnum.Server)]
+        public void RenamingDatabasesLeavesScreensAndProceduresOfTheSameNameAndFindsAccentedNames(LocationEnum location)
+        {
+            var cps = location == LocationEnum.Local ? LocalCapsule() : new Capsule { Path = @"Finance\Rename.cpsx", Location = LocationEnum.Server };
+            const string screen = "<Screen ScreenName=\"Budget\" DefaultDatabase=\"{0}\" xmlns=\"clr-namespace:BoardSharedStructures;assembly=BoardClientLibrary\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"><Screen.Filters><ClientFilters><ClientFilters.Selections>"
+                + "<scg:List x:TypeArguments=\"UserSelection\" x:Key=\"{1}\" xmlns:scg=\"clr-namespace:System.Collections.Generic;assembly=mscorlib\" /></ClientFilters.Selections></ClientFilters></Screen.Filters></Screen>";
+            var screenGuid = Guid.NewGuid();
+            var procedure = NewProcedure("Budget", null, "Café", ProcedureType.Capsule);
+            cps.ProceduresList.Add(new CoreProcedure("Budget", null, "Café", ProcedureType.Capsule));
+            ProcedureManager.Save(procedure, cps, SerializationHelper.SerializeProcedureToString(procedure));
+            using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(string.Format(screen, "Café", "Budget"))))
+            using (var capsule = SerializationHelper.SerializeCapsuleToStream(cps))
+            {
+                capsule.Position = 0;
+                if (location == LocationEnum.Local)
+                {
+                    Zipper.WriteInZip(stream, cps.Path, screenGuid + ".bscr", true);
+                    Zipper.WriteInZip(capsule, cps.Path, "Capsule.bcps", true);
+                }
+                else
+                {
+                    BoardServerInterface.BoardServerInterface.SaveScreen(screenGuid, stream, cps.Path);
+                    BoardServerInterface.BoardServerInterface.SaveCapsule(cps);
+                }
+            }
+
+            CapsuleManager.RenameCapsuleDatabases(cps, new List<RenameDatabaseName> { new RenameDatabaseName { OldDbName = "Budget", NewDbName = "Plan" }, new RenameDatabaseName { OldDbName = "Café", NewDbName = "Crème" } });
+
+            DateTime saved;
+            string renamed = SerializationHelper.FromStreamToString(location == LocationEnum.Local ? Zipper.ReadFromZip(cps.Path, screenGuid + ".bscr") : BoardServerInterface.BoardServerInterface.GetScreen(cps.Path, screenGuid, out saved));
+            Assert.Equal(string.Format(screen, "Crème", "Plan"), renamed);
+            var loaded = CapsuleManager.LoadProcedure(cps, new CoreProcedure("Budget", null, null, ProcedureType.Capsule)).First;
+            Assert.Equal(new[] { "Budget", "Crème" }, new[] { loaded.Name, loaded.DefaultDatabase });
+        }
+
         [Fact]
         public void DatabasesAreNotRenamedInFaultedState()
         {
