@@ -75,7 +75,7 @@ namespace BoardCapsuleManager
                         var res = BoardSharedStructures.ServiceLocator.MessageBoxService.Show(String.Format(BoardUtilities.Globalization.Localize.Me("Do you want to overwrite the existing image ('{0}')?"), name), "", 
                             MessageBoxButton.YesNo, MessageBoxImage.Question, false);
                         if (res != MessageBoxResult.Yes)
-                            return Guid.Empty;
+                            break;
 
                         if (Environment.UserInteractive) BoardUtilities.MouseManager.SetWait();
 
