@@ -17,8 +17,10 @@ namespace BoardCapsuleManager
         /// </summary>
         public static readonly string TMP_MEDIA_DIRECTORY = Path.Combine(Path.GetTempPath(), "Board", "Media") + Path.DirectorySeparatorChar;
 
-        private static readonly Regex DatabaseValues = new Regex(@"(?<head>\s(DefaultDatabase|DatabaseName|Database|DbName)="")(?<value>[^""]*)(?<tail>"")|(?<head><(?<tag>(\w+:)?(\w+\.)?(DefaultDatabase|DatabaseName|Database|DbName))>)(?<value>[^<]*)(?<tail></\k<tag>>)");
+        private static readonly Regex DatabaseValues = new Regex(@"(?<head>\s(DefaultDatabase|DatabaseName|Database|DbName)="")(?<value>[^""]*)(?<tail>"")|(?<head><(?<tag>(\w+:)?(\w+\.)?(DefaultDatabase|DatabaseName|Database|DbName))(\s[^>]*)?>)(?<value>[^<]*)(?<tail></\k<tag>>)");
         private static readonly Regex ScreenFilters = new Regex(@"<Screen\.Filters>.*?</Screen\.Filters>", RegexOptions.Singleline);
+        private static readonly Regex SharedStrings = new Regex(@"<(?<tag>[\w:.]+) z:Id=""(?<id>\d+)""[^>]*>(?<value>[^<]*)</\k<tag>>");
+        private static readonly Regex StringReferences = new Regex(@"<(?<tag>[\w:.]+) z:Ref=""(?<id>\d+)"" i:nil=""true""(?<rest>[^>]*)/>");
         private static readonly Regex FiltersKeys = new Regex(@"(?<head>\sx:Key="")(?<value>[^""]*)(?<tail>"")");
 
         /// <summary>
@@ -92,6 +94,11 @@ namespace BoardCapsuleManager
         /// </summary>
         public static string RenameDatabasesInXml(string xml, List<RenameDatabaseName> renameDbList)
         {
+            // A procedure writes a string once and refers to it where it stands again: each place gets its own copy,
+            // so that a database is renamed where it names a database only.
+            var strings = SharedStrings.Matches(xml).Cast<Match>().ToDictionary(m => m.Groups["id"].Value, m => m.Groups["value"].Value);
+            xml = StringReferences.Replace(xml, m => strings.ContainsKey(m.Groups["id"].Value)
+                ? "<" + m.Groups["tag"].Value + m.Groups["rest"].Value + ">" + strings[m.Groups["id"].Value] + "</" + m.Groups["tag"].Value + ">" : m.Value);
             foreach (var rename in renameDbList)
             {
                 string oldName = WebUtility.HtmlDecode(rename.OldDbName);

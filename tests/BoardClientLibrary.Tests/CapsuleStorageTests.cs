@@ -89,8 +89,9 @@ namespace BoardClientLibrary.Tests
             const string screen = "<Screen ScreenName=\"Budget\" DefaultDatabase=\"{0}\" xmlns=\"clr-namespace:BoardSharedStructures;assembly=BoardClientLibrary\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\"><Screen.Filters><ClientFilters><ClientFilters.Selections>"
                 + "<scg:List x:TypeArguments=\"UserSelection\" x:Key=\"{1}\" xmlns:scg=\"clr-namespace:System.Collections.Generic;assembly=mscorlib\" /></ClientFilters.Selections></ClientFilters></Screen.Filters></Screen>";
             var screenGuid = Guid.NewGuid();
-            var procedure = NewProcedure("Budget", null, "Café", ProcedureType.Capsule);
-            cps.ProceduresList.Add(new CoreProcedure("Budget", null, "Café", ProcedureType.Capsule));
+            // the procedure's name and database are one string, which its file writes once
+            var procedure = NewProcedure("Café", null, "Café", ProcedureType.Capsule);
+            cps.ProceduresList.Add(new CoreProcedure("Café", null, "Café", ProcedureType.Capsule));
             ProcedureManager.Save(procedure, cps, SerializationHelper.SerializeProcedureToString(procedure));
             using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(string.Format(screen, "Café", "Budget"))))
             using (var capsule = SerializationHelper.SerializeCapsuleToStream(cps))
@@ -113,8 +114,8 @@ namespace BoardClientLibrary.Tests
             DateTime saved;
             string renamed = SerializationHelper.FromStreamToString(location == LocationEnum.Local ? Zipper.ReadFromZip(cps.Path, screenGuid + ".bscr") : BoardServerInterface.BoardServerInterface.GetScreen(cps.Path, screenGuid, out saved));
             Assert.Equal(string.Format(screen, "Crème", "Plan"), renamed);
-            var loaded = CapsuleManager.LoadProcedure(cps, new CoreProcedure("Budget", null, null, ProcedureType.Capsule)).First;
-            Assert.Equal(new[] { "Budget", "Crème" }, new[] { loaded.Name, loaded.DefaultDatabase });
+            var loaded = CapsuleManager.LoadProcedure(cps, new CoreProcedure("Café", null, null, ProcedureType.Capsule)).First;
+            Assert.Equal(new[] { "Café", "Crème" }, new[] { loaded.Name, loaded.DefaultDatabase });
         }
 
         [Fact]
