@@ -20,6 +20,7 @@ namespace BoardSharedStructures
         private List<SpreadColDescription> _cols = new List<SpreadColDescription>();
         private SortedDictionary<int, object[,]> _rowDrillGroups = new SortedDictionary<int, object[,]>();
         private List<IntPoint> _changedCells = new List<IntPoint>();
+        private IntPoint _formulasStart;
 
         public GuidLayout Layout { get; set; }
 
@@ -60,7 +61,8 @@ namespace BoardSharedStructures
         /// Takes the result of the layout into Values. pivotTable: true builds the descriptions of the rows and columns
         /// and the locked cells anew (a first run); false keeps those of the sheet, with its drill-downs, and refreshes
         /// only the values. dynamic: the rows follow the result (always so in Excel). With useExcelFormulas the total
-        /// rows sum the rows above them in Excel formulas on the cells that start at startRow, startCol.
+        /// rows sum the layout's rows above them in Excel formulas on the cells that start at startRow, startCol, also
+        /// once drill-downs are put in or taken away.
         /// </summary>
         public void ExecuteLayout(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout, bool pivotTable, bool dynamic,
             bool pivotTableMode, bool useExcelFormulas, int startRow, int startCol)
@@ -76,21 +78,8 @@ namespace BoardSharedStructures
                 Cols = response.SpreadColAttributes.Select((c, i) => ColDescription(c, i, layout)).ToList();
                 LockedCells = LockedCellsOf(response, Values.GetLength(0) - 1, Values.GetLength(1) - 1);
             }
-            if (useExcelFormulas)
-            {
-                for (int r = 0; r < Rows.Count; r++)
-                {
-                    if (!(Rows[r] is GrandTotalSpreadRowDescription))
-                    {
-                        continue;
-                    }
-                    foreach (var col in Cols.Where(c => !(c is LabelSpreadColDescription)))
-                    {
-                        string column = ColumnName(startCol + col.SpreadCol - 1);
-                        Values[r, col.SpreadCol] = string.Format("=SUM({0}{1}:{0}{2})", column, startRow + HeadingRows, startRow + r - 1);
-                    }
-                }
-            }
+            _formulasStart = useExcelFormulas ? new IntPoint(startRow, startCol) : null;
+            WriteTotalFormulas();
         }
 
         public void ClearChangedCells()
@@ -193,6 +182,7 @@ namespace BoardSharedStructures
             {
                 Values[row - 1, c] = Values[row - 1, c] + DrillBy + drillByEntity + "]";
             }
+            WriteTotalFormulas();
         }
 
         /// <summary>
@@ -216,6 +206,7 @@ namespace BoardSharedStructures
                     Values[row - 1, c] = label.Substring(0, label.IndexOf(DrillBy));
                 }
             }
+            WriteTotalFormulas();
         }
 
         /// <summary>
@@ -386,6 +377,31 @@ namespace BoardSharedStructures
         {
             var drill = Rows[row] as DrillSpreadRowDescription;
             return drill == null ? 0 : drill.DrillLevel;
+        }
+
+        /// <summary>
+        /// With Excel formulas, each total row sums the rows above it less the rows of the drill-downs that hang from the
+        /// layout's rows; only on the rows that Values has (a refresh's values have no drill-down rows until they are put back).
+        /// </summary>
+        private void WriteTotalFormulas()
+        {
+            for (int r = 0; _formulasStart != null && r < Rows.Count && r < Values.GetLength(0); r++)
+            {
+                if (!(Rows[r] is GrandTotalSpreadRowDescription))
+                {
+                    continue;
+                }
+                foreach (var col in Cols.Where(c => !(c is LabelSpreadColDescription)))
+                {
+                    string column = ColumnName(_formulasStart.Col + col.SpreadCol - 1);
+                    string formula = string.Format("=SUM({0}{1}:{0}{2})", column, _formulasStart.Row + HeadingRows, _formulasStart.Row + r - 1);
+                    foreach (int row in RowDrillGroups.Keys.Where(k => DrillLevelOf(k - 1) == 0))
+                    {
+                        formula += string.Format("-SUM({0}{1}:{0}{2})", column, _formulasStart.Row + row, _formulasStart.Row + row + DrillRowsCount(row) - 1);
+                    }
+                    Values[r, col.SpreadCol] = formula;
+                }
+            }
         }
 
         private void ShiftDrillGroups(int row, int count)

@@ -40,10 +40,10 @@ namespace BoardClientLibrary.Tests
             return layout;
         }
 
-        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null, bool wrapHeaders = false)
+        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null, bool wrapHeaders = false, bool formulas = false)
         {
             var metaData = new ExcelSpreadMetaData { Layout = new GuidLayout(layout) };
-            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, false, false, wrapHeaders, false, m_workbook);
+            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, false, false, wrapHeaders, formulas, m_workbook);
             ExcelUtilities.DisplayResult(context, true, null, filters ?? new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
             return context;
         }
@@ -182,11 +182,11 @@ namespace BoardClientLibrary.Tests
             Assert.Equal(16777215, Convert.ToInt32(m_sheet.Cells[5, 3].Interior.Color));
         }
 
-        private ExcelLayoutContext DrilledFromFood()
+        private ExcelLayoutContext DrilledFromFood(bool formulas = false)
         {
             var layout = SalesLayout(false, SalesDatabase.Category);
             layout.DrillDownActions.Add(0, new ContinueDrillDownAction { Entity = SalesDatabase.Product });
-            var context = Run(layout);
+            var context = Run(layout, formulas: formulas);
             context.SpreadMetaData.CreateDrillLayoutAndExecute(3, SalesDatabase.Product, m_sheet, m_workbook);
             return context;
         }
@@ -220,6 +220,20 @@ namespace BoardClientLibrary.Tests
             Assert.Equal(new object[] { "Food [Drill by: Product]", "  Bread", "  Milk", "Tools", "Total" }, Enumerable.Range(2, 5).Select(r => metaData.Values[r, 1]));
             Assert.Equal(99.0, metaData.Values[2, 2]);
             Assert.Equal(7, metaData.Rows.Count);
+        }
+
+        [Fact]
+        public void WithFormulasTheTotalSumsTheLayoutsRowsAfterADrillDownAndARefresh()
+        {
+            var context = DrilledFromFood(true);
+            var metaData = context.SpreadMetaData;
+            Assert.Equal("=SUM(C4:C7)-SUM(C5:C6)", metaData.Values[6, 2]);
+
+            var response = BoardServerInterface.BoardServerInterface.ExecuteLayoutToSpread(metaData.Layout.Layout.CoreLayout, Guid.Empty, SalesDatabase.Name, new ClientFilters(), null, "Excel", null, Guid.Empty);
+            metaData.FillValuesFromDataEntry(new SortedDictionary<int, LayoutResponse> { { 0, response } }, false, true, m_sheet, m_workbook, context.NamedRange);
+
+            Assert.Equal(new object[] { "Tools", "Total" }, new[] { metaData.Values[5, 1], metaData.Values[6, 1] });
+            Assert.Equal("=SUM(C4:C7)-SUM(C5:C6)", metaData.Values[6, 2]);
         }
 
         [Fact]
