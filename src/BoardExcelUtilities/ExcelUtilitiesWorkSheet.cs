@@ -22,7 +22,7 @@ namespace BoardExcelUtilities
 
         /// <summary>
         /// Writes the layout's values into its sheet from the top-left cell of its named range, in place of those it had:
-        /// the read-only cells locked, the totals in grey while they are not valid; the named range takes the new size.
+        /// the read-only cells locked, the totals in grey while they are not valid, else black; the named range takes the new size.
         /// keepFormats leaves the formats of the cells it empties; wrapTextColumns wraps the text of the rows below the headings,
         /// wrapHeaders that of the headings, and expandRows fits the height of the rows to their text.
         /// </summary>
@@ -67,9 +67,9 @@ namespace BoardExcelUtilities
                     {
                         ((Range)range[r + 1, c + 1]).Locked = true;
                     }
-                    if (total && !areTotalsValid)
+                    if (total)
                     {
-                        ((Range)range[r + 1, c + 1]).Font.Color = XlRgbColor.rgbGray;
+                        ((Range)range[r + 1, c + 1]).Font.Color = areTotalsValid ? 0 : (int)XlRgbColor.rgbGray;
                     }
                 }
             }

@@ -116,6 +116,18 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void TheTotalsAreGreyWhileNotValidAndLoseTheGreyWhenValidAgain()
+        {
+            var context = Run(SalesLayout(false, SalesDatabase.Product, SalesDatabase.Month));
+            ExcelUtilities.DisplayResult(context, false, null, new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
+            Assert.Equal(8421504, Convert.ToInt32(m_sheet.Cells[7, 2].Font.Color));
+
+            ExcelUtilities.DisplayResult(context, true, null, new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
+
+            Assert.Equal(new[] { 0, 0 }, new int[] { Convert.ToInt32(m_sheet.Cells[3, 6].Font.Color), Convert.ToInt32(m_sheet.Cells[7, 2].Font.Color) });
+        }
+
+        [Fact]
         public void AServerErrorIsWrittenInTheTopLeftCell()
         {
             Run(SalesLayout(), "Nowhere");
