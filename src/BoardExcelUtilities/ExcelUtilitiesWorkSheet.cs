@@ -22,7 +22,7 @@ namespace BoardExcelUtilities
 
         /// <summary>
         /// Writes the layout's values into its sheet from the top-left cell of its named range, in place of those it had:
-        /// the read-only cells locked, the totals in grey while they are not valid; the named range takes the new size.
+        /// the read-only cells locked, the totals in grey while they are not valid, else black; the named range takes the new size.
         /// keepFormats leaves the formats of the cells it empties; wrapTextColumns wraps the text of the rows below the headings,
         /// wrapHeaders that of the headings, and expandRows fits the height of the rows to their text.
         /// </summary>
@@ -32,14 +32,15 @@ namespace BoardExcelUtilities
             ExcelSpreadMetaData spread = currentLayout.SpreadMetaData;
             ClearWorkSheetCells(currentLayout.Range(), !keepFormats && currentLayout.FormatOptions != FormatOptions.None);
 
+            int symbols = currentLayout.PivotTableMode ? 0 : 1;
             int rows = spread.Values.GetLength(0);
-            int cols = spread.Values.GetLength(1) - 1;
+            int cols = spread.Values.GetLength(1) - symbols;
             object[,] cells = new object[rows, cols];
             for (int r = 0; r < rows; r++)
             {
                 for (int c = 0; c < cols; c++)
                 {
-                    cells[r, c] = spread.Values[r, c + 1];
+                    cells[r, c] = spread.Values[r, c + symbols];
                 }
             }
             currentLayout.NamedRange.Size = new IntPoint(rows, cols);
@@ -63,13 +64,13 @@ namespace BoardExcelUtilities
                 {
                     bool total = spread.Rows[r] is TotalSpreadRowDescription || spread.Rows[r] is GrandTotalSpreadRowDescription
                         || spread.Cols[c] is TotalSpreadColDescription || spread.Cols[c] is GrandTotalSpreadColDescription;
-                    if (currentLayout.LockedCells[r, c + 1] == 1)
+                    if (currentLayout.LockedCells[r, c + symbols] == 1)
                     {
                         ((Range)range[r + 1, c + 1]).Locked = true;
                     }
-                    if (total && !areTotalsValid)
+                    if (total)
                     {
-                        ((Range)range[r + 1, c + 1]).Font.Color = XlRgbColor.rgbGray;
+                        ((Range)range[r + 1, c + 1]).Font.Color = areTotalsValid ? 0 : (int)XlRgbColor.rgbGray;
                     }
                 }
             }

@@ -6,9 +6,9 @@ using BoardUtilities.Globalization;
 namespace BoardSharedStructures
 {
     /// <summary>
-    /// A layout run into an Excel sheet: its values as they go into the cells, with a first column of row symbols
-    /// that is not pasted (Values[r, c + 1] is the cell of Rows[r] and Cols[c]), its locked cells (1 for read-only, in
-    /// the shape of Values) and its drill-downs, each kept by the 1-based row it was drilled from.
+    /// A layout run into an Excel sheet: its values as they go into the cells, outside pivot mode with a first column of
+    /// row symbols that is not pasted (Values[r, c + 1] is then the cell of Rows[r] and Cols[c]), its locked cells (1 for
+    /// read-only, in the shape of Values) and its drill-downs, each kept by the 1-based row it was drilled from.
     /// </summary>
     [Serializable]
     public class ExcelSpreadMetaData
@@ -20,6 +20,8 @@ namespace BoardSharedStructures
         private List<SpreadColDescription> _cols = new List<SpreadColDescription>();
         private SortedDictionary<int, object[,]> _rowDrillGroups = new SortedDictionary<int, object[,]>();
         private List<IntPoint> _changedCells = new List<IntPoint>();
+        private IntPoint _formulasStart;
+        private int _symbolColumns = 1;
 
         public GuidLayout Layout { get; set; }
 
@@ -59,38 +61,26 @@ namespace BoardSharedStructures
         /// <summary>
         /// Takes the result of the layout into Values. pivotTable: true builds the descriptions of the rows and columns
         /// and the locked cells anew (a first run); false keeps those of the sheet, with its drill-downs, and refreshes
-        /// only the values. dynamic: the rows follow the result (always so in Excel). With useExcelFormulas the total
-        /// rows sum the rows above them in Excel formulas on the cells that start at startRow, startCol.
+        /// only the values. With useExcelFormulas the total rows sum the layout's rows above them in Excel formulas on the
+        /// cells that start at startRow, startCol, also once drill-downs are put in or taken away.
         /// </summary>
-        public void ExecuteLayout(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout, bool pivotTable, bool dynamic,
+        public void ExecuteLayout(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout, bool pivotTable,
             bool pivotTableMode, bool useExcelFormulas, int startRow, int startCol)
         {
             if (response == null || response.Values == null)
             {
                 throw new BoardClientException(Localize.Me("The layout gave no result."));
             }
-            Values = FormatArrayValues(localizer, response, layout);
+            _symbolColumns = pivotTableMode ? 0 : 1;
+            Values = FormatArrayValues(localizer, response);
             if (pivotTable)
             {
                 Rows = response.SpreadRowAttributes.Select((r, i) => RowDescription(r, i, layout)).ToList();
                 Cols = response.SpreadColAttributes.Select((c, i) => ColDescription(c, i, layout)).ToList();
                 LockedCells = LockedCellsOf(response, Values.GetLength(0) - 1, Values.GetLength(1) - 1);
             }
-            if (useExcelFormulas)
-            {
-                for (int r = 0; r < Rows.Count; r++)
-                {
-                    if (!(Rows[r] is GrandTotalSpreadRowDescription))
-                    {
-                        continue;
-                    }
-                    foreach (var col in Cols.Where(c => !(c is LabelSpreadColDescription)))
-                    {
-                        string column = ColumnName(startCol + col.SpreadCol - 1);
-                        Values[r, col.SpreadCol] = string.Format("=SUM({0}{1}:{0}{2})", column, startRow + HeadingRows, startRow + r - 1);
-                    }
-                }
-            }
+            _formulasStart = useExcelFormulas ? new IntPoint(startRow, startCol) : null;
+            WriteTotalFormulas();
         }
 
         public void ClearChangedCells()
@@ -106,7 +96,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// Empty values become empty cells' text; numbers are written as Double, as Excel keeps them.
         /// </summary>
-        public void ValuesFormatterToExcel(bool pivotTableMode)
+        public void ValuesFormatterToExcel()
         {
             for (int r = 0; r < Values.GetLength(0); r++)
             {
@@ -125,7 +115,7 @@ namespace BoardSharedStructures
         public void FormatLabelCells(bool pivotTableMode)
         {
             double number;
-            foreach (int c in GetLabelColumn(false))
+            foreach (int c in GetLabelColumn(pivotTableMode))
             {
                 for (int r = 0; r < Values.GetLength(0); r++)
                 {
@@ -138,11 +128,12 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// The row symbols: "-" on a row drilled from, "+" on a row that can be drilled, nothing on the others.
+        /// The row symbols: "-" on a row drilled from, "+" on a row that can be drilled, nothing on the others; none in
+        /// pivot mode, whose values have no column for them.
         /// </summary>
         public void CreateWorkSheetRowSymbols()
         {
-            for (int r = 0; r < Rows.Count; r++)
+            for (int r = 0; _symbolColumns > 0 && r < Rows.Count; r++)
             {
                 bool drillable = Rows[r] is ValueSpreadRowDescription && Layout.Layout.DrillDownActions.Count > 0
                     || Rows[r] is DrillSpreadRowDescription && Layout.Layout.DrillDownActions.ContainsKey(((DrillSpreadRowDescription)Rows[r]).DrillLevel);
@@ -171,7 +162,7 @@ namespace BoardSharedStructures
         /// </summary>
         public void InsertSpreadRowDrillDownLayout(int row, LayoutResponse response, Layout layout, string drillByEntity)
         {
-            object[,] values = ArrayRemoveRow(FormatArrayValues(new WinLocalizer(), response, layout.CoreLayout), 0, HeadingRows - 1);
+            object[,] values = ArrayRemoveRow(FormatArrayValues(new WinLocalizer(), response), 0, HeadingRows - 1);
             var attributes = response.SpreadRowAttributes.Skip(HeadingRows).ToList();
             if (layout.CoreLayout.DownTotal)
             {
@@ -193,6 +184,7 @@ namespace BoardSharedStructures
             {
                 Values[row - 1, c] = Values[row - 1, c] + DrillBy + drillByEntity + "]";
             }
+            WriteTotalFormulas();
         }
 
         /// <summary>
@@ -216,6 +208,7 @@ namespace BoardSharedStructures
                     Values[row - 1, c] = label.Substring(0, label.IndexOf(DrillBy));
                 }
             }
+            WriteTotalFormulas();
         }
 
         /// <summary>
@@ -239,7 +232,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// Puts unlocked cells under the 1-based row drilled from, for each row of its drill-down.
         /// </summary>
-        public void InsertEmptyLockedCells(int row, int rowsUpperBound, int colsUpperBound)
+        public void InsertEmptyLockedCells(int row)
         {
             LockedCells = ArrayInsertRow(LockedCells, new byte[RowDrillGroups[row].GetLength(0), LockedCells.GetLength(1)], row - 1);
         }
@@ -283,19 +276,19 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// The values of a layout's result as they go into the cells: a first column for the row symbols, then the result's;
-        /// the totals' labels localized.
+        /// The values of a layout's result as they go into the cells: a first column for the row symbols (none in pivot mode),
+        /// then the result's; the totals' labels localized.
         /// </summary>
-        public object[,] FormatArrayValues(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout)
+        public object[,] FormatArrayValues(IBoardLocalizer localizer, LayoutResponse response)
         {
-            object[,] values = new object[response.Values.GetLength(0), response.Values.GetLength(1) + 1];
+            object[,] values = new object[response.Values.GetLength(0), response.Values.GetLength(1) + _symbolColumns];
             for (int r = 0; r < response.Values.GetLength(0); r++)
             {
                 values[r, 0] = string.Empty;
                 for (int c = 0; c < response.Values.GetLength(1); c++)
                 {
                     object value = response.Values[r, c];
-                    values[r, c + 1] = "Total".Equals(value) ? localizer.BoardLocalize("Total") : value;
+                    values[r, c + _symbolColumns] = "Total".Equals(value) ? localizer.BoardLocalize("Total") : value;
                 }
             }
             return values;
@@ -388,6 +381,31 @@ namespace BoardSharedStructures
             return drill == null ? 0 : drill.DrillLevel;
         }
 
+        /// <summary>
+        /// With Excel formulas, each total row sums the rows above it less the rows of the drill-downs that hang from the
+        /// layout's rows; only on the rows that Values has (a refresh's values have no drill-down rows until they are put back).
+        /// </summary>
+        private void WriteTotalFormulas()
+        {
+            for (int r = 0; _formulasStart != null && r < Rows.Count && r < Values.GetLength(0); r++)
+            {
+                if (!(Rows[r] is GrandTotalSpreadRowDescription))
+                {
+                    continue;
+                }
+                foreach (var col in Cols.Where(c => !(c is LabelSpreadColDescription)))
+                {
+                    string column = ColumnName(_formulasStart.Col + col.SpreadCol - 1);
+                    string formula = string.Format("=SUM({0}{1}:{0}{2})", column, _formulasStart.Row + HeadingRows, _formulasStart.Row + r - 1);
+                    foreach (int row in RowDrillGroups.Keys.Where(k => DrillLevelOf(k - 1) == 0))
+                    {
+                        formula += string.Format("-SUM({0}{1}:{0}{2})", column, _formulasStart.Row + row, _formulasStart.Row + row + DrillRowsCount(row) - 1);
+                    }
+                    Values[r, col.SpreadCol - 1 + _symbolColumns] = formula;
+                }
+            }
+        }
+
         private void ShiftDrillGroups(int row, int count)
         {
             var moved = RowDrillGroups.Where(g => g.Key > row).ToList();
@@ -461,12 +479,12 @@ namespace BoardSharedStructures
             return col;
         }
 
-        private static byte[,] LockedCellsOf(LayoutResponse response, int rows, int cols)
+        private byte[,] LockedCellsOf(LayoutResponse response, int rows, int cols)
         {
             byte[,] locked = new byte[rows + 1, cols + 1];
             foreach (var info in response.CellsInfo ?? new List<CellInfo>())
             {
-                locked[info.Row, info.Column + 1] = info.IsLocked ? (byte)1 : (byte)0;
+                locked[info.Row, info.Column + _symbolColumns] = info.IsLocked ? (byte)1 : (byte)0;
             }
             return locked;
         }

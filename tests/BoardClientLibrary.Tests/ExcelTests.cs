@@ -40,10 +40,10 @@ namespace BoardClientLibrary.Tests
             return layout;
         }
 
-        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null, bool wrapHeaders = false)
+        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null, bool wrapHeaders = false, bool formulas = false)
         {
             var metaData = new ExcelSpreadMetaData { Layout = new GuidLayout(layout) };
-            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, false, false, wrapHeaders, false, m_workbook);
+            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, false, false, wrapHeaders, formulas, m_workbook);
             ExcelUtilities.DisplayResult(context, true, null, filters ?? new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
             return context;
         }
@@ -133,6 +133,18 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void TheTotalsAreGreyWhileNotValidAndLoseTheGreyWhenValidAgain()
+        {
+            var context = Run(SalesLayout(false, SalesDatabase.Product, SalesDatabase.Month));
+            ExcelUtilities.DisplayResult(context, false, null, new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
+            Assert.Equal(8421504, Convert.ToInt32(m_sheet.Cells[7, 2].Font.Color));
+
+            ExcelUtilities.DisplayResult(context, true, null, new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
+
+            Assert.Equal(new[] { 0, 0 }, new int[] { Convert.ToInt32(m_sheet.Cells[3, 6].Font.Color), Convert.ToInt32(m_sheet.Cells[7, 2].Font.Color) });
+        }
+
+        [Fact]
         public void AServerErrorIsWrittenInTheTopLeftCell()
         {
             Run(SalesLayout(), "Nowhere");
@@ -199,11 +211,11 @@ namespace BoardClientLibrary.Tests
             Assert.Equal(16777215, Convert.ToInt32(m_sheet.Cells[5, 3].Interior.Color));
         }
 
-        private ExcelLayoutContext DrilledFromFood()
+        private ExcelLayoutContext DrilledFromFood(bool formulas = false)
         {
             var layout = SalesLayout(false, SalesDatabase.Category);
             layout.DrillDownActions.Add(0, new ContinueDrillDownAction { Entity = SalesDatabase.Product });
-            var context = Run(layout);
+            var context = Run(layout, formulas: formulas);
             context.SpreadMetaData.CreateDrillLayoutAndExecute(3, SalesDatabase.Product, m_sheet, m_workbook);
             return context;
         }
@@ -240,6 +252,20 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void WithFormulasTheTotalSumsTheLayoutsRowsAfterADrillDownAndARefresh()
+        {
+            var context = DrilledFromFood(true);
+            var metaData = context.SpreadMetaData;
+            Assert.Equal("=SUM(C4:C7)-SUM(C5:C6)", metaData.Values[6, 2]);
+
+            var response = BoardServerInterface.BoardServerInterface.ExecuteLayoutToSpread(metaData.Layout.Layout.CoreLayout, Guid.Empty, SalesDatabase.Name, new ClientFilters(), null, "Excel", null, Guid.Empty);
+            metaData.FillValuesFromDataEntry(new SortedDictionary<int, LayoutResponse> { { 0, response } }, false, true, m_sheet, m_workbook, context.NamedRange);
+
+            Assert.Equal(new object[] { "Tools", "Total" }, new[] { metaData.Values[5, 1], metaData.Values[6, 1] });
+            Assert.Equal("=SUM(C4:C7)-SUM(C5:C6)", metaData.Values[6, 2]);
+        }
+
+        [Fact]
         public void TheDrillFiltersSelectTheMembersOfTheValueColumns()
         {
             var metaData = Run(SalesLayout(false, SalesDatabase.Product, SalesDatabase.Month)).SpreadMetaData;
@@ -268,6 +294,19 @@ namespace BoardClientLibrary.Tests
             Assert.Equal("Sales", sheet.Name);
             Assert.Equal(new object[] { "Product", "Sales" }, new[] { sheet.Cells[1, 1].Value2, sheet.Cells[1, 2].Value2 });
             Assert.Equal(new object[] { "Bread", 7.0 }, new[] { sheet.Cells[3, 1].Value2, sheet.Cells[3, 2].Value2 });
+            File.Delete(path + ".xls");
+        }
+
+        [Fact]
+        public void APivotExportStartsInColumnAWithItsYearLabelsAsText()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "BoardExport" + Guid.NewGuid().ToString("N"));
+
+            new ExcelDocumentGenerationSimplified(new List<Layout> { SalesLayout(false, SalesDatabase.Year) }, true, path).Generate(new ExcelApplication(), false);
+
+            Worksheet sheet = new ExcelApplication().Workbooks.Open(path + ".xls").Worksheets[1];
+            Assert.Equal(new object[] { "Year", "Sales" }, new[] { sheet.Cells[1, 1].Value2, sheet.Cells[1, 2].Value2 });
+            Assert.Equal(new object[] { "'2020", 65.0, null }, new[] { sheet.Cells[4, 1].Value2, sheet.Cells[4, 2].Value2, sheet.Cells[4, 3].Value2 });
             File.Delete(path + ".xls");
         }
     }
