@@ -172,14 +172,14 @@ namespace BoardClientLibrary
 						try
 						{
 							metaData.ExecuteLayout(new WinLocalizer(), response, currentLayout.CoreLayout, 
-								true, m_isBasedOnPivotTable,
+								true, true, m_isBasedOnPivotTable,
 								useExcelFormulas, 1, 1);
 						}
 						catch (BoardClientException boardClientEx)
 						{
 							BoardMessageBox.Show(boardClientEx.Message, false);
 						}
-						metaData.ValuesFormatterToExcel();
+						metaData.ValuesFormatterToExcel(m_isBasedOnPivotTable);
 						metaData.FormatLabelCells(m_isBasedOnPivotTable);
 						Range range = (Range)worksheet.Cells.Range[worksheet.Cells[1, 1],
 							worksheet.Cells[((object[,]) metaData.Values).GetUpperBound(0) + 1,

@@ -61,10 +61,11 @@ namespace BoardSharedStructures
         /// <summary>
         /// Takes the result of the layout into Values. pivotTable: true builds the descriptions of the rows and columns
         /// and the locked cells anew (a first run); false keeps those of the sheet, with its drill-downs, and refreshes
-        /// only the values. With useExcelFormulas the total rows sum the layout's rows above them in Excel formulas on the
-        /// cells that start at startRow, startCol, also once drill-downs are put in or taken away.
+        /// only the values. dynamic: the rows follow the result (always so in Excel). With useExcelFormulas the total
+        /// rows sum the layout's rows above them in Excel formulas on the cells that start at startRow, startCol, also
+        /// once drill-downs are put in or taken away.
         /// </summary>
-        public void ExecuteLayout(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout, bool pivotTable,
+        public void ExecuteLayout(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout, bool pivotTable, bool dynamic,
             bool pivotTableMode, bool useExcelFormulas, int startRow, int startCol)
         {
             if (response == null || response.Values == null)
@@ -72,7 +73,7 @@ namespace BoardSharedStructures
                 throw new BoardClientException(Localize.Me("The layout gave no result."));
             }
             _symbolColumns = pivotTableMode ? 0 : 1;
-            Values = FormatArrayValues(localizer, response);
+            Values = FormatArrayValues(localizer, response, layout);
             if (pivotTable)
             {
                 Rows = response.SpreadRowAttributes.Select((r, i) => RowDescription(r, i, layout)).ToList();
@@ -96,7 +97,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// Empty values become empty cells' text; numbers are written as Double, as Excel keeps them.
         /// </summary>
-        public void ValuesFormatterToExcel()
+        public void ValuesFormatterToExcel(bool pivotTableMode)
         {
             for (int r = 0; r < Values.GetLength(0); r++)
             {
@@ -162,7 +163,7 @@ namespace BoardSharedStructures
         /// </summary>
         public void InsertSpreadRowDrillDownLayout(int row, LayoutResponse response, Layout layout, string drillByEntity)
         {
-            object[,] values = ArrayRemoveRow(FormatArrayValues(new WinLocalizer(), response), 0, HeadingRows - 1);
+            object[,] values = ArrayRemoveRow(FormatArrayValues(new WinLocalizer(), response, layout.CoreLayout), 0, HeadingRows - 1);
             var attributes = response.SpreadRowAttributes.Skip(HeadingRows).ToList();
             if (layout.CoreLayout.DownTotal)
             {
@@ -232,7 +233,7 @@ namespace BoardSharedStructures
         /// <summary>
         /// Puts unlocked cells under the 1-based row drilled from, for each row of its drill-down.
         /// </summary>
-        public void InsertEmptyLockedCells(int row)
+        public void InsertEmptyLockedCells(int row, int rowsUpperBound, int colsUpperBound)
         {
             LockedCells = ArrayInsertRow(LockedCells, new byte[RowDrillGroups[row].GetLength(0), LockedCells.GetLength(1)], row - 1);
         }
@@ -279,7 +280,7 @@ namespace BoardSharedStructures
         /// The values of a layout's result as they go into the cells: a first column for the row symbols (none in pivot mode),
         /// then the result's; the totals' labels localized.
         /// </summary>
-        public object[,] FormatArrayValues(IBoardLocalizer localizer, LayoutResponse response)
+        public object[,] FormatArrayValues(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout)
         {
             object[,] values = new object[response.Values.GetLength(0), response.Values.GetLength(1) + _symbolColumns];
             for (int r = 0; r < response.Values.GetLength(0); r++)

@@ -59,7 +59,7 @@ namespace BoardExcelUtilities
           metaData.InsertLockedCells(row, newLocked);
         }
         else
-          metaData.InsertEmptyLockedCells(row);
+          metaData.InsertEmptyLockedCells(row, ((object[,])layoutResponse.Values).GetUpperBound(0), ((object[,])layoutResponse.Values).GetUpperBound(1));
 
       }
     }
@@ -151,14 +151,14 @@ namespace BoardExcelUtilities
         {
           try
           {
-            metaData.ExecuteLayout(localizer, singleLayoutResponse.Value, metaData.Layout.Layout.CoreLayout, pivotTable: false, pivotTableMode, useExcelFormulas, namedRange.Start.Row, namedRange.Start.Col);
+            metaData.ExecuteLayout(localizer, singleLayoutResponse.Value, metaData.Layout.Layout.CoreLayout, pivotTable: false, dynamic: true, pivotTableMode, useExcelFormulas, namedRange.Start.Row, namedRange.Start.Col);
           }
           catch(BoardSharedStructures.BoardClientException e)
           {
             BoardUtilities.BoardMessageBox.Show(e.Message, showTrace: false);
           }
 
-          metaData.ValuesFormatterToExcel();
+          metaData.ValuesFormatterToExcel(pivotTableMode);
           foreach(var group in metaData.RowDrillGroups)
           {
             metaData.Values = ExcelSpreadMetaData.ArrayInsertRow((object[,])metaData.Values, group.Value, group.Key - 1);
@@ -168,7 +168,7 @@ namespace BoardExcelUtilities
         {
           if(metaData.Rows[singleLayoutResponse.Key] is DrillSpreadRowDescription)
           {
-            values = metaData.FormatArrayValues(localizer, layoutResponse);
+            values = metaData.FormatArrayValues(localizer, layoutResponse, metaData.Layout.Layout.CoreLayout);
             values = ExcelSpreadMetaData.ArrayRemoveRow(values, 0, 1);
             values = metaData.ArrayLabelInsertIndentation(values, 1, singleLayoutResponse.Key - 1);
             metaData.UpdateParentRowDrillGroup(singleLayoutResponse, values);

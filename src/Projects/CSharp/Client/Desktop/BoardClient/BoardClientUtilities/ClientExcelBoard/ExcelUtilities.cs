@@ -708,7 +708,7 @@ Screen screen)
             try
             {
                 currentLayout.SpreadMetaData.ExecuteLayout(new BoardUtilities.Globalization.WinLocalizer(), result,
-                       currentLayout.SpreadMetaData.Layout.Layout.CoreLayout, true,
+                       currentLayout.SpreadMetaData.Layout.Layout.CoreLayout, true, true,
                         currentLayout.PivotTableMode, currentLayout.UseExcelFormulas,
                         currentLayout.NamedRange.Start.Row,
                         currentLayout.NamedRange.Start.Col);
@@ -718,7 +718,7 @@ Screen screen)
                 BoardMessageBox.Show(ex.Message, false);
             }
 
-            currentLayout.SpreadMetaData.ValuesFormatterToExcel();
+            currentLayout.SpreadMetaData.ValuesFormatterToExcel(currentLayout.PivotTableMode);
             currentLayout.SpreadMetaData.FormatLabelCells(currentLayout.PivotTableMode);
             currentLayout.SpreadMetaData.CreateWorkSheetRowSymbols();
 
