@@ -32,15 +32,14 @@ namespace BoardExcelUtilities
             ExcelSpreadMetaData spread = currentLayout.SpreadMetaData;
             ClearWorkSheetCells(currentLayout.Range(), !keepFormats && currentLayout.FormatOptions != FormatOptions.None);
 
-            int symbols = currentLayout.PivotTableMode ? 0 : 1;
             int rows = spread.Values.GetLength(0);
-            int cols = spread.Values.GetLength(1) - symbols;
+            int cols = spread.Values.GetLength(1) - 1;
             object[,] cells = new object[rows, cols];
             for (int r = 0; r < rows; r++)
             {
                 for (int c = 0; c < cols; c++)
                 {
-                    cells[r, c] = spread.Values[r, c + symbols];
+                    cells[r, c] = spread.Values[r, c + 1];
                 }
             }
             currentLayout.NamedRange.Size = new IntPoint(rows, cols);
@@ -64,7 +63,7 @@ namespace BoardExcelUtilities
                 {
                     bool total = spread.Rows[r] is TotalSpreadRowDescription || spread.Rows[r] is GrandTotalSpreadRowDescription
                         || spread.Cols[c] is TotalSpreadColDescription || spread.Cols[c] is GrandTotalSpreadColDescription;
-                    if (currentLayout.LockedCells[r, c + symbols] == 1)
+                    if (currentLayout.LockedCells[r, c + 1] == 1)
                     {
                         ((Range)range[r + 1, c + 1]).Locked = true;
                     }

@@ -6,9 +6,9 @@ using BoardUtilities.Globalization;
 namespace BoardSharedStructures
 {
     /// <summary>
-    /// A layout run into an Excel sheet: its values as they go into the cells, outside pivot mode with a first column of
-    /// row symbols that is not pasted (Values[r, c + 1] is then the cell of Rows[r] and Cols[c]), its locked cells (1 for
-    /// read-only, in the shape of Values) and its drill-downs, each kept by the 1-based row it was drilled from.
+    /// A layout run into an Excel sheet: its values as they go into the cells, with a first column of row symbols
+    /// that is not pasted (Values[r, c + 1] is the cell of Rows[r] and Cols[c]), its locked cells (1 for read-only, in
+    /// the shape of Values) and its drill-downs, each kept by the 1-based row it was drilled from.
     /// </summary>
     [Serializable]
     public class ExcelSpreadMetaData
@@ -21,7 +21,6 @@ namespace BoardSharedStructures
         private SortedDictionary<int, object[,]> _rowDrillGroups = new SortedDictionary<int, object[,]>();
         private List<IntPoint> _changedCells = new List<IntPoint>();
         private IntPoint _formulasStart;
-        private int _symbolColumns = 1;
 
         public GuidLayout Layout { get; set; }
 
@@ -72,7 +71,6 @@ namespace BoardSharedStructures
             {
                 throw new BoardClientException(Localize.Me("The layout gave no result."));
             }
-            _symbolColumns = pivotTableMode ? 0 : 1;
             Values = FormatArrayValues(localizer, response, layout);
             if (pivotTable)
             {
@@ -116,7 +114,7 @@ namespace BoardSharedStructures
         public void FormatLabelCells(bool pivotTableMode)
         {
             double number;
-            foreach (int c in GetLabelColumn(pivotTableMode))
+            foreach (int c in GetLabelColumn(false))
             {
                 for (int r = 0; r < Values.GetLength(0); r++)
                 {
@@ -129,12 +127,11 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// The row symbols: "-" on a row drilled from, "+" on a row that can be drilled, nothing on the others; none in
-        /// pivot mode, whose values have no column for them.
+        /// The row symbols: "-" on a row drilled from, "+" on a row that can be drilled, nothing on the others.
         /// </summary>
         public void CreateWorkSheetRowSymbols()
         {
-            for (int r = 0; _symbolColumns > 0 && r < Rows.Count; r++)
+            for (int r = 0; r < Rows.Count; r++)
             {
                 bool drillable = Rows[r] is ValueSpreadRowDescription && Layout.Layout.DrillDownActions.Count > 0
                     || Rows[r] is DrillSpreadRowDescription && Layout.Layout.DrillDownActions.ContainsKey(((DrillSpreadRowDescription)Rows[r]).DrillLevel);
@@ -277,19 +274,19 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// The values of a layout's result as they go into the cells: a first column for the row symbols (none in pivot mode),
-        /// then the result's; the totals' labels localized.
+        /// The values of a layout's result as they go into the cells: a first column for the row symbols, then the result's;
+        /// the totals' labels localized.
         /// </summary>
         public object[,] FormatArrayValues(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout)
         {
-            object[,] values = new object[response.Values.GetLength(0), response.Values.GetLength(1) + _symbolColumns];
+            object[,] values = new object[response.Values.GetLength(0), response.Values.GetLength(1) + 1];
             for (int r = 0; r < response.Values.GetLength(0); r++)
             {
                 values[r, 0] = string.Empty;
                 for (int c = 0; c < response.Values.GetLength(1); c++)
                 {
                     object value = response.Values[r, c];
-                    values[r, c + _symbolColumns] = "Total".Equals(value) ? localizer.BoardLocalize("Total") : value;
+                    values[r, c + 1] = "Total".Equals(value) ? localizer.BoardLocalize("Total") : value;
                 }
             }
             return values;
@@ -402,7 +399,7 @@ namespace BoardSharedStructures
                     {
                         formula += string.Format("-SUM({0}{1}:{0}{2})", column, _formulasStart.Row + row, _formulasStart.Row + row + DrillRowsCount(row) - 1);
                     }
-                    Values[r, col.SpreadCol - 1 + _symbolColumns] = formula;
+                    Values[r, col.SpreadCol] = formula;
                 }
             }
         }
@@ -480,12 +477,12 @@ namespace BoardSharedStructures
             return col;
         }
 
-        private byte[,] LockedCellsOf(LayoutResponse response, int rows, int cols)
+        private static byte[,] LockedCellsOf(LayoutResponse response, int rows, int cols)
         {
             byte[,] locked = new byte[rows + 1, cols + 1];
             foreach (var info in response.CellsInfo ?? new List<CellInfo>())
             {
-                locked[info.Row, info.Column + _symbolColumns] = info.IsLocked ? (byte)1 : (byte)0;
+                locked[info.Row, info.Column + 1] = info.IsLocked ? (byte)1 : (byte)0;
             }
             return locked;
         }

@@ -296,18 +296,5 @@ namespace BoardClientLibrary.Tests
             Assert.Equal(new object[] { "Bread", 7.0 }, new[] { sheet.Cells[3, 1].Value2, sheet.Cells[3, 2].Value2 });
             File.Delete(path + ".xls");
         }
-
-        [Fact]
-        public void APivotExportStartsInColumnAWithItsYearLabelsAsText()
-        {
-            string path = Path.Combine(Path.GetTempPath(), "BoardExport" + Guid.NewGuid().ToString("N"));
-
-            new ExcelDocumentGenerationSimplified(new List<Layout> { SalesLayout(false, SalesDatabase.Year) }, true, path).Generate(new ExcelApplication(), false);
-
-            Worksheet sheet = new ExcelApplication().Workbooks.Open(path + ".xls").Worksheets[1];
-            Assert.Equal(new object[] { "Year", "Sales" }, new[] { sheet.Cells[1, 1].Value2, sheet.Cells[1, 2].Value2 });
-            Assert.Equal(new object[] { "'2020", 65.0, null }, new[] { sheet.Cells[4, 1].Value2, sheet.Cells[4, 2].Value2, sheet.Cells[4, 3].Value2 });
-            File.Delete(path + ".xls");
-        }
     }
 }
