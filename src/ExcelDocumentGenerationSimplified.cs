@@ -172,7 +172,7 @@ namespace BoardClientLibrary
 						try
 						{
 							metaData.ExecuteLayout(new WinLocalizer(), response, currentLayout.CoreLayout, 
-								true, true, m_isBasedOnPivotTable,
+								true, true, true, m_isBasedOnPivotTable,
 								useExcelFormulas, 1, 1);
 						}
 						catch (BoardClientException boardClientEx)

@@ -82,6 +82,15 @@ namespace BoardSharedStructures
             WriteTotalFormulas();
         }
 
+        /// <summary>
+        /// The form of ExecuteLayout that the sheet and the export call, with a third flag that this model does not read.
+        /// </summary>
+        public void ExecuteLayout(IBoardLocalizer localizer, LayoutResponse response, CoreLayout layout, bool pivotTable, bool dynamic,
+            bool option, bool pivotTableMode, bool useExcelFormulas, int startRow, int startCol)
+        {
+            ExecuteLayout(localizer, response, layout, pivotTable, dynamic, pivotTableMode, useExcelFormulas, startRow, startCol);
+        }
+
         public void ClearChangedCells()
         {
             _changedCells.Clear();

@@ -40,10 +40,10 @@ namespace BoardClientLibrary.Tests
             return layout;
         }
 
-        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null, bool wrapHeaders = false, bool formulas = false)
+        private ExcelLayoutContext Run(Layout layout, string database = null, ClientFilters filters = null, bool wrapHeaders = false, bool formulas = false, bool pivot = false)
         {
             var metaData = new ExcelSpreadMetaData { Layout = new GuidLayout(layout) };
-            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, false, false, wrapHeaders, formulas, m_workbook);
+            var context = ExcelLayoutContextExtensions.CreateNew(new IntPoint(2, 2), m_sheet, database ?? SalesDatabase.Name, metaData, pivot, false, wrapHeaders, formulas, m_workbook);
             ExcelUtilities.DisplayResult(context, true, null, filters ?? new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
             return context;
         }
@@ -167,6 +167,16 @@ namespace BoardClientLibrary.Tests
             Assert.False(ExcelUtilities.CurrentSheetIsInEditing(excel));
             excel.CellEditing = true;
             Assert.True(ExcelUtilities.CurrentSheetIsInEditing(excel));
+        }
+
+        [Fact]
+        public void InPivotModeTheLabelCheckFindsAnEditedLabel()
+        {
+            var context = Run(SalesLayout(true, SalesDatabase.Product, SalesDatabase.Month), pivot: true);
+
+            Assert.True(ExcelUtilities.DataValidationWorkSheet(context));
+            m_sheet.Cells[4, 2].Value2 = "Rye bread";
+            Assert.False(ExcelUtilities.DataValidationWorkSheet(context));
         }
 
         [Fact]

@@ -708,7 +708,7 @@ Screen screen)
             try
             {
                 currentLayout.SpreadMetaData.ExecuteLayout(new BoardUtilities.Globalization.WinLocalizer(), result,
-                       currentLayout.SpreadMetaData.Layout.Layout.CoreLayout, true, true,
+                       currentLayout.SpreadMetaData.Layout.Layout.CoreLayout, true, true, true,
                         currentLayout.PivotTableMode, currentLayout.UseExcelFormulas,
                         currentLayout.NamedRange.Start.Row,
                         currentLayout.NamedRange.Start.Col);
