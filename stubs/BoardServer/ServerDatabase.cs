@@ -74,6 +74,15 @@ namespace BoardServerInterface
         }
 
         /// <summary>
+        /// Empties a cube of its cells.
+        /// </summary>
+        public ServerDatabase ClearCells(string cubeName)
+        {
+            _cells.Remove(cubeName);
+            return this;
+        }
+
+        /// <summary>
         /// The sum of the cells of a cube that lie under each of the members asked for (entity, member) and whose members
         /// are all left by the selections; null when no cell does.
         /// </summary>

@@ -169,7 +169,7 @@ namespace BoardServerInterface
         /// Blends the database's Valet session into it: entity columns go into the entity with their Board name (made when
         /// missing), with a member for each new code (described by their collateral column); cube columns make the cubes
         /// missing; active relations relate the entities and their members; each row's cube values are loaded at its members.
-        /// With replace, an entity keeps only the members of the source.
+        /// With replace, an entity keeps only the members of the source and a cube only its values.
         /// </summary>
         public static ServerResponse ValetBlend(string dbName, ValetParamsClass valetParams, bool replace)
         {
@@ -226,6 +226,10 @@ namespace BoardServerInterface
             }
             foreach (var col in valetParams.ColsParams.Values.Where(c => !c.ColIgnore && c.ColType == ColTypeEnum.Cube))
             {
+                if (replace)
+                {
+                    database.ClearCells(col.BoardName);
+                }
                 for (int i = 0; i < valet.Values[col.ColID].Length; i++)
                 {
                     var value = Number(valet.Values[col.ColID][i]);

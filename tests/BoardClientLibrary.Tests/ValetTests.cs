@@ -343,6 +343,11 @@ namespace BoardClientLibrary.Tests
 
             var products = Server.RetrieveElements(Db, new BoardServerInterface.ServerActions.RetrieveElementsParams(2, null, 0, 0), dd).Elements;
             Assert.Equal(new[] { "P1", "P2", "P4" }, products.Select(e => e.Code));
+
+            var database = LoadEmpty();
+            Assert.True(new ClientValetService().Blend(Built(text: Stores), false));
+            Assert.True(new ClientValetService().Blend(Built(text: "Store;Revenue\nS1;1\nS4;2\n"), true));
+            Assert.Equal(1, CubeValue(database, "Revenue", "Store", "S1"));
         }
 
         [Fact]
