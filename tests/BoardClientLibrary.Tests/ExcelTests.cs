@@ -73,6 +73,15 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void AWorkbookPropertyInSeveralPiecesIsOverwrittenWhole()
+        {
+            ExcelUtilities.SetWorkbookPropertyBinary("filters", new string('x', 600), m_workbook);
+            ExcelUtilities.SetWorkbookPropertyBinary("filters", "y", m_workbook);
+
+            Assert.Equal("y", ExcelUtilities.GetWorkbookPropertyBinary("filters", m_workbook));
+        }
+
+        [Fact]
         public void TheUndoModeOfASheetIsReadFromItsProperty()
         {
             ((dynamic)m_sheet).CustomProperties.Add("SaveUndoMode", BoardUtilities.SerializationHelper.SerializeToString(true, null));

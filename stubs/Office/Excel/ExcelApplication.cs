@@ -703,9 +703,13 @@ namespace OfficeStandIns
             m_properties.Remove(property);
         }
 
+        /// <summary>Walks the properties by position, as Office's collections do: one deleted on the way moves the next into its place.</summary>
         public IEnumerator GetEnumerator()
         {
-            return m_properties.ToArray().GetEnumerator();
+            for (int i = 0; i < m_properties.Count; i++)
+            {
+                yield return m_properties[i];
+            }
         }
 
         public IEnumerable<XElement> ToXml()

@@ -186,7 +186,7 @@ ClientFilters filters)
 
         public static void DeleteWorkbookProperty(string key, Microsoft.Office.Interop.Excel._Workbook workbook)
         {
-            foreach (dynamic prop in workbook.CustomDocumentProperties)
+            foreach (dynamic prop in ((System.Collections.IEnumerable)workbook.CustomDocumentProperties).Cast<object>().ToList())
             {
                 if (prop.Name == key || prop.Name.StartsWith(key + @"-"))
                 {
