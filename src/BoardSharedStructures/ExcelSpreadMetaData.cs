@@ -389,8 +389,9 @@ namespace BoardSharedStructures
         }
 
         /// <summary>
-        /// With Excel formulas, each total row sums the rows above it less the rows of the drill-downs that hang from the
-        /// layout's rows; only on the rows that Values has (a refresh's values have no drill-down rows until they are put back).
+        /// With Excel formulas, the grand total row sums the rows above it less the subtotal rows and the rows of the drill-downs
+        /// that hang from the layout's rows; only on the rows that Values has (a refresh's values have no drill-down rows until
+        /// they are put back).
         /// </summary>
         private void WriteTotalFormulas()
         {
@@ -404,6 +405,10 @@ namespace BoardSharedStructures
                 {
                     string column = ColumnName(_formulasStart.Col + col.SpreadCol - 1);
                     string formula = string.Format("=SUM({0}{1}:{0}{2})", column, _formulasStart.Row + HeadingRows, _formulasStart.Row + r - 1);
+                    foreach (int row in Enumerable.Range(0, r).Where(k => Rows[k] is TotalSpreadRowDescription))
+                    {
+                        formula += string.Format("-{0}{1}", column, _formulasStart.Row + row);
+                    }
                     foreach (int row in RowDrillGroups.Keys.Where(k => DrillLevelOf(k - 1) == 0))
                     {
                         formula += string.Format("-SUM({0}{1}:{0}{2})", column, _formulasStart.Row + row, _formulasStart.Row + row + DrillRowsCount(row) - 1);

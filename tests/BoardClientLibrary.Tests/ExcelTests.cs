@@ -285,6 +285,26 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void WithFormulasTheGrandTotalLeavesOutTheSubtotalRows()
+        {
+            var layout = SalesLayout(false, SalesDatabase.Category);
+            layout.CoreLayout.ByRowIdx.Add(SalesDatabase.Product);
+            Func<int, int, SpreadRowAttribute> row = (c, p) => new SpreadRowAttribute { ElementsIdx = new List<int> { c, p } };
+            var response = new LayoutResponse
+            {
+                Values = new object[,] { { "Category", "Product", "Sales" }, { null, null, null }, { "Food", "Bread", 30.0 }, { "Food", "Milk", 30.0 },
+                    { "Food", "Total", 60.0 }, { "Tools", "Hammer", 20.0 }, { "Tools", "Total", 20.0 }, { "Total", "Total", 80.0 } },
+                SpreadRowAttributes = new[] { new SpreadRowAttribute(), new SpreadRowAttribute(), row(1, 1), row(1, 2), row(1, 0), row(2, 3), row(2, 0), row(0, 0) },
+                SpreadColAttributes = new[] { new SpreadColAttribute { LTVGtype = LTVGenum.L }, new SpreadColAttribute { LTVGtype = LTVGenum.L }, new SpreadColAttribute { LTVGtype = LTVGenum.V, BlockID = A } }
+            };
+            var metaData = new ExcelSpreadMetaData { Layout = new GuidLayout(layout) };
+
+            metaData.ExecuteLayout(new BoardUtilities.Globalization.WinLocalizer(), response, layout.CoreLayout, true, true, false, true, 1, 1);
+
+            Assert.Equal("=SUM(C3:C7)-C5-C7", metaData.Values[7, 3]);
+        }
+
+        [Fact]
         public void TheDrillFiltersSelectTheMembersOfTheValueColumns()
         {
             var metaData = Run(SalesLayout(false, SalesDatabase.Product, SalesDatabase.Month)).SpreadMetaData;
