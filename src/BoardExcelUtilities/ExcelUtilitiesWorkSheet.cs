@@ -57,13 +57,13 @@ namespace BoardExcelUtilities
             }
 
             range.Locked = false;
-            for (int r = 0; currentLayout.LockedCells != null && r < rows; r++)
+            for (int r = 0; r < rows; r++)
             {
                 for (int c = 0; c < cols; c++)
                 {
                     bool total = spread.Rows[r] is TotalSpreadRowDescription || spread.Rows[r] is GrandTotalSpreadRowDescription
                         || spread.Cols[c] is TotalSpreadColDescription || spread.Cols[c] is GrandTotalSpreadColDescription;
-                    if (currentLayout.LockedCells[r, c + 1] == 1)
+                    if (currentLayout.LockedCells != null && currentLayout.LockedCells[r, c + 1] == 1)
                     {
                         ((Range)range[r + 1, c + 1]).Locked = true;
                     }

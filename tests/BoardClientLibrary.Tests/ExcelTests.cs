@@ -154,6 +154,17 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void WithoutLockedCellsTheTotalsAreStillGreyWhileNotValid()
+        {
+            var context = Run(SalesLayout(false, SalesDatabase.Product, SalesDatabase.Month));
+            context.LockedCells = null;
+
+            ExcelUtilities.PasteDataToWorkSheet(context, false, false, false, false, m_workbook, false);
+
+            Assert.Equal(8421504, Convert.ToInt32(m_sheet.Cells[7, 2].Font.Color));
+        }
+
+        [Fact]
         public void AServerErrorIsWrittenInTheTopLeftCell()
         {
             Run(SalesLayout(), "Nowhere");
