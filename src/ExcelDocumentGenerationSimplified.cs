@@ -67,10 +67,10 @@ namespace BoardClientLibrary
 		{
 			Thread currentThread = Thread.CurrentThread;
 			CultureInfo currentCulture = currentThread.CurrentCulture;
+			Application excelInstance = null;
 			try
 			{
 				currentThread.CurrentCulture = new CultureInfo("en-US");
-				Application excelInstance = null;
 				Workbook workbook = null;
 				Sheets sheets = null;
 				Worksheet worksheet = null;
@@ -231,6 +231,10 @@ namespace BoardClientLibrary
 			}
 			catch(Exception ex)
 			{
+				if (passedExcelInstance == null && excelInstance != null && !String.IsNullOrEmpty(m_path))
+				{
+					excelInstance.Quit();
+				}
 				BoardMessageBox.Show(ex.Message);
 			}
 			finally
