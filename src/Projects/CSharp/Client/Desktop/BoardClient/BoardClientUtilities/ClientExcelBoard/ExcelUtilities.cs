@@ -456,7 +456,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                 analysis = GetLayAnalisys(sheetSpreadMetadata, ws, wb);
             }
             int rowsCount = sheetSpreadMetadata.Rows.Count;
-            int lockedCellsCols = sheetSpreadMetadata.LockedCells.GetLength(0);
+            int lockedCellsCols = sheetSpreadMetadata.LockedCells == null ? 0 : sheetSpreadMetadata.LockedCells.GetLength(0);
             var time1 = DateTime.Now.Ticks;
             const int FIRST_DATA_ROW = 2;
             int xlRowsCount = dataViewRange.Rows.Count; // optimisation
