@@ -94,13 +94,12 @@ namespace BoardExcelUtilities
         {
             Thread excelThread = Thread.CurrentThread;
             var originalCulture = excelThread.CurrentCulture;
+            Microsoft.Office.Interop.Excel.Application ExcelInstance = null;
 
             try
             {
                 
                 //find or create excel instance
-                Microsoft.Office.Interop.Excel.Application ExcelInstance = null;
-
                 Microsoft.Office.Interop.Excel.Workbook workBook = null;
                 Microsoft.Office.Interop.Excel.Sheets worksheets = null;
                 Microsoft.Office.Interop.Excel.Worksheet worksheet = null;
@@ -292,6 +291,10 @@ namespace BoardExcelUtilities
             }
             catch (Exception ex)
             {
+                if (passedExcelInstance == null && ExcelInstance != null && !string.IsNullOrEmpty(m_path))
+                {
+                    ExcelInstance.Quit();
+                }
                 BoardMessageBox.Show(ex.Message);
             }
             finally
