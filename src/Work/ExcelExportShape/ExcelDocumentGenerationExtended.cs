@@ -309,6 +309,7 @@ namespace BoardExcelUtilities
         {
             ClientFilters outputFilters = Cloner.XamlClone<ClientFilters>(originalScreen.Filters);
             outputFilters.Pages.Clear();
+            ClientFilters screenFilters = Cloner.Clone(originalScreen.Filters);
 
             try
             {
@@ -329,18 +330,18 @@ namespace BoardExcelUtilities
                                         UserSelection userSelection = new UserSelection(tuner.SelectedEntity, UserSelectionMode.ID);
                                         userSelection.ElementsList.Add(new UserSelectionElement(tuner.SelectedElement));
 
-                                        if (originalScreen.Filters.Pages[tuner.DataBaseName] != null)
+                                        if (screenFilters.Pages[tuner.DataBaseName] != null)
                                         {
-                                            var temporaryUserSelection = originalScreen.Filters.Pages[tuner.DataBaseName].FirstOrDefault(p => p.EntityIdx == tuner.SelectedEntityIdx);
+                                            var temporaryUserSelection = screenFilters.Pages[tuner.DataBaseName].FirstOrDefault(p => p.EntityIdx == tuner.SelectedEntityIdx);
                                             if (temporaryUserSelection != null)
-                                                originalScreen.Filters.Pages[tuner.DataBaseName].Remove(temporaryUserSelection);
+                                                screenFilters.Pages[tuner.DataBaseName].Remove(temporaryUserSelection);
 
                                         }
                                         else
                                         {
-                                            originalScreen.Filters.Pages[tuner.DataBaseName] = new List<UserSelection>();
+                                            screenFilters.Pages[tuner.DataBaseName] = new List<UserSelection>();
                                         }
-                                        originalScreen.Filters.Pages[tuner.DataBaseName].Add(userSelection);
+                                        screenFilters.Pages[tuner.DataBaseName].Add(userSelection);
 
                                     }
                                 }
@@ -353,7 +354,7 @@ namespace BoardExcelUtilities
             {
             }
 
-            outputFilters = originalScreen.Filters.ConvertPagesIntoSelects(outputFilters);
+            outputFilters = screenFilters.ConvertPagesIntoSelects(outputFilters);
 
 
             if (originalScreen.MasterGuid != Guid.Empty)
