@@ -259,7 +259,8 @@ namespace BoardExcelUtilities
                         File.Delete(m_path);
                     }
 
-                    workBook.SaveAs(filename, Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook, missing, missing, missing, false, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, missing, missing, missing, missing, missing);
+                    var fileFormat = ".xls".Equals(Path.GetExtension(m_path), StringComparison.OrdinalIgnoreCase) ? Microsoft.Office.Interop.Excel.XlFileFormat.xlExcel8 : Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook;
+                    workBook.SaveAs(filename, fileFormat, missing, missing, missing, false, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, missing, missing, missing, missing, missing);
 
                     if (passedExcelInstance == null)
                     {
