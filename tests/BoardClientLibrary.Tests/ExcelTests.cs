@@ -73,6 +73,15 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void AWorkbookPropertyInSeveralPiecesIsOverwrittenWhole()
+        {
+            ExcelUtilities.SetWorkbookPropertyBinary("filters", new string('x', 600), m_workbook);
+            ExcelUtilities.SetWorkbookPropertyBinary("filters", "y", m_workbook);
+
+            Assert.Equal("y", ExcelUtilities.GetWorkbookPropertyBinary("filters", m_workbook));
+        }
+
+        [Fact]
         public void TheUndoModeOfASheetIsReadFromItsProperty()
         {
             ((dynamic)m_sheet).CustomProperties.Add("SaveUndoMode", BoardUtilities.SerializationHelper.SerializeToString(true, null));
@@ -142,6 +151,17 @@ namespace BoardClientLibrary.Tests
             ExcelUtilities.DisplayResult(context, true, null, new ClientFilters(), m_workbook, BoardContext.Current.CurrentScreen);
 
             Assert.Equal(new[] { 0, 0 }, new int[] { Convert.ToInt32(m_sheet.Cells[3, 6].Font.Color), Convert.ToInt32(m_sheet.Cells[7, 2].Font.Color) });
+        }
+
+        [Fact]
+        public void WithoutLockedCellsTheTotalsAreStillGreyWhileNotValid()
+        {
+            var context = Run(SalesLayout(false, SalesDatabase.Product, SalesDatabase.Month));
+            context.LockedCells = null;
+
+            ExcelUtilities.PasteDataToWorkSheet(context, false, false, false, false, m_workbook, false);
+
+            Assert.Equal(8421504, Convert.ToInt32(m_sheet.Cells[7, 2].Font.Color));
         }
 
         [Fact]
@@ -273,6 +293,26 @@ namespace BoardClientLibrary.Tests
 
             Assert.Equal(new object[] { "Tools", "Total" }, new[] { metaData.Values[5, 1], metaData.Values[6, 1] });
             Assert.Equal("=SUM(C4:C7)-SUM(C5:C6)", metaData.Values[6, 2]);
+        }
+
+        [Fact]
+        public void WithFormulasTheGrandTotalLeavesOutTheSubtotalRows()
+        {
+            var layout = SalesLayout(false, SalesDatabase.Category);
+            layout.CoreLayout.ByRowIdx.Add(SalesDatabase.Product);
+            Func<int, int, SpreadRowAttribute> row = (c, p) => new SpreadRowAttribute { ElementsIdx = new List<int> { c, p } };
+            var response = new LayoutResponse
+            {
+                Values = new object[,] { { "Category", "Product", "Sales" }, { null, null, null }, { "Food", "Bread", 30.0 }, { "Food", "Milk", 30.0 },
+                    { "Food", "Total", 60.0 }, { "Tools", "Hammer", 20.0 }, { "Tools", "Total", 20.0 }, { "Total", "Total", 80.0 } },
+                SpreadRowAttributes = new[] { new SpreadRowAttribute(), new SpreadRowAttribute(), row(1, 1), row(1, 2), row(1, 0), row(2, 3), row(2, 0), row(0, 0) },
+                SpreadColAttributes = new[] { new SpreadColAttribute { LTVGtype = LTVGenum.L }, new SpreadColAttribute { LTVGtype = LTVGenum.L }, new SpreadColAttribute { LTVGtype = LTVGenum.V, BlockID = A } }
+            };
+            var metaData = new ExcelSpreadMetaData { Layout = new GuidLayout(layout) };
+
+            metaData.ExecuteLayout(new BoardUtilities.Globalization.WinLocalizer(), response, layout.CoreLayout, true, true, false, true, 1, 1);
+
+            Assert.Equal("=SUM(C3:C7)-C5-C7", metaData.Values[7, 3]);
         }
 
         [Fact]

@@ -94,13 +94,12 @@ namespace BoardExcelUtilities
         {
             Thread excelThread = Thread.CurrentThread;
             var originalCulture = excelThread.CurrentCulture;
+            Microsoft.Office.Interop.Excel.Application ExcelInstance = null;
 
             try
             {
                 
                 //find or create excel instance
-                Microsoft.Office.Interop.Excel.Application ExcelInstance = null;
-
                 Microsoft.Office.Interop.Excel.Workbook workBook = null;
                 Microsoft.Office.Interop.Excel.Sheets worksheets = null;
                 Microsoft.Office.Interop.Excel.Worksheet worksheet = null;
@@ -260,7 +259,8 @@ namespace BoardExcelUtilities
                         File.Delete(m_path);
                     }
 
-                    workBook.SaveAs(filename, Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook, missing, missing, missing, false, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, missing, missing, missing, missing, missing);
+                    var fileFormat = ".xls".Equals(Path.GetExtension(m_path), StringComparison.OrdinalIgnoreCase) ? Microsoft.Office.Interop.Excel.XlFileFormat.xlExcel8 : Microsoft.Office.Interop.Excel.XlFileFormat.xlOpenXMLWorkbook;
+                    workBook.SaveAs(filename, fileFormat, missing, missing, missing, false, Microsoft.Office.Interop.Excel.XlSaveAsAccessMode.xlNoChange, missing, missing, missing, missing, missing);
 
                     if (passedExcelInstance == null)
                     {
@@ -292,6 +292,10 @@ namespace BoardExcelUtilities
             }
             catch (Exception ex)
             {
+                if (passedExcelInstance == null && ExcelInstance != null && !string.IsNullOrEmpty(m_path))
+                {
+                    ExcelInstance.Quit();
+                }
                 BoardMessageBox.Show(ex.Message);
             }
             finally
@@ -306,6 +310,7 @@ namespace BoardExcelUtilities
         {
             ClientFilters outputFilters = Cloner.XamlClone<ClientFilters>(originalScreen.Filters);
             outputFilters.Pages.Clear();
+            ClientFilters screenFilters = Cloner.Clone(originalScreen.Filters);
 
             try
             {
@@ -326,18 +331,18 @@ namespace BoardExcelUtilities
                                         UserSelection userSelection = new UserSelection(tuner.SelectedEntity, UserSelectionMode.ID);
                                         userSelection.ElementsList.Add(new UserSelectionElement(tuner.SelectedElement));
 
-                                        if (originalScreen.Filters.Pages[tuner.DataBaseName] != null)
+                                        if (screenFilters.Pages[tuner.DataBaseName] != null)
                                         {
-                                            var temporaryUserSelection = originalScreen.Filters.Pages[tuner.DataBaseName].FirstOrDefault(p => p.EntityIdx == tuner.SelectedEntityIdx);
+                                            var temporaryUserSelection = screenFilters.Pages[tuner.DataBaseName].FirstOrDefault(p => p.EntityIdx == tuner.SelectedEntityIdx);
                                             if (temporaryUserSelection != null)
-                                                originalScreen.Filters.Pages[tuner.DataBaseName].Remove(temporaryUserSelection);
+                                                screenFilters.Pages[tuner.DataBaseName].Remove(temporaryUserSelection);
 
                                         }
                                         else
                                         {
-                                            originalScreen.Filters.Pages[tuner.DataBaseName] = new List<UserSelection>();
+                                            screenFilters.Pages[tuner.DataBaseName] = new List<UserSelection>();
                                         }
-                                        originalScreen.Filters.Pages[tuner.DataBaseName].Add(userSelection);
+                                        screenFilters.Pages[tuner.DataBaseName].Add(userSelection);
 
                                     }
                                 }
@@ -350,7 +355,7 @@ namespace BoardExcelUtilities
             {
             }
 
-            outputFilters = originalScreen.Filters.ConvertPagesIntoSelects(outputFilters);
+            outputFilters = screenFilters.ConvertPagesIntoSelects(outputFilters);
 
 
             if (originalScreen.MasterGuid != Guid.Empty)

@@ -186,7 +186,7 @@ ClientFilters filters)
 
         public static void DeleteWorkbookProperty(string key, Microsoft.Office.Interop.Excel._Workbook workbook)
         {
-            foreach (dynamic prop in workbook.CustomDocumentProperties)
+            foreach (dynamic prop in ((System.Collections.IEnumerable)workbook.CustomDocumentProperties).Cast<object>().ToList())
             {
                 if (prop.Name == key || prop.Name.StartsWith(key + @"-"))
                 {
@@ -456,7 +456,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                 analysis = GetLayAnalisys(sheetSpreadMetadata, ws, wb);
             }
             int rowsCount = sheetSpreadMetadata.Rows.Count;
-            int lockedCellsCols = sheetSpreadMetadata.LockedCells.GetLength(0);
+            int lockedCellsCols = sheetSpreadMetadata.LockedCells == null ? 0 : sheetSpreadMetadata.LockedCells.GetLength(0);
             var time1 = DateTime.Now.Ticks;
             const int FIRST_DATA_ROW = 2;
             int xlRowsCount = dataViewRange.Rows.Count; // optimisation
