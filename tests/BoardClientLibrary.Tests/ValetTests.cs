@@ -364,6 +364,18 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void ABlendWhoseCheckFailsIsNotRun()
+        {
+            var dd = LoadShop();
+            var model = Built();
+            model.ServerValet.Params.ColsParams.Remove(Column(model, "Sales").ID);
+
+            Assert.Throws<KeyNotFoundException>(() => new ClientValetService().Blend(model, false));
+
+            Assert.Single(dd.Cubes);
+        }
+
+        [Fact]
         public void ASqlStatementIsTurnedIntoAServerFileAndDetected()
         {
             LoadShop();

@@ -41,7 +41,7 @@ namespace BoardClientLibrary.Valet
             }
             catch (Exception)
             {
-                ;
+                throw;
             }
 
             var response = ValetBlendCallback(model.SelectedDatabase, model.ServerValet.Params, replace);
