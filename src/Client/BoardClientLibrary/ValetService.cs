@@ -239,6 +239,7 @@ namespace BoardClientLibrary.Valet
                 var app =
                     (Application)
                     Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
+                app.DisplayAlerts = false;
                 var fp = app.Workbooks.Open(filepath,
                                             Missing.Value,
                                             Missing.Value,
@@ -255,10 +256,6 @@ namespace BoardClientLibrary.Valet
                                             Missing.Value,
                                             Missing.Value);
                 
-                if (fp != null)
-                {
-                    File.Delete(filepath);
-                }
                 if (fp != null)
                     fp.SaveAs(filepath,
                               XlFileFormat.xlOpenXMLWorkbook,
