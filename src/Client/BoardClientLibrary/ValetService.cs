@@ -233,28 +233,29 @@ namespace BoardClientLibrary.Valet
 
         public static void ConverterXls(String filepath)
         {
-
+            Application app = null;
+            Workbook fp = null;
             try
             {
-                var app =
+                app =
                     (Application)
                     Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
                 app.DisplayAlerts = false;
-                var fp = app.Workbooks.Open(filepath,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value);
+                fp = app.Workbooks.Open(filepath,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value);
                 
                 if (fp != null)
                     fp.SaveAs(filepath,
@@ -273,6 +274,19 @@ namespace BoardClientLibrary.Valet
             catch (Exception)
             {
                 ;
+            }
+            finally
+            {
+                if (fp != null)
+                {
+                    fp.Close(false);
+                    Marshal.ReleaseComObject(fp);
+                }
+                if (app != null)
+                {
+                    app.Quit();
+                    Marshal.ReleaseComObject(app);
+                }
             }
         }
 
