@@ -121,9 +121,10 @@ namespace ValetSharedStructures
         {
             Application excel = new Application();
             excel.Visible = visible;
-            Workbook workbook = excel.Workbooks.Open(xlsPath);
+            Workbook workbook = null;
             try
             {
+                workbook = excel.Workbooks.Open(xlsPath);
                 Worksheet sheet = workbook.Worksheets[1];
                 Range used = sheet.UsedRange;
                 object cells = used.Value;
@@ -140,7 +141,10 @@ namespace ValetSharedStructures
             }
             finally
             {
-                workbook.Close(false);
+                if (workbook != null)
+                {
+                    workbook.Close(false);
+                }
                 excel.Quit();
             }
         }

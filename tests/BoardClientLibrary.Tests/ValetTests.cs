@@ -476,6 +476,17 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void AWorkbookThatCannotBeOpenedLeavesNoExcelRunning()
+        {
+            LoadShop();
+            int running = OfficeStandIns.ExcelApplication.Running;
+
+            Assert.Throws<FileNotFoundException>(() => Read(new ValetModel { SelectedDatabase = Db, FileName = Path.Combine(Path.GetTempPath(), "missing.xls") }));
+
+            Assert.Equal(running, OfficeStandIns.ExcelApplication.Running);
+        }
+
+        [Fact]
         public void TheDateColumnOfAWorkbookIsTheDayEntity()
         {
             LoadShop();

@@ -21,7 +21,11 @@ namespace OfficeStandIns
         public ExcelApplication()
         {
             m_workbooks = new ExcelWorkbooks(this);
+            Running++;
         }
+
+        /// <summary>The applications started and not quit: the Excel processes left running.</summary>
+        public static int Running { get; private set; }
 
         public bool Visible { get; set; }
 
@@ -90,6 +94,7 @@ namespace OfficeStandIns
         public void Quit()
         {
             m_workbooks.Close();
+            Running--;
         }
     }
 
