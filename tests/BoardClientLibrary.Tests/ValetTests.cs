@@ -217,13 +217,29 @@ namespace BoardClientLibrary.Tests
             var changes = new Dictionary<int, ValetColumn>();
 
             model.SetCollateral(name, name, changes, CollateralActionType.ColumnTypeAction);
-            model.SetCollateral(name, product, changes, CollateralActionType.All);
+            model.SetCollateral(name, product, changes, CollateralActionType.ColIdCodeCleanAction);
             model.ManageCollateralChanges(changes);
 
             Assert.Equal(new[] { name.ID, 0 }, new[] { name.ColIdCode, name.ColIdDesc });
             Assert.Equal(ColTypeEnum.Entity, name.Type);
             Assert.Equal(0, product.ColIdDesc);
-            Assert.False(product.Include);
+            Assert.True(product.Include);
+        }
+
+        [Fact]
+        public void EachActionOnACollateralGoesOnItsCodeColumnsPendingChange()
+        {
+            LoadShop();
+            var model = Built();
+            var name = Column(model, "Product name");
+            var product = Column(model, "Product");
+            var changes = new Dictionary<int, ValetColumn>();
+
+            model.SetCollateral(name, product, changes, CollateralActionType.All);
+            model.ManageCollateralChanges(changes);
+
+            Assert.Equal(new[] { product.ID, name.ID }, new[] { product.ColIdCode, product.ColIdDesc });
+            Assert.True(product.Include);
         }
 
         [Fact]

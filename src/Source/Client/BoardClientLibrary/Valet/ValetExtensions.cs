@@ -544,7 +544,7 @@ namespace BoardClientLibrary.Valet
             if (currCol == null) return;
             if (collateralChanges.ContainsKey(currCol.ID))
             {
-                collateralChanges[currCol.ID].Include = false;
+                setPropertiesAction.Invoke(collateralChanges[currCol.ID]);
                 return;
             }
             ValetColumn colToAdd = Cloner.Clone(currCol);
