@@ -273,7 +273,7 @@ namespace BoardClientLibrary.Valet
             }
             catch (Exception)
             {
-                ;
+                throw;
             }
             finally
             {
