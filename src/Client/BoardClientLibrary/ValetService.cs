@@ -181,6 +181,7 @@ namespace BoardClientLibrary.Valet
             }
             catch
             {
+                throw;
             }
             if (table == null)
                 return null;
