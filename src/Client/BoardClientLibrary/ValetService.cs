@@ -103,7 +103,7 @@ namespace BoardClientLibrary.Valet
             else if (ValetExtensions.IsSqlStatementMode(model))
                 result = ProcessSqlStatement(model);
             else if (model.BoardConnectorQuery != null)
-                result = ProcessBoardConnector(model, getAdapterForClientCallback);
+                result = ProcessBoardConnector(model, getAdapterForClientCallback, ref filename, ref cleanFile);
 
             return result;
         }
@@ -169,7 +169,7 @@ namespace BoardClientLibrary.Valet
             return CreateValetFromFile(model, Path.GetFileName(model.FileName), model.FileName, filename);
         }
 
-        private ValetClass ProcessBoardConnector(ValetModel model, Func<BoardConnectorQuery, BoardConnectorAdapter> getAdapterForClientCallback)
+        private ValetClass ProcessBoardConnector(ValetModel model, Func<BoardConnectorQuery, BoardConnectorAdapter> getAdapterForClientCallback, ref string filename, ref bool cleanFile)
         {
             var queries = BoardConnectorGetQueriesCallback(model.SelectedDatabase);
             var query = queries.Find(x => x.Name == model.BoardConnectorQuery.Name);
@@ -190,6 +190,8 @@ namespace BoardClientLibrary.Valet
             {
                 WriteDataTable(table, writer, true);
             }
+            filename = tempFileName;
+            cleanFile = true;
             return CreateValetFromFile(model, model.BoardConnectorQuery.Name, model.BoardConnectorQuery.Name, tempFileName);
         }
 
