@@ -67,7 +67,7 @@ namespace BoardClientLibrary.Valet
             {
                 vclass = ValetSharedStructures.ValetMethods.VLTSetValet(sourceFileName, datasourceName, finalFileName, false, out values, false, model.FlatMode, !model.FlatMode, true, model.Encoding);
             }
-            catch
+            catch (ArgumentException)
             {
             }
             if (vclass == null)
