@@ -419,9 +419,10 @@ namespace BoardClientLibrary.Tests
             LoadShop();
             var rows = new DataTable();
             rows.Columns.Add("Category");
+            rows.Columns.Add("Note");
             rows.Columns.Add("Budget", typeof(double));
-            rows.Rows.Add("FOOD", 1.5);
-            rows.Rows.Add("TOOL", 2.0);
+            rows.Rows.Add("FOOD", "12\" loaves", 1.5);
+            rows.Rows.Add("TOOL", "a \"b\"", 2.0);
             Server.LoadConnectorQuery(Db, new BoardConnectorQuery { Name = "Budgets", Connection = new BoardConnectorConnection() }, rows);
             var model = new ValetModel { SelectedDatabase = Db, BoardConnectorQuery = new BoardConnectorQuery { Name = "Budgets" } };
             string filename = null;
@@ -429,9 +430,10 @@ namespace BoardClientLibrary.Tests
 
             var valet = new ClientValetService().ProcessDataModelStep(model, q => new BoardConnectorAdapter(), ref filename, ref cleanFile);
 
-            Assert.Equal(new[] { "Category", "Budget" }, valet.Params.ColsParams.Values.Select(c => c.BoardName));
-            Assert.Equal(new short[] { 100, 0 }, valet.Params.ColsParams.Values.Select(c => c.MatchPct));
-            Assert.Equal(new[] { "1.5", "2" }, valet.Values[1]);
+            Assert.Equal(new[] { "Category", "Note", "Budget" }, valet.Params.ColsParams.Values.Select(c => c.BoardName));
+            Assert.Equal(new short[] { 100, 0, 0 }, valet.Params.ColsParams.Values.Select(c => c.MatchPct));
+            Assert.Equal(new[] { "12\" loaves", "a \"b\"" }, valet.Values[1]);
+            Assert.Equal(new[] { "1.5", "2" }, valet.Values[2]);
         }
 
         [Theory]

@@ -231,7 +231,7 @@ namespace BoardClientLibrary.Valet
 
         private string QuoteValue(string value)
         {
-            return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         public static void ConverterXls(String filepath)
