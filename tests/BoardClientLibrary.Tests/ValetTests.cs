@@ -217,13 +217,29 @@ namespace BoardClientLibrary.Tests
             var changes = new Dictionary<int, ValetColumn>();
 
             model.SetCollateral(name, name, changes, CollateralActionType.ColumnTypeAction);
-            model.SetCollateral(name, product, changes, CollateralActionType.All);
+            model.SetCollateral(name, product, changes, CollateralActionType.ColIdCodeCleanAction);
             model.ManageCollateralChanges(changes);
 
             Assert.Equal(new[] { name.ID, 0 }, new[] { name.ColIdCode, name.ColIdDesc });
             Assert.Equal(ColTypeEnum.Entity, name.Type);
             Assert.Equal(0, product.ColIdDesc);
-            Assert.False(product.Include);
+            Assert.True(product.Include);
+        }
+
+        [Fact]
+        public void EachActionOnACollateralGoesOnItsCodeColumnsPendingChange()
+        {
+            LoadShop();
+            var model = Built();
+            var name = Column(model, "Product name");
+            var product = Column(model, "Product");
+            var changes = new Dictionary<int, ValetColumn>();
+
+            model.SetCollateral(name, product, changes, CollateralActionType.All);
+            model.ManageCollateralChanges(changes);
+
+            Assert.Equal(new[] { product.ID, name.ID }, new[] { product.ColIdCode, product.ColIdDesc });
+            Assert.True(product.Include);
         }
 
         [Fact]
@@ -364,6 +380,18 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void ABlendWhoseCheckFailsIsNotRun()
+        {
+            var dd = LoadShop();
+            var model = Built();
+            model.ServerValet.Params.ColsParams.Remove(Column(model, "Sales").ID);
+
+            Assert.Throws<KeyNotFoundException>(() => new ClientValetService().Blend(model, false));
+
+            Assert.Single(dd.Cubes);
+        }
+
+        [Fact]
         public void ASqlStatementIsTurnedIntoAServerFileAndDetected()
         {
             LoadShop();
@@ -391,9 +419,10 @@ namespace BoardClientLibrary.Tests
             LoadShop();
             var rows = new DataTable();
             rows.Columns.Add("Category");
+            rows.Columns.Add("Note");
             rows.Columns.Add("Budget", typeof(double));
-            rows.Rows.Add("FOOD", 1.5);
-            rows.Rows.Add("TOOL", 2.0);
+            rows.Rows.Add("FOOD", "12\" loaves", 1.5);
+            rows.Rows.Add("TOOL", "a \"b\"", 2.0);
             Server.LoadConnectorQuery(Db, new BoardConnectorQuery { Name = "Budgets", Connection = new BoardConnectorConnection() }, rows);
             var model = new ValetModel { SelectedDatabase = Db, BoardConnectorQuery = new BoardConnectorQuery { Name = "Budgets" } };
             string filename = null;
@@ -401,9 +430,10 @@ namespace BoardClientLibrary.Tests
 
             var valet = new ClientValetService().ProcessDataModelStep(model, q => new BoardConnectorAdapter(), ref filename, ref cleanFile);
 
-            Assert.Equal(new[] { "Category", "Budget" }, valet.Params.ColsParams.Values.Select(c => c.BoardName));
-            Assert.Equal(new short[] { 100, 0 }, valet.Params.ColsParams.Values.Select(c => c.MatchPct));
-            Assert.Equal(new[] { "1.5", "2" }, valet.Values[1]);
+            Assert.Equal(new[] { "Category", "Note", "Budget" }, valet.Params.ColsParams.Values.Select(c => c.BoardName));
+            Assert.Equal(new short[] { 100, 0, 0 }, valet.Params.ColsParams.Values.Select(c => c.MatchPct));
+            Assert.Equal(new[] { "12\" loaves", "a \"b\"" }, valet.Values[1]);
+            Assert.Equal(new[] { "1.5", "2" }, valet.Values[2]);
         }
 
         [Theory]
@@ -461,6 +491,17 @@ namespace BoardClientLibrary.Tests
             Assert.Equal("Product\tAmount", File.ReadLines(filename).First());
             Assert.Equal(new[] { ColTypeEnum.Entity, ColTypeEnum.Cube }, valet.Params.ColsParams.Values.Select(c => c.ColType).ToArray());
             Assert.Equal(new[] { "10.5", "3" }, valet.Values[1]);
+        }
+
+        [Fact]
+        public void AWorkbookThatCannotBeOpenedLeavesNoExcelRunning()
+        {
+            LoadShop();
+            int running = OfficeStandIns.ExcelApplication.Running;
+
+            Assert.Throws<FileNotFoundException>(() => Read(new ValetModel { SelectedDatabase = Db, FileName = Path.Combine(Path.GetTempPath(), "missing.xls") }));
+
+            Assert.Equal(running, OfficeStandIns.ExcelApplication.Running);
         }
 
         [Fact]

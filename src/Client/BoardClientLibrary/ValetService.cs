@@ -41,7 +41,7 @@ namespace BoardClientLibrary.Valet
             }
             catch (Exception)
             {
-                ;
+                throw;
             }
 
             var response = ValetBlendCallback(model.SelectedDatabase, model.ServerValet.Params, replace);
@@ -67,7 +67,7 @@ namespace BoardClientLibrary.Valet
             {
                 vclass = ValetSharedStructures.ValetMethods.VLTSetValet(sourceFileName, datasourceName, finalFileName, false, out values, false, model.FlatMode, !model.FlatMode, true, model.Encoding);
             }
-            catch
+            catch (ArgumentException)
             {
             }
             if (vclass == null)
@@ -103,7 +103,7 @@ namespace BoardClientLibrary.Valet
             else if (ValetExtensions.IsSqlStatementMode(model))
                 result = ProcessSqlStatement(model);
             else if (model.BoardConnectorQuery != null)
-                result = ProcessBoardConnector(model, getAdapterForClientCallback);
+                result = ProcessBoardConnector(model, getAdapterForClientCallback, ref filename, ref cleanFile);
 
             return result;
         }
@@ -169,7 +169,7 @@ namespace BoardClientLibrary.Valet
             return CreateValetFromFile(model, Path.GetFileName(model.FileName), model.FileName, filename);
         }
 
-        private ValetClass ProcessBoardConnector(ValetModel model, Func<BoardConnectorQuery, BoardConnectorAdapter> getAdapterForClientCallback)
+        private ValetClass ProcessBoardConnector(ValetModel model, Func<BoardConnectorQuery, BoardConnectorAdapter> getAdapterForClientCallback, ref string filename, ref bool cleanFile)
         {
             var queries = BoardConnectorGetQueriesCallback(model.SelectedDatabase);
             var query = queries.Find(x => x.Name == model.BoardConnectorQuery.Name);
@@ -181,6 +181,7 @@ namespace BoardClientLibrary.Valet
             }
             catch
             {
+                throw;
             }
             if (table == null)
                 return null;
@@ -189,6 +190,8 @@ namespace BoardClientLibrary.Valet
             {
                 WriteDataTable(table, writer, true);
             }
+            filename = tempFileName;
+            cleanFile = true;
             return CreateValetFromFile(model, model.BoardConnectorQuery.Name, model.BoardConnectorQuery.Name, tempFileName);
         }
 
@@ -228,37 +231,35 @@ namespace BoardClientLibrary.Valet
 
         private string QuoteValue(string value)
         {
-            return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         public static void ConverterXls(String filepath)
         {
-
+            Application app = null;
+            Workbook fp = null;
             try
             {
-                var app =
+                app =
                     (Application)
                     Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
-                var fp = app.Workbooks.Open(filepath,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value,
-                                            Missing.Value);
+                app.DisplayAlerts = false;
+                fp = app.Workbooks.Open(filepath,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value,
+                                        Missing.Value);
                 
-                if (fp != null)
-                {
-                    File.Delete(filepath);
-                }
                 if (fp != null)
                     fp.SaveAs(filepath,
                               XlFileFormat.xlOpenXMLWorkbook,
@@ -275,7 +276,20 @@ namespace BoardClientLibrary.Valet
             }
             catch (Exception)
             {
-                ;
+                throw;
+            }
+            finally
+            {
+                if (fp != null)
+                {
+                    fp.Close(false);
+                    Marshal.ReleaseComObject(fp);
+                }
+                if (app != null)
+                {
+                    app.Quit();
+                    Marshal.ReleaseComObject(app);
+                }
             }
         }
 
