@@ -232,6 +232,30 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void ABatchRunOfAProcedureThatFailsOnTheServerReportsItAndEndsWithoutSuccess()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load", Fails = true } }));
+            runner.Freeze();
+            var errors = new List<Exception>();
+            var output = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                typeof(SyncronousProcedureRunner).GetMethod("WaitCompletion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                    .Invoke(null, new object[] { runner.Context, (Action<Exception>)errors.Add });
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Equal("load went wrong", errors.Single().Message);
+            Assert.DoesNotContain("Job completed successfully", output.ToString());
+            Assert.DoesNotContain(BoardServerInterface.BoardServerInterface.GetMessages().OfType<CurrentProcedureStoppedMessage>(), m => m.SessionID == runner.Context.SessionID);
+        }
+
+        [Fact]
         public void AProcedureWithAnActionForTheClientNeedsItsAttention()
         {
             var serverOnly = ProcedureAnalyzer.Analyze(null, NewProcedure(new[] { new TestAction { Name = "load" } }), false);

@@ -130,7 +130,9 @@ namespace Procedures
                             if (failedMessage != null)
                             {
                                 BoardServerInterface.BoardServerInterface.DeleteMessage(failedMessage.Guid);
-                                throw new Exception(failedMessage.Message);
+                                BoardServerInterface.BoardServerInterface.DeleteMessage(stoppedMsg.Guid);
+                                manageExceptionAction(new Exception(failedMessage.Message));
+                                break;
                             }
 
                             var frozenMessage = msgs.OfType<FrozenProcedureMessage>()
@@ -141,7 +143,9 @@ namespace Procedures
                             {
                                 BoardServerInterface.BoardServerInterface.DeleteFrozenProcedure(frozenMessage.ContextID);
                                 BoardServerInterface.BoardServerInterface.DeleteMessage(frozenMessage.Guid);
-                                throw new Exception(Localize.Me("The procedure contains interactive steps"));
+                                BoardServerInterface.BoardServerInterface.DeleteMessage(stoppedMsg.Guid);
+                                manageExceptionAction(new Exception(Localize.Me("The procedure contains interactive steps")));
+                                break;
                             }
 
                             BoardServerInterface.BoardServerInterface.DeleteMessage(stoppedMsg.Guid);
