@@ -187,11 +187,14 @@ namespace BoardClientLibrary
 				}
 			}
 
-			if (! dictionary.ContainsKey(key))
-				dictionary[key] = new List<TValue>();
-			
-			if (! dictionary[key].Contains(value))
-				dictionary[key].Add(value);
+			lock (dictionary)
+			{
+				if (! dictionary.ContainsKey(key))
+					dictionary[key] = new List<TValue>();
+				
+				if (! dictionary[key].Contains(value))
+					dictionary[key].Add(value);
+			}
 
 			if (! _isRunning)
 				Start();
@@ -214,10 +217,13 @@ namespace BoardClientLibrary
 				{}
 			}
 				
-			dictionary[key].Remove(value);
+			lock (dictionary)
+			{
+				dictionary[key].Remove(value);
 
-			if (dictionary[key].Count == 0)
-				dictionary.Remove(key);
+				if (dictionary[key].Count == 0)
+					dictionary.Remove(key);
+			}
 
 			if (_lockedDbManagerResources.Count == 0 && _lockedScreens.Count == 0 && _lockedProcedures.Count == 0)
 				Stop();
@@ -239,17 +245,20 @@ namespace BoardClientLibrary
 												
 			                            		if (BoardContext.Current.IsConnected)
 			                            		{
-			                            			foreach (var item in _lockedDbManagerResources)
-			                            				foreach (var type in item.Value.Select(i => i.Item1).Distinct())
-			                                                RefreshDbManagerOnServer(item.Key, type);
+			                            			lock (_lockedDbManagerResources)
+			                            				foreach (var item in _lockedDbManagerResources)
+			                            					foreach (var type in item.Value.Select(i => i.Item1).Distinct())
+			                            						RefreshDbManagerOnServer(item.Key, type);
 
-			                            			foreach (var item in _lockedScreens)
-			                            				foreach (var screen in item.Value)
-			                            					RefreshScreenOnServer(item.Key, screen);
+			                            			lock (_lockedScreens)
+			                            				foreach (var item in _lockedScreens)
+			                            					foreach (var screen in item.Value)
+			                            						RefreshScreenOnServer(item.Key, screen);
 
-			                            			foreach (var item in _lockedProcedures)
-			                            				foreach (var procedure in item.Value)
-			                            					RefreshProcedureOnServer(item.Key, procedure);
+			                            			lock (_lockedProcedures)
+			                            				foreach (var item in _lockedProcedures)
+			                            					foreach (var procedure in item.Value)
+			                            						RefreshProcedureOnServer(item.Key, procedure);
 			                            		}
 			                            	}
 			                            };
