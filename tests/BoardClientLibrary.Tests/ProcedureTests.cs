@@ -256,6 +256,12 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void ReleasingAProcedureOfACapsuleNotYetSavedHasNoLockToRelease()
+        {
+            LockManager.Current.RemoveProcedure(new Capsule(), new CoreProcedure("Load", "Load", "Sales", ProcedureType.Capsule));
+        }
+
+        [Fact]
         public void AProcedureWithAnActionForTheClientNeedsItsAttention()
         {
             var serverOnly = ProcedureAnalyzer.Analyze(null, NewProcedure(new[] { new TestAction { Name = "load" } }), false);

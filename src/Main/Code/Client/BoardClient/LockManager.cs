@@ -124,7 +124,7 @@ namespace BoardClientLibrary
 
 			if (coreProcedure.ProcedureType == ProcedureType.Capsule)
 			{
-				if (currentCapsule != null)
+				if (currentCapsule != null && currentCapsule.Path != null)
 					Remove(_lockedProcedures, currentCapsule.Path, coreProcedure, () => RemoveProcedureOnServer(currentCapsule.Path, coreProcedure));
 			}
 			else
