@@ -21,7 +21,7 @@ namespace BoardUtilities
 
         public static Capsule DeserializeCapsuleFromStream(Stream stream)
         {
-            return (Capsule)new BinaryFormatter().Deserialize(stream);
+            return (Capsule)new BinaryFormatter { Binder = ProjectTypes }.Deserialize(stream);
         }
 
         public static Stream SerializeCapsuleTilePropertiesToStream(CapsuleTileProperties properties)
@@ -31,7 +31,7 @@ namespace BoardUtilities
 
         public static CapsuleTileProperties DeserializeCapsuleTilePropertiesFromStream(Stream stream)
         {
-            return (CapsuleTileProperties)new BinaryFormatter().Deserialize(stream);
+            return (CapsuleTileProperties)new BinaryFormatter { Binder = ProjectTypes }.Deserialize(stream);
         }
 
         public static Stream SerializeScreenToStream(Screen screen)
@@ -69,7 +69,7 @@ namespace BoardUtilities
         {
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(serializedProcedure)))
             {
-                return (Procedure)new NetDataContractSerializer().ReadObject(stream);
+                return (Procedure)new NetDataContractSerializer { Binder = ProjectTypes }.ReadObject(stream);
             }
         }
 

@@ -14,7 +14,7 @@ namespace BoardUtilities
 
         public static ProcedureContext DeserializeProcedureContextFromString(string serializedContext)
         {
-            return (ProcedureContext)DeserializeFromString(serializedContext, null);
+            return (ProcedureContext)DeserializeFromString(serializedContext, ProjectTypes);
         }
     }
 }

@@ -119,6 +119,33 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void ACapsuleReadsBackWithAllItHoldsButNotWithATypeBoardDoesNotWrite()
+        {
+            var cps = new Capsule { Name = "Demo", SystemVersion = new Version(10, 2), HomeScreen = Guid.NewGuid() };
+            cps.ScreenList.Add(cps.HomeScreen, "Home");
+            cps.TemplatesMapping.Add(cps.HomeScreen, Guid.NewGuid());
+            cps.ProceduresList.Add(new CoreProcedure("Load", "Load data", "Sales", ProcedureType.Capsule));
+            cps.MediaMetaData.Add(Guid.NewGuid(), new MediaMetaData("logo.png"));
+            cps.PrintTemplateList.Add(Guid.NewGuid(), new PrintTemplateData(new TemplatePageContent(), new List<TemplateCellContent> { new TemplateCellContent { CellTextContent = "@Title" } }));
+            cps.SiteMapDefinition.Children.Add(new ScreenMenuNode { ScreenGuid = cps.HomeScreen, Name = "Home" });
+            cps.ScreenTilesConfiguration.Configurations.Add(cps.HomeScreen, "wide");
+
+            Capsule readBack;
+            using (var stream = SerializationHelper.SerializeCapsuleToStream(cps))
+            {
+                readBack = SerializationHelper.DeserializeCapsuleFromStream(stream);
+            }
+            Assert.Equal(new object[] { "Home", new Version(10, 2), "Load data", "logo.png", "@Title", "Home", "wide" }, new object[] { readBack.ScreenList[cps.HomeScreen], readBack.SystemVersion, readBack.ProceduresList.Single().Description,
+                readBack.MediaMetaData.Values.Single().FileName, readBack.PrintTemplateList.Values.Single().TemplateCells.Single().CellTextContent, readBack.SiteMapDefinition.Children.Single().Name, readBack.ScreenTilesConfiguration.Configurations[cps.HomeScreen] });
+
+            cps.ScreenTilesConfiguration.Configurations[cps.HomeScreen] = new System.Text.StringBuilder("wide");
+            using (var stream = SerializationHelper.SerializeCapsuleToStream(cps))
+            {
+                Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SerializationHelper.DeserializeCapsuleFromStream(stream));
+            }
+        }
+
+        [Fact]
         public void DatabasesAreNotRenamedInFaultedState()
         {
             var cps = LocalCapsule();
@@ -204,6 +231,15 @@ namespace BoardClientLibrary.Tests
             procedure.ProcedureType = ProcedureType.Database;
             CapsuleManager.SaveProcedure(cps, procedure, SerializationHelper.SerializeProcedureToString(procedure));
             Assert.Equal(new[] { "load", "calc", "mail" }, steps(CapsuleManager.LoadProcedure(cps, new CoreProcedure("Load", null, "Sales", ProcedureType.Database)).First));
+        }
+
+        [Fact]
+        public void AProcedureWithAStepHoldingATypeBoardDoesNotWriteIsNotRead()
+        {
+            var procedure = NewProcedure("Load", "Load data", "Sales", ProcedureType.Capsule);
+            procedure.AdvancedObservableDataModel.ObservableDataModel[0].ObservableCollection.Add(new TestAction { Name = "load", Note = new System.Text.StringBuilder("Sales") });
+
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SerializationHelper.DeserializeProcedureFromString(SerializationHelper.SerializeProcedureToString(procedure)));
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace BoardClientLibrary.Tests
         public bool SaveContextAfterExecution { get; set; }
         public ProcedureExecutionSide Side { get; set; } = ProcedureExecutionSide.peerSide;
         public bool Fails { get; set; }
+        public object Note { get; set; }
 
         public ProcedureExecutionSide GetProcedureExecutionSide()
         {
@@ -128,6 +129,20 @@ namespace BoardClientLibrary.Tests
 
             runner.DropCheckpoint();
             Assert.Null(BoardServerInterface.BoardServerInterface.GetCheckpointProcedure(runner.Context.ContextGuid));
+        }
+
+        [Fact]
+        public void AContextReadsBackWithItsFiltersButNotWithATypeBoardDoesNotWrite()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load" } }));
+            runner.Context.Filters = new ClientFilters();
+            runner.Context.Filters.Selections.Add("Sales", new List<UserSelection> { UserSelection.Create(2, UserSelectionMode.Include, PagerActionEnum.None, new List<int> { 7 }) });
+
+            var readBack = SerializationHelper.DeserializeProcedureContextFromString(SerializationHelper.SerializeProcedureContextToString(runner.Context));
+            Assert.Equal(7, readBack.Filters.GetSelection("Sales").Single().ElementsList.Single().ElementIdx);
+
+            runner.Context.CallStack.Push(new TestAction { Name = "mail", Note = new System.Text.StringBuilder("Sales") });
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SerializationHelper.DeserializeProcedureContextFromString(SerializationHelper.SerializeProcedureContextToString(runner.Context)));
         }
 
         [Fact]
