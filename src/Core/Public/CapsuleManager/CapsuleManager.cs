@@ -1092,7 +1092,7 @@ namespace BoardCapsuleManager
 			CoreProcedure newCoreProc = new CoreProcedure(procedure.Name, procedure.Description, procedure.DefaultDatabase, procedure.ProcedureType);
             if (procedure.ProcedureType == ProcedureType.Capsule)
 			{
-				cps.ProceduresList.RemoveAll(x => x.Name == newCoreProc.Name && x.Description == newCoreProc.Description);
+				cps.ProceduresList.RemoveAll(x => x.Name == newCoreProc.Name);
 				cps.ProceduresList.Add(newCoreProc);
 				SaveCapsule(cps);
 			}
