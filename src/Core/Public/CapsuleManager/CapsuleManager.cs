@@ -476,7 +476,7 @@ namespace BoardCapsuleManager
 
 			foreach (DictionaryEntry screen in BoardContext.Current.CurrentCapsule.ScreenList)
 			{
-				if (scrTemplate == GetScreenTemplate(BoardContext.Current.CurrentCapsule, (Guid)screen.Key).ScreenTemplate)
+				if (scrTemplate == GetScreen(BoardContext.Current.CurrentCapsule, (Guid)screen.Key)?.ScreenTemplate)
 				{
 					res.Add((Guid)screen.Key, (string)screen.Value);
 				}
