@@ -38,6 +38,7 @@ namespace BoardUtilities
         {
             var stream = new MemoryStream();
             XamlWriter.Save(screen, stream);
+            stream.Position = 0;
             return stream;
         }
 
