@@ -819,16 +819,16 @@ namespace BoardCapsuleManager
 
 		public static void DeleteScreen(Capsule cps, Guid scrGuid, ScreenType scrType)
 		{
+			if (!BoardContext.Current.IsDesignMode && scrType != ScreenType.Print)
+			{
+				throw new BoardClientException(Localize.Me("If you are in user mode you cannot perform this operation, please switch to design mode"));
+			}
+
 			// delete screen from site map and descendants
 			cps.SiteMapDefinition.DeleteScreenRecursively(scrGuid);
 
 			// delete screen from sliding menu and descendants
 			cps.SlidingMenuStructure.DeleteScreenRecursively(scrGuid);
-
-			if (!BoardContext.Current.IsDesignMode && scrType != ScreenType.Print)
-			{
-				throw new BoardClientException(Localize.Me("If you are in user mode you cannot perform this operation, please switch to design mode"));
-			}
 
             if (scrType == ScreenType.Standard || scrType == ScreenType.Print)
 			{
