@@ -180,7 +180,7 @@ namespace BoardCapsuleManager
 
 		private static string GetBackupFileName(Capsule cps)
 		{
-			return Path.GetDirectoryName(cps.Path) + "\\Backup_" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss", CultureInfo.InvariantCulture).Replace(":", ".").Replace(" ", ".") + "_" + Path.GetFileName(cps.Path);
+			return Path.GetDirectoryName(cps.Path) + "\\Backup_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss", CultureInfo.InvariantCulture).Replace(":", ".").Replace(" ", ".") + "_" + Path.GetFileName(cps.Path);
 		}
 
 		public static void RenameCapsuleDatabases(Capsule cps, List<RenameDatabaseName> renameDbList)
