@@ -81,7 +81,8 @@ namespace BoardCapsuleManager
                         var loadedScr = RepairScreen(cps, screenGuid);
                         if(loadedScr != null)
                             AdjustRatio(cps, loadedScr, doAdjustMaskAspectRatio);
-                        WorkspaceCommands.ShowNotification.Execute(new Notification("Repair operation completed."), Application.Current.MainWindow);
+                        if (loadedScr != null)
+                            WorkspaceCommands.ShowNotification.Execute(new Notification("Repair operation completed."), Application.Current.MainWindow);
 
                         if (loadedScr != null)
                             loadedScr.OriginalSelection = loadedScr.Filters;
