@@ -357,9 +357,11 @@ namespace BoardCapsuleManager
         private static string CalculateScreenHash(Screen scr, Stream stream)
         {
             stream.Seek(0, SeekOrigin.Begin);
-            var cryptoTransformSHA1 = System.Security.Cryptography.SHA1.Create();
-            var hash = cryptoTransformSHA1.ComputeHash(stream);
-            return Convert.ToBase64String(hash);
+            using (var cryptoTransformSHA1 = System.Security.Cryptography.SHA1.Create())
+            {
+                var hash = cryptoTransformSHA1.ComputeHash(stream);
+                return Convert.ToBase64String(hash);
+            }
         }
         #endregion
 
