@@ -81,7 +81,6 @@ namespace BoardCapsuleManager
 
                         var tmpPath = BoardCapsuleManager.TMP_MEDIA_DIRECTORY + eachGuid.ToString();
                         System.IO.File.Delete(tmpPath);
-                        cps.MediaMetaData.Remove(eachGuid);
                         mediaData = mm;
                         mediaData.LastModified = DateTime.Now;
                         guid = eachGuid;
@@ -113,6 +112,7 @@ namespace BoardCapsuleManager
                     BoardServerInterface.BoardServerInterface.AddMedia(cps.Path, filePath, guid, force);
                 }
                 // Update metadata
+                cps.MediaMetaData.Remove(guid);
                 cps.MediaMetaData.Add(guid, mediaData);
 
             }
