@@ -27,6 +27,7 @@ namespace BoardClientLibrary.Tests
         public bool SaveContextAfterExecution { get; set; }
         public ProcedureExecutionSide Side { get; set; } = ProcedureExecutionSide.peerSide;
         public bool Fails { get; set; }
+        public object Note { get; set; }
 
         public ProcedureExecutionSide GetProcedureExecutionSide()
         {
@@ -131,6 +132,20 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void AContextReadsBackWithItsFiltersButNotWithATypeBoardDoesNotWrite()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load" } }));
+            runner.Context.Filters = new ClientFilters();
+            runner.Context.Filters.Selections.Add("Sales", new List<UserSelection> { UserSelection.Create(2, UserSelectionMode.Include, PagerActionEnum.None, new List<int> { 7 }) });
+
+            var readBack = SerializationHelper.DeserializeProcedureContextFromString(SerializationHelper.SerializeProcedureContextToString(runner.Context));
+            Assert.Equal(7, readBack.Filters.GetSelection("Sales").Single().ElementsList.Single().ElementIdx);
+
+            runner.Context.CallStack.Push(new TestAction { Name = "mail", Note = new System.Text.StringBuilder("Sales") });
+            Assert.Throws<System.Runtime.Serialization.SerializationException>(() => SerializationHelper.DeserializeProcedureContextFromString(SerializationHelper.SerializeProcedureContextToString(runner.Context)));
+        }
+
+        [Fact]
         public void AFailedProcedureIsReportedWithItsLastAction()
         {
             var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load" } }));
@@ -229,6 +244,36 @@ namespace BoardClientLibrary.Tests
             SyncronousProcedureRunner.RunProcedure("Missing", "Sales", errors.Add);
 
             Assert.Equal("Procedure not found", errors.Single().Message);
+        }
+
+        [Fact]
+        public void ABatchRunOfAProcedureThatFailsOnTheServerReportsItAndEndsWithoutSuccess()
+        {
+            var runner = new Runner(NewProcedure(new[] { new TestAction { Name = "load", Fails = true } }));
+            runner.Freeze();
+            var errors = new List<Exception>();
+            var output = new System.IO.StringWriter();
+            var console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                typeof(SyncronousProcedureRunner).GetMethod("WaitCompletion", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                    .Invoke(null, new object[] { runner.Context, (Action<Exception>)errors.Add });
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Equal("load went wrong", errors.Single().Message);
+            Assert.DoesNotContain("Job completed successfully", output.ToString());
+            Assert.DoesNotContain(BoardServerInterface.BoardServerInterface.GetMessages().OfType<CurrentProcedureStoppedMessage>(), m => m.SessionID == runner.Context.SessionID);
+        }
+
+        [Fact]
+        public void ReleasingAProcedureOfACapsuleNotYetSavedHasNoLockToRelease()
+        {
+            LockManager.Current.RemoveProcedure(new Capsule(), new CoreProcedure("Load", "Load", "Sales", ProcedureType.Capsule));
         }
 
         [Fact]

@@ -180,7 +180,7 @@ namespace BoardCapsuleManager
 
 		private static string GetBackupFileName(Capsule cps)
 		{
-			return Path.GetDirectoryName(cps.Path) + "\\Backup_" + DateTime.Now.ToString("yyyy-MM-dd-hh-mm-ss", CultureInfo.InvariantCulture).Replace(":", ".").Replace(" ", ".") + "_" + Path.GetFileName(cps.Path);
+			return Path.GetDirectoryName(cps.Path) + "\\Backup_" + DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss", CultureInfo.InvariantCulture).Replace(":", ".").Replace(" ", ".") + "_" + Path.GetFileName(cps.Path);
 		}
 
 		public static void RenameCapsuleDatabases(Capsule cps, List<RenameDatabaseName> renameDbList)
@@ -476,7 +476,7 @@ namespace BoardCapsuleManager
 
 			foreach (DictionaryEntry screen in BoardContext.Current.CurrentCapsule.ScreenList)
 			{
-				if (scrTemplate == GetScreenTemplate(BoardContext.Current.CurrentCapsule, (Guid)screen.Key).ScreenTemplate)
+				if (scrTemplate == GetScreen(BoardContext.Current.CurrentCapsule, (Guid)screen.Key)?.ScreenTemplate)
 				{
 					res.Add((Guid)screen.Key, (string)screen.Value);
 				}
@@ -819,16 +819,16 @@ namespace BoardCapsuleManager
 
 		public static void DeleteScreen(Capsule cps, Guid scrGuid, ScreenType scrType)
 		{
+			if (!BoardContext.Current.IsDesignMode && scrType != ScreenType.Print)
+			{
+				throw new BoardClientException(Localize.Me("If you are in user mode you cannot perform this operation, please switch to design mode"));
+			}
+
 			// delete screen from site map and descendants
 			cps.SiteMapDefinition.DeleteScreenRecursively(scrGuid);
 
 			// delete screen from sliding menu and descendants
 			cps.SlidingMenuStructure.DeleteScreenRecursively(scrGuid);
-
-			if (!BoardContext.Current.IsDesignMode && scrType != ScreenType.Print)
-			{
-				throw new BoardClientException(Localize.Me("If you are in user mode you cannot perform this operation, please switch to design mode"));
-			}
 
             if (scrType == ScreenType.Standard || scrType == ScreenType.Print)
 			{
@@ -1092,7 +1092,7 @@ namespace BoardCapsuleManager
 			CoreProcedure newCoreProc = new CoreProcedure(procedure.Name, procedure.Description, procedure.DefaultDatabase, procedure.ProcedureType);
             if (procedure.ProcedureType == ProcedureType.Capsule)
 			{
-				cps.ProceduresList.RemoveAll(x => x.Name == newCoreProc.Name && x.Description == newCoreProc.Description);
+				cps.ProceduresList.RemoveAll(x => x.Name == newCoreProc.Name);
 				cps.ProceduresList.Add(newCoreProc);
 				SaveCapsule(cps);
 			}
