@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Data;
-using System.IO;
-using System.Xml;
 using System.Windows.Documents;
-using System.Windows.Markup;
 
 namespace BoardClientLibrary
 {
@@ -17,7 +14,7 @@ namespace BoardClientLibrary
             {
                 return null;
             }
-            return new FlowDocument((Block)XamlReader.Load(new XmlTextReader(new StringReader(flowDoccString)) { DtdProcessing = DtdProcessing.Prohibit }));
+            return new FlowDocument((Block)ReportingUtilities.LoadAnnotation(flowDoccString));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -1,13 +1,10 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Documents;
 using Block = System.Windows.Documents.Block;
-using System.Windows.Markup;
 using System.Windows.Media;
-using System.Xml;
 using System.Data;
 using System.Printing;
 
@@ -56,7 +53,7 @@ namespace BoardClientLibrary
 
                     if (!string.IsNullOrEmpty(m_screen.PageDesigner.ConfigurationProperties.Annotation) && m_screen.PrintAnnotations)
                     {
-                        m_document.Blocks.Add((Block)XamlReader.Load(new XmlTextReader(new StringReader(m_screen.PageDesigner.ConfigurationProperties.Annotation)) { DtdProcessing = DtdProcessing.Prohibit }));
+                        m_document.Blocks.Add((Block)ReportingUtilities.LoadAnnotation(m_screen.PageDesigner.ConfigurationProperties.Annotation));
                         Paragraph blankParagraph = new Paragraph(new Run(""));
                         m_document.Blocks.Add(blankParagraph);
                     }
@@ -237,7 +234,7 @@ namespace BoardClientLibrary
 
             if (board != null && !string.IsNullOrEmpty(board.ConfigurationProperties.Annotation) && m_screen.PrintAnnotations)
             {
-                m_document.Blocks.Add((Block)XamlReader.Load(new XmlTextReader(new StringReader(board.ConfigurationProperties.Annotation)) { DtdProcessing = DtdProcessing.Prohibit }));
+                m_document.Blocks.Add((Block)ReportingUtilities.LoadAnnotation(board.ConfigurationProperties.Annotation));
                 Paragraph blankParagraph = new Paragraph(new Run(""));
                 m_document.Blocks.Add(blankParagraph);
             }

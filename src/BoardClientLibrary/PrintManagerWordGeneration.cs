@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Markup;
-using System.Xml;
 using BoardBaseClasses;
 using Word = Microsoft.Office.Interop.Word;
 
@@ -98,7 +97,7 @@ namespace BoardClientLibrary
                 WriteText("\r");
                 try
                 {
-                    Section section = (Section)XamlReader.Load(new XmlTextReader(new StringReader(control.ConfigurationProperties.Annotation)) { XmlResolver = null });
+                    Section section = (Section)ReportingUtilities.LoadAnnotation(control.ConfigurationProperties.Annotation);
                     m_rtfEditor.Document = new FlowDocument(section);
                     PasteRichText(m_rtfEditor);
                 }

@@ -1,12 +1,15 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Printing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Xml;
 using BoardBaseClasses;
 using BoardSharedStructures;
 using BoardUtilities;
@@ -148,6 +151,27 @@ namespace BoardClientLibrary
         {
             var control = element as IBoardToolboxControlWithLayout;
             return control == null || control.Layout == null ? string.Empty : LayoutUtilities.GetToolboxControlTitle(BoardContext.Current.CurrentScreen, control.Layout);
+        }
+
+        /// <summary>
+        /// Reads the XAML of an annotation: rich text, as the annotation editor saves it. Only text elements, table
+        /// columns and text decorations are made; any other object, or one made by a factory method, is refused.
+        /// </summary>
+        public static object LoadAnnotation(string annotation)
+        {
+            using (System.Xaml.XamlXmlReader reader = new System.Xaml.XamlXmlReader(new StringReader(annotation), XamlReader.GetWpfSchemaContext()))
+            {
+                while (reader.Read())
+                {
+                    Type type = reader.NodeType == System.Xaml.XamlNodeType.StartObject ? reader.Type.UnderlyingType : null;
+                    if ((reader.NodeType == System.Xaml.XamlNodeType.StartObject && !typeof(TextElement).IsAssignableFrom(type) && type != typeof(TableColumn) && type != typeof(TextDecoration) && type != typeof(TextDecorationCollection))
+                        || (reader.NodeType == System.Xaml.XamlNodeType.StartMember && (reader.Member == System.Xaml.XamlLanguage.FactoryMethod || reader.Member == System.Xaml.XamlLanguage.Arguments)))
+                    {
+                        throw new XamlParseException(Localize.Me("The annotation holds more than rich text"));
+                    }
+                }
+            }
+            return XamlReader.Load(new XmlTextReader(new StringReader(annotation)) { DtdProcessing = DtdProcessing.Prohibit });
         }
 
         /// <summary>

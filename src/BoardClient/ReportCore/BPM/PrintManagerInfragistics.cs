@@ -739,7 +739,7 @@ namespace BoardClientLibrary
                     {
                         try
                         {
-                            var section = (Section)System.Windows.Markup.XamlReader.Parse(annotation);
+                            var section = (Section)ReportingUtilities.LoadAnnotation(annotation);
                             List<Run> list = new List<Run>();
                             FlowDocumentUtils.ParseBlocks(list, section.Blocks);
 

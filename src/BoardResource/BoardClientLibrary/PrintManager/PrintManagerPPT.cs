@@ -111,7 +111,7 @@ namespace BoardClientLibrary
                         firstSlide.Shapes.Title.TextFrame.TextRange.Text = m_screen.ScreenName;
                         try
                         {
-                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)System.Windows.Markup.XamlReader.Load(new System.Xml.XmlTextReader(new System.IO.StringReader(((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation)) { XmlResolver = null });
+                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)ReportingUtilities.LoadAnnotation(((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation);
                             m_rtfEditor.Document = new System.Windows.Documents.FlowDocument(section);
                             m_rtfEditor.SelectAll();
                             m_rtfEditor.Cut();
@@ -274,7 +274,7 @@ namespace BoardClientLibrary
                     {
                         try
                         {
-                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)System.Windows.Markup.XamlReader.Load(new System.Xml.XmlTextReader(new System.IO.StringReader(bControl.ConfigurationProperties.Annotation)) { XmlResolver = null });
+                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)ReportingUtilities.LoadAnnotation(bControl.ConfigurationProperties.Annotation);
                             m_rtfEditor.Document = new System.Windows.Documents.FlowDocument(section);
                             m_rtfEditor.SelectAll();
                             m_rtfEditor.Cut();
