@@ -100,6 +100,11 @@ namespace BoardClientLibrary
             Process[] excelProcessesList;
             BoardUtilities.OfficeVersion officeVersion;
 
+            if (m_instance == null)
+            {
+                return;
+            }
+
             excelProcessesList = Process.GetProcessesByName("Excel");
             officeVersion = ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Excel);
 
@@ -168,37 +173,31 @@ namespace BoardClientLibrary
             BoardUtilities.OfficeVersion officeVersion;
             officeVersion = ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Excel);
 
-            try
+            FileCreationPath = GetFileName();
+
+            if ((officeVersion == BoardUtilities.OfficeVersion.Excel14) || (officeVersion == BoardUtilities.OfficeVersion.Excel12))
             {
-                FileCreationPath = GetFileName();
+                List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
+                BoardExcelUtilities.ExcelDocumentGenerationExtended excelDocumentGeneration = new BoardExcelUtilities.ExcelDocumentGenerationExtended(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), null, false, FileCreationPath);
 
-                if ((officeVersion == BoardUtilities.OfficeVersion.Excel14) || (officeVersion == BoardUtilities.OfficeVersion.Excel12))
+                if (m_instance == null)
                 {
-                    List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
-                    BoardExcelUtilities.ExcelDocumentGenerationExtended excelDocumentGeneration = new BoardExcelUtilities.ExcelDocumentGenerationExtended(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), null, false, FileCreationPath);
-
-                    if (m_instance == null)
-                    {
-                        m_instance = excelDocumentGeneration.GetExcelInstance();
-                    }
-
-                    excelDocumentGeneration.Generate(m_instance, m_screen, m_useExcelFormulas);
+                    m_instance = excelDocumentGeneration.GetExcelInstance();
                 }
-                else
-                {
-                    List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
-                    BoardClientLibrary.ExcelDocumentGenerationSimplified excelDocumentGeneration = new BoardClientLibrary.ExcelDocumentGenerationSimplified(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), false, FileCreationPath);
 
-                    if (m_instance == null)
-                    {
-                        m_instance = excelDocumentGeneration.GetExcelInstance();
-                    }
-
-                    excelDocumentGeneration.Generate(m_instance, m_useExcelFormulas);
-                }
+                excelDocumentGeneration.Generate(m_instance, m_screen, m_useExcelFormulas);
             }
-            catch
+            else
             {
+                List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
+                BoardClientLibrary.ExcelDocumentGenerationSimplified excelDocumentGeneration = new BoardClientLibrary.ExcelDocumentGenerationSimplified(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), false, FileCreationPath);
+
+                if (m_instance == null)
+                {
+                    m_instance = excelDocumentGeneration.GetExcelInstance();
+                }
+
+                excelDocumentGeneration.Generate(m_instance, m_useExcelFormulas);
             }
 
             return true;
