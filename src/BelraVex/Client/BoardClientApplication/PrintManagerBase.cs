@@ -458,6 +458,11 @@ namespace BoardClientLibrary
             {
                 MouseManager.SetToNull();
                 BoardMessageBox.Show(ex.Message);
+                if (m_action != null)
+                {
+                    m_action.StepFailedMessage = ex.Message;
+                }
+                NotifyProcedureActionCompleted();
             }
         }
 
