@@ -265,12 +265,20 @@ namespace BoardClientLibrary
         /// </summary>
         public static void SetWordClientFilters(Word.Document document, ClientFilters filters, bool keepExisting)
         {
-            if (keepExisting && document.Variables.Cast<Word.Variable>().Any(v => v.Name == ClientFiltersName))
+            Word.Variable existing = document.Variables.Cast<Word.Variable>().FirstOrDefault(v => v.Name == ClientFiltersName);
+            if (keepExisting && existing != null)
             {
                 return;
             }
             object value = System.Xaml.XamlServices.Save(filters);
-            document.Variables.Add(ClientFiltersName, ref value);
+            if (existing != null)
+            {
+                existing.Value = (string)value;
+            }
+            else
+            {
+                document.Variables.Add(ClientFiltersName, ref value);
+            }
         }
 
         /// <summary>
