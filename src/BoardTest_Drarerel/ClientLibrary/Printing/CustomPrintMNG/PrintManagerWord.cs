@@ -226,7 +226,6 @@ namespace BoardClientLibrary
 
             m_doc = null;
 
-            doNotSaveChanges = oMissing;
             try
             {
                 while (((Word._Application)m_word).BackgroundSavingStatus != 0 || ((Word._Application)m_word).BackgroundPrintingStatus != 0)
