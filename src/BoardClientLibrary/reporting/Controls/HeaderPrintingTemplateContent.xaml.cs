@@ -249,7 +249,7 @@ namespace BoardClientLibrary
 				else
 				{
 					strCaption = Regex.Replace(strCaption,
-						 "@Title", Title.ToString(),
+						 "@Title", Convert.ToString(Title),
 						RegexOptions.IgnoreCase);
 				}
 
@@ -274,7 +274,7 @@ namespace BoardClientLibrary
 
 		#endregion
 
-		private string m_CurrentPageNumber;
+		private string m_CurrentPageNumber = string.Empty;
 
 		#region Constructor
 		public HeaderPrintingTemplateContent()
