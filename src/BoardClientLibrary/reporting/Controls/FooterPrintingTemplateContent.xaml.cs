@@ -22,7 +22,7 @@ namespace BoardClientLibrary
 		private TemplateCellContent m_footerLeft = null;
 		private TemplateCellContent m_footerCenter = null;
 		private TemplateCellContent m_footerRight = null;
-		private string m_CurrentPageNumber;
+		private string m_CurrentPageNumber = String.Empty;
 		
 		
 		public TemplateCellContent FooterLeft
@@ -117,6 +117,9 @@ namespace BoardClientLibrary
 		/// <returns>Restituisce il testo con le sostituzioni</returns>
 		private string ManageSubstitution(string strCaption)
 		{
+			if (string.IsNullOrEmpty(strCaption))
+				return String.Empty;
+
 			if (strCaption.IndexOf('@') >= 0)
 			{
 				strCaption = Regex.Replace(strCaption, "@PageNumber", m_CurrentPageNumber, RegexOptions.IgnoreCase);
