@@ -173,7 +173,7 @@ namespace BoardClientLibrary
       m_Vbox.Margin = new Thickness(0);
       try
       {
-        RenderTargetBitmap bmp = new RenderTargetBitmap((int)args.size.Width, (int)args.size.Height, 100, 100, PixelFormats.Pbgra32);
+        RenderTargetBitmap bmp = new RenderTargetBitmap((int)args.size.Width, (int)args.size.Height, 96, 96, PixelFormats.Pbgra32);
         bmp.Render(m_Vbox);
 
         MemoryStream ms = new MemoryStream();
