@@ -266,8 +266,10 @@ namespace BoardClientLibrary
             }
             
             ProcessStartInfo startInfo = new ProcessStartInfo(Path.GetDirectoryName(Assembly.GetCallingAssembly().Location) + "\\Mailer.exe", "/Path " + QuoteArgument(BroadcastingFileCreationPath) + " /Subject " + QuoteArgument(m_screen.ScreenName) + " /MailFrom " + QuoteArgument(ClientSettings.Default.MailFrom) + " /Mailhost " + QuoteArgument(ClientSettings.Default.MailHostAddress) + " /Port " + QuoteArgument(ClientSettings.Default.MailHostPort) + enableCredentials + " /EnableSsl " + ClientSettings.Default.BroadcastingEnableSsl);
-            Process process = new Process{StartInfo = startInfo};
-            process.Start();
+            using (Process process = new Process{StartInfo = startInfo})
+            {
+                process.Start();
+            }
 
             m_screen.PageDesigner.PrintingCompleted();
             this.CompletedOperation();
@@ -450,6 +452,10 @@ namespace BoardClientLibrary
                     {
                         m_emailAddresses.Add(((object[,])m_dwFoPagination.Result.Values)[i, iCol]);
                     }
+                }
+                else
+                {
+                    throw new BoardClientException(Localize.Me("The block with the e-mail addresses is not in the data view"));
                 }
 
                 StartBroadcastingPrinting();
