@@ -63,6 +63,11 @@ namespace BoardClientLibrary
             {
                 MouseManager.SetToNull();
                 BoardMessageBox.Show(ex.Message);
+                if (m_action != null)
+                {
+                    m_action.StepFailedMessage = ex.Message;
+                }
+                NotifyProcedureActionCompleted();
             }
         }
 
