@@ -38,6 +38,7 @@ namespace BoardClientLibrary
             {
                 BoardUtilities.MouseManager.SetWait();
 
+                m_isPPTVisible = false;
                 StartPPTInstance();
                 m_pptInstance = m_objApp;
                 m_objApp.Visible = Microsoft.Office.Core.MsoTriState.msoTrue;
@@ -215,6 +216,8 @@ namespace BoardClientLibrary
         // Start a new ppt instance.
         private void StartPPTInstance()
         {
+            m_process2Kill = -1;
+            m_processesList.Clear();
             //get the list of the current PowerPoint processes
             foreach (System.Diagnostics.Process proc in System.Diagnostics.Process.GetProcessesByName("POWERPNT"))
                 m_processesList.Add(proc.Id);

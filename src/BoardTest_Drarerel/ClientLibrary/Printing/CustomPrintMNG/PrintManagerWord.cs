@@ -169,6 +169,7 @@ namespace BoardClientLibrary
         private void StartWordInstance()
         {
             m_process2Kill = -1;
+            m_processesList.Clear();
             foreach (Process proc in Process.GetProcessesByName("WINWORD"))
             {
                 m_processesList.Add(proc.Id);
