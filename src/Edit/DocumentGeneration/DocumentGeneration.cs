@@ -60,7 +60,7 @@ namespace BoardClientLibrary
                     sreader = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None);
 
                 }
-                catch (IOException)
+                catch (IOException e) when (!(e is FileNotFoundException) && !(e is DirectoryNotFoundException))
                 {
                     throw new BoardClientException(string.Format(BoardUtilities.Globalization.Localize.Me("The file {0} is locked"), file), ExceptionTypeEnum.ErrorMessage);
 
