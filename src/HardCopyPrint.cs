@@ -212,10 +212,12 @@ namespace BoardClientLibrary
         if (string.IsNullOrEmpty(filePathtoSave) == false)
         {
           MouseManager.SetWait();
-          System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ms);
-          bitmap.Save(filePathtoSave);
-          ms.Close();
+          using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ms))
+          {
+            bitmap.Save(filePathtoSave);
+          }
         }
+        ms.Close();
       }
       catch (Exception)
       {
