@@ -126,12 +126,8 @@ namespace BoardClientLibrary
                 count++;
 
                 FrameworkElement element = m_screen.GetElementFromID(id);
-                if (element == null)
-                    continue;
-                if (element is INotPrintable)
-                    continue;
-
-                PrintElement(element);
+                if (element != null && !(element is INotPrintable))
+                    PrintElement(element);
 
                 if (count == m_screen.PrintList.Count)
                 {
