@@ -831,6 +831,7 @@ namespace BoardClientLibrary
                     }
                     catch (PrintSystemException)
                     {
+                        BoardMessageBox.Show(PrintErrorMessage);
                     }
                 }
                 if (!m_sortedScreenList.Remove(m_screen.ScreenName))
@@ -926,6 +927,7 @@ namespace BoardClientLibrary
                         }
                         catch (PrintSystemException)
                         {
+                            BoardMessageBox.Show(PrintErrorMessage);
                         }
                     }
                 }
