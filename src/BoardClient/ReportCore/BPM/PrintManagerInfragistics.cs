@@ -473,7 +473,7 @@ namespace BoardClientLibrary
                 {
                     try
                     {
-                        int dpiRes = (int)(m_screen.DPIResolution == 0 ? 96: m_screen.DPIResolution);
+                        int dpiRes = (int)(m_screen == null || m_screen.DPIResolution == 0 ? 96: m_screen.DPIResolution);
 
                         if (reportObj.ReportSettings.PrintQueue != null && reportObj.ReportSettings.PrintQueue.UserPrintTicket != null)
                             reportObj.ReportSettings.PrintQueue.UserPrintTicket.PageResolution =
@@ -485,6 +485,7 @@ namespace BoardClientLibrary
                     catch
                     {
                         BoardMessageBox.Show("Please select a printer", true);
+                        ret = false;
                     }
                 }
                 
