@@ -707,7 +707,7 @@ namespace BoardClientLibrary
                     if (element is XamDataGrid)
                     {
                         dataGrid = (XamDataGrid)element;
-                        obj = (String)dataGrid.Tag;
+                        obj = dataGrid.Tag as String;
 
                     }
                     else
