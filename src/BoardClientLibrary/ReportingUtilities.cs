@@ -154,18 +154,30 @@ namespace BoardClientLibrary
         }
 
         /// <summary>
-        /// Reads the XAML of an annotation: rich text, as the annotation editor saves it. Only text elements, table
-        /// columns and text decorations are made; any other object, or one made by a factory method, is refused.
+        /// Reads the XAML of an annotation: rich text, as the annotation editor saves it. Only WPF's text elements, table
+        /// columns, text decorations and nulls are made, and only WPF's attached properties set; any other object or
+        /// attached property, or an object made by a factory method, is refused.
         /// </summary>
         public static object LoadAnnotation(string annotation)
         {
+            System.Reflection.Assembly[] wpf = { typeof(TextElement).Assembly, typeof(TextDecoration).Assembly };
             using (System.Xaml.XamlXmlReader reader = new System.Xaml.XamlXmlReader(new StringReader(annotation), XamlReader.GetWpfSchemaContext()))
             {
                 while (reader.Read())
                 {
-                    Type type = reader.NodeType == System.Xaml.XamlNodeType.StartObject ? reader.Type.UnderlyingType : null;
-                    if ((reader.NodeType == System.Xaml.XamlNodeType.StartObject && !typeof(TextElement).IsAssignableFrom(type) && type != typeof(TableColumn) && type != typeof(TextDecoration) && type != typeof(TextDecorationCollection))
-                        || (reader.NodeType == System.Xaml.XamlNodeType.StartMember && (reader.Member == System.Xaml.XamlLanguage.FactoryMethod || reader.Member == System.Xaml.XamlLanguage.Arguments)))
+                    bool refused = false;
+                    if (reader.NodeType == System.Xaml.XamlNodeType.StartObject)
+                    {
+                        Type type = reader.Type.UnderlyingType;
+                        refused = !(typeof(TextElement).IsAssignableFrom(type) && type.Assembly == typeof(TextElement).Assembly)
+                            && type != typeof(TableColumn) && type != typeof(TextDecoration) && type != typeof(TextDecorationCollection) && type != typeof(NullExtension);
+                    }
+                    else if (reader.NodeType == System.Xaml.XamlNodeType.StartMember)
+                    {
+                        refused = reader.Member == System.Xaml.XamlLanguage.FactoryMethod || reader.Member == System.Xaml.XamlLanguage.Arguments
+                            || (reader.Member.IsAttachable && Array.IndexOf(wpf, reader.Member.DeclaringType.UnderlyingType?.Assembly) < 0);
+                    }
+                    if (refused)
                     {
                         throw new XamlParseException(Localize.Me("The annotation holds more than rich text"));
                     }
