@@ -1,12 +1,15 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Printing;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Xml;
 using BoardBaseClasses;
 using BoardSharedStructures;
 using BoardUtilities;
@@ -151,6 +154,39 @@ namespace BoardClientLibrary
         }
 
         /// <summary>
+        /// Reads the XAML of an annotation: rich text, as the annotation editor saves it. Only WPF's text elements, table
+        /// columns, text decorations and nulls are made, and only WPF's attached properties set; any other object or
+        /// attached property, or an object made by a factory method, is refused.
+        /// </summary>
+        public static object LoadAnnotation(string annotation)
+        {
+            System.Reflection.Assembly[] wpf = { typeof(TextElement).Assembly, typeof(TextDecoration).Assembly };
+            using (System.Xaml.XamlXmlReader reader = new System.Xaml.XamlXmlReader(new StringReader(annotation), XamlReader.GetWpfSchemaContext()))
+            {
+                while (reader.Read())
+                {
+                    bool refused = false;
+                    if (reader.NodeType == System.Xaml.XamlNodeType.StartObject)
+                    {
+                        Type type = reader.Type.UnderlyingType;
+                        refused = !(typeof(TextElement).IsAssignableFrom(type) && type.Assembly == typeof(TextElement).Assembly)
+                            && type != typeof(TableColumn) && type != typeof(TextDecoration) && type != typeof(TextDecorationCollection) && type != typeof(NullExtension);
+                    }
+                    else if (reader.NodeType == System.Xaml.XamlNodeType.StartMember)
+                    {
+                        refused = reader.Member == System.Xaml.XamlLanguage.FactoryMethod || reader.Member == System.Xaml.XamlLanguage.Arguments
+                            || (reader.Member.IsAttachable && Array.IndexOf(wpf, reader.Member.DeclaringType.UnderlyingType?.Assembly) < 0);
+                    }
+                    if (refused)
+                    {
+                        throw new XamlParseException(Localize.Me("The annotation holds more than rich text"));
+                    }
+                }
+            }
+            return XamlReader.Load(new XmlTextReader(new StringReader(annotation)) { DtdProcessing = DtdProcessing.Prohibit });
+        }
+
+        /// <summary>
         /// A picture of a control at its size, at the screen's resolution; whiteBackground puts it on white instead of transparent.
         /// </summary>
         public static BitmapSource GetImageSourceFromControl(FrameworkElement control, bool whiteBackground)
@@ -241,12 +277,20 @@ namespace BoardClientLibrary
         /// </summary>
         public static void SetWordClientFilters(Word.Document document, ClientFilters filters, bool keepExisting)
         {
-            if (keepExisting && document.Variables.Cast<Word.Variable>().Any(v => v.Name == ClientFiltersName))
+            Word.Variable existing = document.Variables.Cast<Word.Variable>().FirstOrDefault(v => v.Name == ClientFiltersName);
+            if (keepExisting && existing != null)
             {
                 return;
             }
             object value = System.Xaml.XamlServices.Save(filters);
-            document.Variables.Add(ClientFiltersName, ref value);
+            if (existing != null)
+            {
+                existing.Value = (string)value;
+            }
+            else
+            {
+                document.Variables.Add(ClientFiltersName, ref value);
+            }
         }
 
         /// <summary>

@@ -266,8 +266,10 @@ namespace BoardClientLibrary
             }
             
             ProcessStartInfo startInfo = new ProcessStartInfo(Path.GetDirectoryName(Assembly.GetCallingAssembly().Location) + "\\Mailer.exe", "/Path " + QuoteArgument(BroadcastingFileCreationPath) + " /Subject " + QuoteArgument(m_screen.ScreenName) + " /MailFrom " + QuoteArgument(ClientSettings.Default.MailFrom) + " /Mailhost " + QuoteArgument(ClientSettings.Default.MailHostAddress) + " /Port " + QuoteArgument(ClientSettings.Default.MailHostPort) + enableCredentials + " /EnableSsl " + ClientSettings.Default.BroadcastingEnableSsl);
-            Process process = new Process{StartInfo = startInfo};
-            process.Start();
+            using (Process process = new Process{StartInfo = startInfo})
+            {
+                process.Start();
+            }
 
             m_screen.PageDesigner.PrintingCompleted();
             this.CompletedOperation();
@@ -451,6 +453,10 @@ namespace BoardClientLibrary
                         m_emailAddresses.Add(((object[,])m_dwFoPagination.Result.Values)[i, iCol]);
                     }
                 }
+                else
+                {
+                    throw new BoardClientException(Localize.Me("The block with the e-mail addresses is not in the data view"));
+                }
 
                 StartBroadcastingPrinting();
             }
@@ -458,6 +464,11 @@ namespace BoardClientLibrary
             {
                 MouseManager.SetToNull();
                 BoardMessageBox.Show(ex.Message);
+                if (m_action != null)
+                {
+                    m_action.StepFailedMessage = ex.Message;
+                }
+                NotifyProcedureActionCompleted();
             }
         }
 

@@ -473,7 +473,7 @@ namespace BoardClientLibrary
                 {
                     try
                     {
-                        int dpiRes = (int)(m_screen.DPIResolution == 0 ? 96: m_screen.DPIResolution);
+                        int dpiRes = (int)(m_screen == null || m_screen.DPIResolution == 0 ? 96: m_screen.DPIResolution);
 
                         if (reportObj.ReportSettings.PrintQueue != null && reportObj.ReportSettings.PrintQueue.UserPrintTicket != null)
                             reportObj.ReportSettings.PrintQueue.UserPrintTicket.PageResolution =
@@ -485,6 +485,7 @@ namespace BoardClientLibrary
                     catch
                     {
                         BoardMessageBox.Show("Please select a printer", true);
+                        ret = false;
                     }
                 }
                 
@@ -706,7 +707,7 @@ namespace BoardClientLibrary
                     if (element is XamDataGrid)
                     {
                         dataGrid = (XamDataGrid)element;
-                        obj = (String)dataGrid.Tag;
+                        obj = dataGrid.Tag as String;
 
                     }
                     else
@@ -739,7 +740,7 @@ namespace BoardClientLibrary
                     {
                         try
                         {
-                            var section = (Section)System.Windows.Markup.XamlReader.Parse(annotation);
+                            var section = (Section)ReportingUtilities.LoadAnnotation(annotation);
                             List<Run> list = new List<Run>();
                             FlowDocumentUtils.ParseBlocks(list, section.Blocks);
 
@@ -831,6 +832,7 @@ namespace BoardClientLibrary
                     }
                     catch (PrintSystemException)
                     {
+                        BoardMessageBox.Show(PrintErrorMessage);
                     }
                 }
                 if (!m_sortedScreenList.Remove(m_screen.ScreenName))
@@ -926,6 +928,7 @@ namespace BoardClientLibrary
                         }
                         catch (PrintSystemException)
                         {
+                            BoardMessageBox.Show(PrintErrorMessage);
                         }
                     }
                 }

@@ -38,6 +38,7 @@ namespace BoardClientLibrary
             {
                 BoardUtilities.MouseManager.SetWait();
 
+                m_isPPTVisible = false;
                 StartPPTInstance();
                 m_pptInstance = m_objApp;
                 m_objApp.Visible = Microsoft.Office.Core.MsoTriState.msoTrue;
@@ -111,7 +112,7 @@ namespace BoardClientLibrary
                         firstSlide.Shapes.Title.TextFrame.TextRange.Text = m_screen.ScreenName;
                         try
                         {
-                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)System.Windows.Markup.XamlReader.Load(new System.Xml.XmlTextReader(new System.IO.StringReader(((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation)) { XmlResolver = null });
+                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)ReportingUtilities.LoadAnnotation(((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation);
                             m_rtfEditor.Document = new System.Windows.Documents.FlowDocument(section);
                             m_rtfEditor.SelectAll();
                             m_rtfEditor.Cut();
@@ -215,6 +216,8 @@ namespace BoardClientLibrary
         // Start a new ppt instance.
         private void StartPPTInstance()
         {
+            m_process2Kill = -1;
+            m_processesList.Clear();
             //get the list of the current PowerPoint processes
             foreach (System.Diagnostics.Process proc in System.Diagnostics.Process.GetProcessesByName("POWERPNT"))
                 m_processesList.Add(proc.Id);
@@ -274,7 +277,7 @@ namespace BoardClientLibrary
                     {
                         try
                         {
-                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)System.Windows.Markup.XamlReader.Load(new System.Xml.XmlTextReader(new System.IO.StringReader(bControl.ConfigurationProperties.Annotation)) { XmlResolver = null });
+                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)ReportingUtilities.LoadAnnotation(bControl.ConfigurationProperties.Annotation);
                             m_rtfEditor.Document = new System.Windows.Documents.FlowDocument(section);
                             m_rtfEditor.SelectAll();
                             m_rtfEditor.Cut();

@@ -169,6 +169,7 @@ namespace BoardClientLibrary
         private void StartWordInstance()
         {
             m_process2Kill = -1;
+            m_processesList.Clear();
             foreach (Process proc in Process.GetProcessesByName("WINWORD"))
             {
                 m_processesList.Add(proc.Id);
@@ -226,7 +227,6 @@ namespace BoardClientLibrary
 
             m_doc = null;
 
-            doNotSaveChanges = oMissing;
             try
             {
                 while (((Word._Application)m_word).BackgroundSavingStatus != 0 || ((Word._Application)m_word).BackgroundPrintingStatus != 0)
