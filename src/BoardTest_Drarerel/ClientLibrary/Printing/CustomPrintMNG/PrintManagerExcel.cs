@@ -173,31 +173,38 @@ namespace BoardClientLibrary
             BoardUtilities.OfficeVersion officeVersion;
             officeVersion = ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Excel);
 
-            FileCreationPath = GetFileName();
-
-            if ((officeVersion == BoardUtilities.OfficeVersion.Excel14) || (officeVersion == BoardUtilities.OfficeVersion.Excel12))
+            try
             {
-                List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
-                BoardExcelUtilities.ExcelDocumentGenerationExtended excelDocumentGeneration = new BoardExcelUtilities.ExcelDocumentGenerationExtended(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), null, false, FileCreationPath);
+                FileCreationPath = GetFileName();
 
-                if (m_instance == null)
+                if ((officeVersion == BoardUtilities.OfficeVersion.Excel14) || (officeVersion == BoardUtilities.OfficeVersion.Excel12))
                 {
-                    m_instance = excelDocumentGeneration.GetExcelInstance();
-                }
+                    List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
+                    BoardExcelUtilities.ExcelDocumentGenerationExtended excelDocumentGeneration = new BoardExcelUtilities.ExcelDocumentGenerationExtended(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), null, false, FileCreationPath);
 
-                excelDocumentGeneration.Generate(m_instance, m_screen, m_useExcelFormulas);
+                    if (m_instance == null)
+                    {
+                        m_instance = excelDocumentGeneration.GetExcelInstance();
+                    }
+
+                    excelDocumentGeneration.Generate(m_instance, m_screen, m_useExcelFormulas);
+                }
+                else
+                {
+                    List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
+                    BoardClientLibrary.ExcelDocumentGenerationSimplified excelDocumentGeneration = new BoardClientLibrary.ExcelDocumentGenerationSimplified(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), false, FileCreationPath);
+
+                    if (m_instance == null)
+                    {
+                        m_instance = excelDocumentGeneration.GetExcelInstance();
+                    }
+
+                    excelDocumentGeneration.Generate(m_instance, m_useExcelFormulas);
+                }
             }
-            else
+            catch
             {
-                List<BoardSharedStructures.Layout> layouts = BoardUtilities.Utils.GenerateLayoutCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID });
-                BoardClientLibrary.ExcelDocumentGenerationSimplified excelDocumentGeneration = new BoardClientLibrary.ExcelDocumentGenerationSimplified(layouts, BoardUtilities.Utils.GenerateLayoutResponsesCollectionBasedOnScreen(new List<Guid>() { m_dwFoPagination.ID }), false, FileCreationPath);
-
-                if (m_instance == null)
-                {
-                    m_instance = excelDocumentGeneration.GetExcelInstance();
-                }
-
-                excelDocumentGeneration.Generate(m_instance, m_useExcelFormulas);
+                throw;
             }
 
             return true;
