@@ -877,7 +877,7 @@ namespace BoardClientLibrary
 
             for(int i = 0; i < lines.Length; i++)
             {
-                string line = lines[i];
+                string line = System.Net.WebUtility.HtmlEncode(lines[i]);
                 if (line.StartsWith(" ") || line.EndsWith(" "))
                 {
                     if (line.StartsWith(" "))
