@@ -615,7 +615,8 @@ namespace BoardUILibrary
 
         void _window_Closing(object sender, CancelEventArgs e)
         {
-            if (!_isClosingDueToAUserAction)
+            // only the window's own close is refused: Close (from a closing button or the code) goes through
+            if (!_isClosingDueToAUserAction || _closingEventManaged)
             {
                 _window.Closing -= _window_Closing;
             }
