@@ -628,7 +628,8 @@ namespace BoardUILibrary
 
         void _canCloseWindow_Closing(object sender, CancelEventArgs e)
         {
-            if (_dialogContent is IDialogWithIsClosingValidation)
+            // a close started by Close has been validated by its closing button (or comes from the code)
+            if (!_closingEventManaged && _dialogContent is IDialogWithIsClosingValidation)
             {
                 if (((IDialogWithIsClosingValidation)_dialogContent).IsClosingDialogValid(sender, this))
                 {
