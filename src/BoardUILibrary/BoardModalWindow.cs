@@ -736,6 +736,13 @@ namespace BoardUILibrary
 
         private void ClosingButton_Click(object sender, RoutedEventArgs e)
         {
+            // a button pressed with the keyboard (Enter, Esc, Space) had no PreviewMouseDown to validate the dialog
+            if (!_closingEventManaged && InputManager.Current.MostRecentInputDevice is KeyboardDevice && _dialogContent is IDialogWithValidation
+                && !((IDialogWithValidation)_dialogContent).IsDialogValid((Button)sender, this))
+            {
+                return;
+            }
+
             Close(sender);
         }
 
