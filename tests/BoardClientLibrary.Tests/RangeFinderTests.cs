@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BoardClientLibrary.DataStructures;
 using BoardClientLibrary.ToolboxControls.Timebar;
 using BoardSharedStructures;
 using BoardSharedStructures.DBManagement;
@@ -32,6 +33,15 @@ namespace BoardClientLibrary.Tests
 
             Assert.Equal(codes, string.Join(" ", elements.Select(e => e.Code)));
             Assert.Empty(RangeFinderUtils.GetElements(DateTime.Parse(from), DateTime.Parse(to), Month, new Dictionary<string, Element>()));
+        }
+
+        [Fact]
+        public void ADynamicTimeSelectionWithoutTheServersFiltersGivesNoRange()
+        {
+            var filters = new ClientFilters();
+            filters.Selections[Name] = new List<UserSelection> { new DynamicUserSelection { EntityIdx = Month } };
+
+            Assert.Null(RangeFinderUtils.GetTemporalSelection(filters, null, Name, Dictionary, new EntityElementsListFactory(), () => null));
         }
     }
 }

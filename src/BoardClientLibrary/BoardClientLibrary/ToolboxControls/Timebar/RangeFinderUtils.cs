@@ -72,6 +72,12 @@ namespace BoardClientLibrary.ToolboxControls.Timebar
             List<UserSelection> temporalSelections = clientFilters.GetTemporalUserSelections(database);
             var userSelectionWithElements = new List<UserSelection>(temporalSelections.Where(s => s.HasElements));
             IEnumerable<DynamicUserSelection> dynamicUserSelections = temporalSelections.OfType<DynamicUserSelection>();
+            if (serverFilters == null && dynamicUserSelections.Any())
+            {
+                // the members of a dynamic selection are known only from the server's filters
+                return null;
+            }
+
             MergeDynamicTemporalSelections(userSelectionWithElements, clientFilters, dynamicUserSelections, database, dataDictionary, serverFilters, entityElementsListFactory);
 
             if (userSelectionWithElements.Count == 0)
@@ -86,6 +92,12 @@ namespace BoardClientLibrary.ToolboxControls.Timebar
             }
 
             var entityIdx = temporalSelectionToUse.EntityIdx;
+            if (serverFilters == null && (IsCustomTimeEntity(entityIdx) || IsFiscalYearOrBimonth(entityIdx)))
+            {
+                // their range is read from the server's filters
+                return null;
+            }
+
             if (IsCustomTimeEntity(entityIdx))
             {
                 return GetTimeRangeForCustomTimeEntity(database, serverFilters, dataDictionary, entityElementsListFactory);
