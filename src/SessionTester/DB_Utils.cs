@@ -85,7 +85,10 @@ namespace SessionTester
 
             foreach (FileInfo fi in firstDir.GetFiles())
             {
-                if (!CompareFiles(fi.FullName, secondPath + @"\" + fi.Name))
+                string newFile = secondPath + @"\" + fi.Name;
+                if (!File.Exists(newFile))
+                    message += newFile + " does not exist in session dir.\r\n";
+                else if (!CompareFiles(fi.FullName, newFile))
                     message += fi.FullName + " different from session file.\r\n";
             }
 

@@ -42,5 +42,14 @@ namespace BoardClientLibrary.Tests
             Assert.Contains(changed + " different from session file.", message);
             Assert.Contains(Path.Combine(root, "second") + "\\Sales" + "does not exist in session dir.", message);
         }
+
+        [Fact]
+        public void AFileMissingFromTheSessionFolderIsReported()
+        {
+            Write("first/db.cfg", "a");
+
+            Assert.Equal(Path.Combine(root, "second") + "\\db.cfg does not exist in session dir.\r\n",
+                DB_Utils.Compare(Path.Combine(root, "first"), Path.Combine(root, "second")));
+        }
     }
 }
