@@ -16,7 +16,7 @@ namespace BoardClientLibrary
     {
         static readonly object tileIconsLock = new object();
 
-        static List<string> _blueTileIcons;
+        static volatile List<string> _blueTileIcons;
         static List<string> _whiteTileIcons;
 
         static void InitTileIcons()
@@ -35,7 +35,8 @@ namespace BoardClientLibrary
         
                 ResourceSet resourceSet = rm.GetResourceSet(Thread.CurrentThread.CurrentCulture, true, true);
 
-                _blueTileIcons = new List<string>();
+                // the blue list tells the other threads that both lists are ready: it is published once they are filled
+                var blueTileIcons = new List<string>();
                 _whiteTileIcons = new List<string>();
                 foreach (System.Collections.DictionaryEntry resource in resourceSet)
                 {
@@ -44,7 +45,7 @@ namespace BoardClientLibrary
                     {
                         if (s.EndsWith("blue.png"))
                         {
-                            _blueTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + s);
+                            blueTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + s);
                         }
                         if (s.EndsWith("white.png"))
                         {
@@ -54,6 +55,7 @@ namespace BoardClientLibrary
 
                 }
 
+                _blueTileIcons = blueTileIcons;
                 rm.ReleaseAllResources();
             }
         }
