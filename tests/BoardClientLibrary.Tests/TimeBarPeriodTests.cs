@@ -51,6 +51,23 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void AWeekOfAMondayCalendarStartsOnItsMonday()
+        {
+            var week = new WeekProperties();
+            week.SetFirstDayOfWeek(DayOfWeek.Monday);
+
+            Assert.Equal(Tuple.Create(new DateTime(2019, 3, 11), new DateTime(2019, 3, 25)), week.GetStartEndDateTimeFromCodes("201911", "201912"));
+        }
+
+        [Theory]
+        [InlineData(2019, 11, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday, "2019-03-11")]
+        [InlineData(2020, 1, CalendarWeekRule.FirstDay, DayOfWeek.Sunday, "2019-12-29")]
+        public void TheFirstDateOfAWeekIsItsFirstDay(int year, int weekNum, CalendarWeekRule rule, DayOfWeek firstDay, string date)
+        {
+            Assert.Equal(DateTime.Parse(date), CalendarUtils.FirstDateOfWeek(year, weekNum, rule, firstDay));
+        }
+
+        [Fact]
         public void Month()
         {
             AssertPeriod(new MonthProperties(), IntervalsType.MONTH, "201802", "201803",

@@ -76,11 +76,12 @@ namespace BoardClientLibrary
         {
             DateTime dt = new DateTime(year, 1, 1);
 
-            int dayOfWeek = 2 - (int)dt.DayOfWeek;
+            // the first day of the week of January 1st; that week is week 1 or the last of the year before
+            int dayOfWeek = -mod(dt.DayOfWeek - firstDayOfWeek, 7);
             DateTime jan1Calendar = dt.AddDays(dayOfWeek);
             Calendar cal = CultureInfo.CurrentCulture.Calendar;
 
-            int iso8601Number = GetIso8601WeekOfYear(jan1Calendar, rule, firstDayOfWeek);
+            int iso8601Number = GetIso8601WeekOfYear(dt, rule, firstDayOfWeek);
             if (iso8601Number <= 1)
             {
                 weekNum--;

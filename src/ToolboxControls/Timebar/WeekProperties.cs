@@ -37,7 +37,7 @@ namespace BoardClientLibrary.ToolboxControls.Timebar
         public Tuple<DateTime, DateTime> GetStartEndDateTimeFromCodes(string startCode, string endCode)
         {
             return new Tuple<DateTime, DateTime>(
-                CalendarUtils.FirstDateOfWeek(int.Parse(startCode.Substring(0, 4)), int.Parse(startCode.Substring(4, 2)), _weekRule, _firstDayOfWeek).AddDays(-2),
+                CalendarUtils.FirstDateOfWeek(int.Parse(startCode.Substring(0, 4)), int.Parse(startCode.Substring(4, 2)), _weekRule, _firstDayOfWeek),
                 CalendarUtils.FirstDateOfWeek(int.Parse(endCode.Substring(0, 4)), int.Parse(endCode.Substring(4, 2)), _weekRule, _firstDayOfWeek).AddWeeks(1, _firstDayOfWeek));
         }
 
