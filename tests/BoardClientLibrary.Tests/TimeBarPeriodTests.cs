@@ -65,6 +65,7 @@ namespace BoardClientLibrary.Tests
         public void TheFirstDateOfAWeekIsItsFirstDay(int year, int weekNum, CalendarWeekRule rule, DayOfWeek firstDay, string date)
         {
             Assert.Equal(DateTime.Parse(date), CalendarUtils.FirstDateOfWeek(year, weekNum, rule, firstDay));
+            Assert.Equal(DateTime.Parse(date), CalendarUtils.FirstDateOfWeek2(year, weekNum, rule, firstDay));
         }
 
         [Fact]

@@ -102,7 +102,8 @@ namespace BoardClientLibrary
                 int computedWeek = GetIso8601WeekOfYear(computed, rule, firstDayOfWeek);
                 if (computedWeek == weekNum)
                 {
-                    return computed;
+                    // computed has the week day of January 1st: go back to the first day of its week
+                    return computed.AddDays(-mod(computed.DayOfWeek - firstDayOfWeek, 7));
                 }
             }
             return FirstDateOfWeek(year, weekNum, rule, firstDayOfWeek);
