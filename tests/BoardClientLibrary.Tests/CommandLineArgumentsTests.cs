@@ -19,6 +19,15 @@ namespace BoardClientLibrary.Tests
         }
 
         [Fact]
+        public void AValueAfterItsParameterKeepsItsEqualsSigns()
+        {
+            var args = new CommandLineArguments(new[] { "-param5", "'--=nice=--'" });
+
+            Assert.Equal("--=nice=--", args["param5"]);
+            Assert.Null(args["nice"]);
+        }
+
+        [Fact]
         public void ARepeatedSwitchKeepsItsFirstValue()
         {
             var args = new CommandLineArguments(new[] { "-db", "Sales", "--db=Budget", "/db", "Stock" });

@@ -23,7 +23,8 @@ namespace BoardClientLibrary
 		{
 			Parameters = new StringDictionary();
 
-			Regex Spliter = new Regex(@"^-{1,2}|^/|=",
+			// the equals sign splits only an argument that starts as a parameter; any other argument is a value
+			Regex Spliter = new Regex(@"^-{1,2}|^/|(?<=^(?:-{1,2}|/)[^=]*)=",
 				RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
 			Regex Remover = new Regex(@"^['""]?(.*?)['""]?$",
