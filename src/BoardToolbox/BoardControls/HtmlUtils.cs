@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Windows.Media;
 
@@ -7,7 +8,7 @@ namespace BoardToolbox.Controls
 	{
 		//As colors specified in XAML and in code are all solid colors, caching the parsed conversion and returning an already existing string
 		//speeds up a lot the conversion (-75% !) but also reduces memories allocations
-		static readonly ConcurrentDictionary<Brush, string> BrushToHtmlStringCache = new ConcurrentDictionary<Brush, string>();
+		static readonly ConcurrentDictionary<Tuple<Brush, bool>, string> BrushToHtmlStringCache = new ConcurrentDictionary<Tuple<Brush, bool>, string>();
 
 		public static string MobileBrushToHtmlString(Brush brush)
 		{
@@ -22,7 +23,7 @@ namespace BoardToolbox.Controls
 			string result = defaultValue;
 			if (brush != null)
 			{
-				if (!BrushToHtmlStringCache.TryGetValue(brush, out result))
+				if (!BrushToHtmlStringCache.TryGetValue(Tuple.Create(brush, useAlpha), out result))
 				{
 					var scb = brush as SolidColorBrush;
 					if (scb != null)
@@ -35,7 +36,7 @@ namespace BoardToolbox.Controls
 										(int)System.Math.Ceiling(((GradientBrush) brush).GradientStops.Count/2.0) - 1, 0)].Color,
 								useAlpha);
 
-					BrushToHtmlStringCache.TryAdd(brush, result);
+					BrushToHtmlStringCache.TryAdd(Tuple.Create(brush, useAlpha), result);
 				}
 			}
 
