@@ -1203,7 +1203,7 @@ namespace BoardClientLibrary
 
         public static string GetPagerText(string database, ClientFilters screenSelects, ServerFilters serverFilters, DataDictionary dd, int eIdx, IEntityElementsListFactory entityElementsListFactory)
         {
-            string result = string.Empty;
+            string result = null;
 
             if (serverFilters.Pages.ContainsKey(database) && serverFilters.Pages[database] != null)
             {
@@ -1490,6 +1490,7 @@ namespace BoardClientLibrary
                     return OfficeVersion.NotFound;
 
                 object value = rk.GetValue("");
+                rk.Close();
                 if (value == null)
                     return OfficeVersion.NotFound;
 
@@ -2462,7 +2463,7 @@ namespace BoardClientLibrary
                 element.UpdateLayout();
                 if (!element.IsArrangeValid)
                 {
-                    throw new System.Net.CookieException();
+                    throw new Exception(Localize.Me("(debug) The element has not yet been measured. The complete control hierarchy has not yet been created. You need to perform this operation after the layout has been determined (for example in the OnRender method)"));
                 }
             }
 
@@ -2604,6 +2605,7 @@ namespace BoardClientLibrary
                     bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                     result = ms.ToArray();
                 }
+                bitmap.Dispose();
 
                 return result;
             }
