@@ -1015,7 +1015,7 @@ namespace BoardClientLibrary
         {
             get
             {
-                return newCapsuleWithTheme ?? (newCapsuleWithTheme = new RibbonCommand("NewCapsuleWithTheme", typeof (ActiproSoftware.Windows.Controls.Ribbon.Ribbon), Localize.Me("(if debug) New Capsule with Theme"), IconsBaseDir + "16/NewCapsule.png", IconsBaseDir + "32/NewGroup.png", Localize.Me("Create a new capsule based on a theme.")));
+                return newCapsuleWithTheme ?? (newCapsuleWithTheme = new RibbonCommand("NewCapsuleWithTheme", typeof (ActiproSoftware.Windows.Controls.Ribbon.Ribbon), Localize.Me("(if debug) New Capsule with Theme"), IconsBaseDir + "32/NewGroup.png", IconsBaseDir + "16/NewCapsule.png", Localize.Me("Create a new capsule based on a theme.")));
             }
         }
 
