@@ -1007,10 +1007,13 @@ namespace BoardUILibrary
                     Math.Max((owner.ActualHeight - dialog.DesiredSize.Height) / 2, 0), 0, 0);
                 dialog.UpdateLayout();
 
+                // the state can be set to Normal again: the handlers are attached once
+                toolbarThumb.DragDelta -= ToolbarThumb_DragDelta;
                 toolbarThumb.DragDelta += ToolbarThumb_DragDelta;
 
                 dialog.RowDefinitions[2].Height = new GridLength(resizeGripHeight);
 
+                grip.DragDelta -= Grip_DragDelta;
                 grip.DragDelta += Grip_DragDelta;
             }
         }
