@@ -276,8 +276,10 @@ namespace BoardClientLibrary
 				string hashedFilename = BoardClientUtils.GenerateHash(ImagePath);
 				if (!File.Exists(BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + hashedFilename))
 				{
-					var webClient = new WebClient();
-					webClient.DownloadFile(ImagePath, BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + hashedFilename);
+					using (var webClient = new WebClient())
+					{
+						webClient.DownloadFile(ImagePath, BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + hashedFilename);
+					}
 				}
 				var imageFilename = BoardCapsuleManager.BoardCapsuleManager.TMP_MEDIA_DIRECTORY + hashedFilename;
 				InternalImage.UriSource = new Uri(imageFilename);
