@@ -88,7 +88,7 @@ namespace BoardClientLibrary
 					{
 						Binding clonedBinding = BoardClientUtils.CloneBinding(binding);
 						BindingOperations.ClearBinding(element, dpProperty);
-						clonedBinding.NotifyOnSourceUpdated = true;
+						clonedBinding.NotifyOnSourceUpdated = eventAction == EventAction.Attach;
 						BindingOperations.SetBinding(element, dpProperty, clonedBinding);
 					}
 				}
