@@ -615,7 +615,8 @@ namespace BoardUILibrary
 
         void _window_Closing(object sender, CancelEventArgs e)
         {
-            if (!_isClosingDueToAUserAction)
+            // only the window's own close is refused: Close (from a closing button or the code) goes through
+            if (!_isClosingDueToAUserAction || _closingEventManaged)
             {
                 _window.Closing -= _window_Closing;
             }
@@ -627,7 +628,8 @@ namespace BoardUILibrary
 
         void _canCloseWindow_Closing(object sender, CancelEventArgs e)
         {
-            if (_dialogContent is IDialogWithIsClosingValidation)
+            // a close started by Close has been validated by its closing button (or comes from the code)
+            if (!_closingEventManaged && _dialogContent is IDialogWithIsClosingValidation)
             {
                 if (((IDialogWithIsClosingValidation)_dialogContent).IsClosingDialogValid(sender, this))
                 {
@@ -734,6 +736,13 @@ namespace BoardUILibrary
 
         private void ClosingButton_Click(object sender, RoutedEventArgs e)
         {
+            // a button pressed with the keyboard (Enter, Esc, Space) had no PreviewMouseDown to validate the dialog
+            if (!_closingEventManaged && InputManager.Current.MostRecentInputDevice is KeyboardDevice && _dialogContent is IDialogWithValidation
+                && !((IDialogWithValidation)_dialogContent).IsDialogValid((Button)sender, this))
+            {
+                return;
+            }
+
             Close(sender);
         }
 
@@ -998,10 +1007,13 @@ namespace BoardUILibrary
                     Math.Max((owner.ActualHeight - dialog.DesiredSize.Height) / 2, 0), 0, 0);
                 dialog.UpdateLayout();
 
+                // the state can be set to Normal again: the handlers are attached once
+                toolbarThumb.DragDelta -= ToolbarThumb_DragDelta;
                 toolbarThumb.DragDelta += ToolbarThumb_DragDelta;
 
                 dialog.RowDefinitions[2].Height = new GridLength(resizeGripHeight);
 
+                grip.DragDelta -= Grip_DragDelta;
                 grip.DragDelta += Grip_DragDelta;
             }
         }
