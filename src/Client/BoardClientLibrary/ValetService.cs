@@ -245,20 +245,20 @@ namespace BoardClientLibrary.Valet
                     Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
                 app.DisplayAlerts = false;
                 fp = app.Workbooks.Open(filepath,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value,
-                                        Missing.Value);
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value,
+                                            Missing.Value);
                 
                 if (fp != null)
                     fp.SaveAs(filepath,
