@@ -199,7 +199,7 @@ namespace BoardClientLibrary.Valet
             
             // Retrieve simple properties
             model.CleanModel();
-            model.PopulatePoperties();
+            model.PopulateProperties();
             model.CreateColumns();
             model.BuildDataPreview();
             model.BuildRelationships();
@@ -261,7 +261,7 @@ namespace BoardClientLibrary.Valet
             return newEntList;
         }
 
-        private static void ManageRelation(IList<IEntityTreeItem> l, Dictionary<string, IEntityTreeItem> datadictionaryEnts, RelationshipItem root)
+        private static void ManageRelation(IList<IEntityTreeItem> tree, Dictionary<string, IEntityTreeItem> datadictionaryEnts, RelationshipItem root)
         {
             string rootBoardName = root.BoardName;
             
@@ -270,18 +270,18 @@ namespace BoardClientLibrary.Valet
                 IEntityTreeItem currentEntity = datadictionaryEnts[rootBoardName];
 
                 List<EntityTreeItem> childrenList = new List<EntityTreeItem>();
-                foreach (RelationshipItem children in root.Children)
+                foreach (RelationshipItem child in root.Children)
                 {
                     EntityTreeItem newEntityTreeItem = new EntityTreeItem
                                                        {
-                                                           EntityName = children.BoardName,
-                                                           Include = children.ValetColumn.Include,
-                                                           MergeType = datadictionaryEnts.ContainsKey(children.BoardName) ? MergeTypeEnum.Merged : MergeTypeEnum.New
+                                                           EntityName = child.BoardName,
+                                                           Include = child.ValetColumn.Include,
+                                                           MergeType = datadictionaryEnts.ContainsKey(child.BoardName) ? MergeTypeEnum.Merged : MergeTypeEnum.New
                                                        };
                     childrenList.Add(newEntityTreeItem);
-                    if (!datadictionaryEnts.ContainsKey(children.BoardName))
+                    if (!datadictionaryEnts.ContainsKey(child.BoardName))
                     {
-                        datadictionaryEnts.Add(children.BoardName, newEntityTreeItem);
+                        datadictionaryEnts.Add(child.BoardName, newEntityTreeItem);
                     }                
                 }
 
@@ -296,7 +296,7 @@ namespace BoardClientLibrary.Valet
                     currentEntity.Children.Add(eti);
                 }
                 ((EntityTreeItem) currentEntity).MergeType = MergeTypeEnum.Merged;
-                l.Add(currentEntity);
+                tree.Add(currentEntity);
             }
             else
             {
@@ -319,7 +319,7 @@ namespace BoardClientLibrary.Valet
                                                            EntityName = rootBoardName
                                                        };
                 datadictionaryEnts.Add(rootBoardName,  newRootEntityTreeItem);
-                l.Add(newRootEntityTreeItem);
+                tree.Add(newRootEntityTreeItem);
 
             }
         }
@@ -401,12 +401,12 @@ namespace BoardClientLibrary.Valet
         /// <summary>
         /// Identifies the cube import type (new or merged)
         /// </summary>
-        /// <param name="entity">ValetColumn</param>
+        /// <param name="cube">ValetColumn</param>
         /// <param name="dataDictionary">DataDictionary</param>
         /// <returns>new or Merged</returns>
-        internal static MergeTypeEnum GetCubeMergeType(this ValetColumn entity, DataDictionary dataDictionary)
+        internal static MergeTypeEnum GetCubeMergeType(this ValetColumn cube, DataDictionary dataDictionary)
         {
-            bool exists = dataDictionary.Cubes.FirstOrDefault(c => c.Extended == entity.SourceName) != null;
+            bool exists = dataDictionary.Cubes.FirstOrDefault(c => c.Extended == cube.SourceName) != null;
             if (!exists)
                 return MergeTypeEnum.New;
             return MergeTypeEnum.Merged;
@@ -466,7 +466,7 @@ namespace BoardClientLibrary.Valet
         /// Get Valet Model properies from ValetClass
         /// </summary>
         /// <param name="model">Valet Model</param>
-        internal static void PopulatePoperties(this ValetModel model)
+        internal static void PopulateProperties(this ValetModel model)
         {
             model.RecordCount = model.ServerValet.Params.Rmax + 1;
             model.ServerValet = model.ServerValet;
