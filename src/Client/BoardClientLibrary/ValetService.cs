@@ -115,16 +115,16 @@ namespace BoardClientLibrary.Valet
 
         public NewMergeSummary ManageNewAndMergedCounts(ValetModel model, DataDictionary dd)
         {
-            var subject = new NewMergeSummary();
+            var summary = new NewMergeSummary();
             var cubes = ValetExtensions.GetNewAndMergedCubes(model, dd).Where(x => x.Include).ToList();
-            subject.MergedCubesCount = cubes.FindAll(c => c.MergeType == MergeTypeEnum.Merged).Count;
-            subject.NewCubesCount = cubes.FindAll(c => c.MergeType == MergeTypeEnum.New).Count;
+            summary.MergedCubesCount = cubes.FindAll(c => c.MergeType == MergeTypeEnum.Merged).Count;
+            summary.NewCubesCount = cubes.FindAll(c => c.MergeType == MergeTypeEnum.New).Count;
             var entities = ValetExtensions.GetNewAndMergedEntities(model, dd).Where(x => x.Include).ToList();
             var merged = entities.FindAll(c => c.MergeType == MergeTypeEnum.Merged);
-            subject.MergedEntitiesCount = merged.Count;
-            subject.NewEntitiesCount = entities.FindAll(c => c.MergeType == MergeTypeEnum.New).Count;
-            subject.NewRelationshipsCount = model.RelationshipPairs.Count;
-            return subject;
+            summary.MergedEntitiesCount = merged.Count;
+            summary.NewEntitiesCount = entities.FindAll(c => c.MergeType == MergeTypeEnum.New).Count;
+            summary.NewRelationshipsCount = model.RelationshipPairs.Count;
+            return summary;
         }
 
         public ValetClass DetectRenew(ValetModel model)
@@ -237,14 +237,14 @@ namespace BoardClientLibrary.Valet
         public static void ConverterXls(String filepath)
         {
             Application app = null;
-            Workbook fp = null;
+            Workbook workbook = null;
             try
             {
                 app =
                     (Application)
                     Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
                 app.DisplayAlerts = false;
-                fp = app.Workbooks.Open(filepath,
+                workbook = app.Workbooks.Open(filepath,
                                             Missing.Value,
                                             Missing.Value,
                                             Missing.Value,
@@ -260,8 +260,8 @@ namespace BoardClientLibrary.Valet
                                             Missing.Value,
                                             Missing.Value);
                 
-                if (fp != null)
-                    fp.SaveAs(filepath,
+                if (workbook != null)
+                    workbook.SaveAs(filepath,
                               XlFileFormat.xlOpenXMLWorkbook,
                               Missing.Value,
                               Missing.Value,
@@ -280,10 +280,10 @@ namespace BoardClientLibrary.Valet
             }
             finally
             {
-                if (fp != null)
+                if (workbook != null)
                 {
-                    fp.Close(false);
-                    Marshal.ReleaseComObject(fp);
+                    workbook.Close(false);
+                    Marshal.ReleaseComObject(workbook);
                 }
                 if (app != null)
                 {
