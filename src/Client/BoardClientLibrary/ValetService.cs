@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Threading;
 using BoardSharedStructures;
 using ValetSharedStructures;
 using Microsoft.Office.Interop.Excel;
@@ -59,7 +58,6 @@ namespace BoardClientLibrary.Valet
 
         public ValetClass CreateValetFromFile(ValetModel model, string datasourceName, string sourceFileName, string finalFileName)
         {
-            var currentCulture = Thread.CurrentThread.CurrentCulture;
             ValetSharedStructures.ValetMethods.ValetDateNamesLoad();
             var values = new Dictionary<int, string[]>();
             ValetClass vclass = null;
