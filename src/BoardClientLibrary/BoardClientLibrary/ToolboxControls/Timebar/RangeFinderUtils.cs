@@ -10,11 +10,11 @@ namespace BoardClientLibrary.ToolboxControls.Timebar
     {
         public static readonly Dictionary<int, ITimeBarEntityProperties> EntityProperties = new Dictionary<int, ITimeBarEntityProperties>
         {
-            {7, (ITimeBarEntityProperties) new DayProperties()},
-            {8, (ITimeBarEntityProperties) new WeekProperties()},
-            {1, (ITimeBarEntityProperties)new MonthProperties()},
-            {3, (ITimeBarEntityProperties) new QuarterProperties()},
-            {6, (ITimeBarEntityProperties) new YearProperties()}
+            {7, new DayProperties()},
+            {8, new WeekProperties()},
+            {1, new MonthProperties()},
+            {3, new QuarterProperties()},
+            {6, new YearProperties()}
         };
 
         public static Dictionary<int, bool> GetEnabledEntities(DBManager_TimeProperties timeRange)
