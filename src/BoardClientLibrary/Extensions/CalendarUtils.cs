@@ -33,12 +33,12 @@ namespace BoardClientLibrary
             var days = new List<DateTime>();
 
             var newDate = selectedDate;
-            int temp = (int)newDate.DayOfWeek;
+            int weekDay = (int)newDate.DayOfWeek;
             int numDaysToShift = 0;
 
-            while (temp != (int)firstDayOfWeek)
+            while (weekDay != (int)firstDayOfWeek)
             {
-                temp = mod(temp - 1, 7);
+                weekDay = mod(weekDay - 1, 7);
                 numDaysToShift--;
             }
 
@@ -68,8 +68,7 @@ namespace BoardClientLibrary
             string nth = weekNum < 10 ? weekNum.ToString("00") : weekNum.ToString(ci);
 
             int year = weekNum == 1 && date.Month == 12 ? date.Year + 1 : weekNum > 50 && date.Month == 1 ? date.Year - 1 : date.Year;
-            string weekCode = year + nth;
-            return weekCode;
+            return year + nth;
         }
 
         public static DateTime FirstDateOfWeek(int year, int weekNum, CalendarWeekRule rule, DayOfWeek firstDayOfWeek)
@@ -77,9 +76,8 @@ namespace BoardClientLibrary
             DateTime dt = new DateTime(year, 1, 1);
 
             // the first day of the week of January 1st; that week is week 1 or the last of the year before
-            int dayOfWeek = -mod(dt.DayOfWeek - firstDayOfWeek, 7);
-            DateTime jan1Calendar = dt.AddDays(dayOfWeek);
-            Calendar cal = CultureInfo.CurrentCulture.Calendar;
+            int offsetToWeekStart = -mod(dt.DayOfWeek - firstDayOfWeek, 7);
+            DateTime jan1Calendar = dt.AddDays(offsetToWeekStart);
 
             int iso8601Number = GetIso8601WeekOfYear(dt, rule, firstDayOfWeek);
             if (iso8601Number <= 1)
@@ -98,7 +96,6 @@ namespace BoardClientLibrary
             for (int i = 0; i < weekOffsets.Count(); i++)
             {
                 DateTime computed = jan1.AddDays(7 * (weekNum + weekOffsets[i]));
-                Calendar cal = CultureInfo.CurrentCulture.Calendar;
                 int computedWeek = GetIso8601WeekOfYear(computed, rule, firstDayOfWeek);
                 if (computedWeek == weekNum)
                 {
@@ -121,8 +118,7 @@ namespace BoardClientLibrary
             }
 
             // Return the week of our adjusted day            
-            int weekNum = cal.GetWeekOfYear(time, rule, firstDayOfWeek);
-            return weekNum;
+            return cal.GetWeekOfYear(time, rule, firstDayOfWeek);
         }
     }
 }
