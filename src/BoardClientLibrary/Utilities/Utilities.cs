@@ -40,16 +40,16 @@ namespace BoardClientLibrary
                 _whiteTileIcons = new List<string>();
                 foreach (System.Collections.DictionaryEntry resource in resourceSet)
                 {
-                    string s = (string)resource.Key;
-                    if (s.Contains("defaulttileicons"))
+                    string resourceKey = (string)resource.Key;
+                    if (resourceKey.Contains("defaulttileicons"))
                     {
-                        if (s.EndsWith("blue.png"))
+                        if (resourceKey.EndsWith("blue.png"))
                         {
-                            blueTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + s);
+                            blueTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + resourceKey);
                         }
-                        if (s.EndsWith("white.png"))
+                        if (resourceKey.EndsWith("white.png"))
                         {
-                            _whiteTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + s);
+                            _whiteTileIcons.Add("pack://application:,,," + "/BoardClientLibrary;component/" + resourceKey);
                         }
                     }
 
@@ -69,9 +69,9 @@ namespace BoardClientLibrary
                 string tileName = Path.GetFileName(ico);
                 if (cps.MediaMetaData.Values.OfType<MediaMetaData>().All(m => m.FileName != tileName))
                 {
-                    string tn = GetResourceImageCachePath(Path.GetTempPath(), ico);
-                    CapsuleManager.AddMedia(cps, tn);
-                    File.Delete(tn);
+                    string tilePath = GetResourceImageCachePath(Path.GetTempPath(), ico);
+                    CapsuleManager.AddMedia(cps, tilePath);
+                    File.Delete(tilePath);
                 }
             }
             
