@@ -56,9 +56,9 @@ namespace BoardClientLibrary.Utilities
 
         public static List<CultureInfo> GetAllLanguages(string currentLanguage)
         {
-            bool inf = (!string.IsNullOrEmpty(currentLanguage)) && CultureInfo.GetCultures(CultureTypes.NeutralCultures).Contains(new CultureInfo(currentLanguage));
+            bool isNeutralCulture = (!string.IsNullOrEmpty(currentLanguage)) && CultureInfo.GetCultures(CultureTypes.NeutralCultures).Contains(new CultureInfo(currentLanguage));
 
-            var result = new List<CultureInfo>(CultureInfo.GetCultures(inf ? CultureTypes.NeutralCultures : CultureTypes.SpecificCultures));
+            var result = new List<CultureInfo>(CultureInfo.GetCultures(isNeutralCulture ? CultureTypes.NeutralCultures : CultureTypes.SpecificCultures));
             result.Remove(CultureInfo.InvariantCulture);
 
             result.Insert(0, CultureInfo.InvariantCulture);
