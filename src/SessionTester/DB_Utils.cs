@@ -113,19 +113,19 @@ namespace SessionTester
         private static bool CompareFiles(string file1, string file2)
         {
             FileStream fsA = new FileStream(file1, FileMode.Open, FileAccess.Read);
-            byte[] HashA = new byte[fsA.Length];
-            fsA.Read(HashA, 0, (int)fsA.Length);
+            byte[] bytesA = new byte[fsA.Length];
+            fsA.Read(bytesA, 0, (int)fsA.Length);
             fsA.Flush();
             fsA.Close();
             fsA = new FileStream(file2, FileMode.Open, FileAccess.Read);
-            byte[] HashB = new byte[fsA.Length];
-            fsA.Read(HashB, 0, (int)fsA.Length);
+            byte[] bytesB = new byte[fsA.Length];
+            fsA.Read(bytesB, 0, (int)fsA.Length);
             fsA.Flush();
             fsA.Close();
 
-            HashAlgorithm hashA = new SHA1CryptoServiceProvider();
-            byte[] HashResultA = hashA.ComputeHash(HashA);
-            byte[] HashResultB = hashA.ComputeHash(HashB);
+            HashAlgorithm sha1 = new SHA1CryptoServiceProvider();
+            byte[] HashResultA = sha1.ComputeHash(bytesA);
+            byte[] HashResultB = sha1.ComputeHash(bytesB);
             string HashResultASt = Convert.ToBase64String(HashResultA);
             string HashResultBSt = Convert.ToBase64String(HashResultB);
 
