@@ -44,7 +44,7 @@ namespace BoardClientLibrary.ToolboxControls.Heatmap
 
         public static GradientStopCollection GetColorizer(List<string> colors, double customOffset)
         {
-            double totalOffset = (double)1 / (colors.Count - 1);
+            double offsetStep = (double)1 / (colors.Count - 1);
 
             var gradientStopCollection = new GradientStopCollection();
 
@@ -53,13 +53,13 @@ namespace BoardClientLibrary.ToolboxControls.Heatmap
             for (var i = 0; i < colors.Count; i++)
             {
                 var color = colors[i];
-                var colorConverter = ColorConverter.ConvertFromString(color);
+                var convertedColor = ColorConverter.ConvertFromString(color);
 
-                if (colorConverter != null)
+                if (convertedColor != null)
                 {
                     gradientStopCollection.Add(new GradientStop()
                     {
-                        Color = (System.Windows.Media.Color)colorConverter,
+                        Color = (System.Windows.Media.Color)convertedColor,
                         Offset = thereisColorsForGrowth && i == 1 ? customOffset : currentOffset
                     });
                 }
@@ -72,7 +72,7 @@ namespace BoardClientLibrary.ToolboxControls.Heatmap
                     });
                 }
 
-                currentOffset = currentOffset + totalOffset;
+                currentOffset = currentOffset + offsetStep;
             }
 
             return gradientStopCollection;
