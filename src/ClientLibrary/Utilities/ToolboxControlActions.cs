@@ -116,16 +116,16 @@ namespace BoardClientLibrary.Utilities
                     {
                         if (idx != 0)
                         {
-                            var tempSelection = new UserSelection(idx);
+                            var controlSelection = new UserSelection(idx);
                             if (selectionControl[idx] != null)
                             {
                                 foreach (int elementIdx in selectionControl[idx])
                                 {
-                                    tempSelection.ElementsList.Add(new UserSelectionElement(elementIdx));
+                                    controlSelection.ElementsList.Add(new UserSelectionElement(elementIdx));
                                 }
                             }
 
-                            clientFilters.Selections[dbName].Add(tempSelection);
+                            clientFilters.Selections[dbName].Add(controlSelection);
                         }
                     }
                 }

@@ -195,12 +195,12 @@ namespace BoardSharedStructures
                         if (dynamicSelection != null)
                         {
                             // get all elements from the temporal entities affected by the selection
-                            var filters = executeSelection(dbName, destination);
+                            var selectResponse = executeSelection(dbName, destination);
                             var list = new BoardClientLibrary.DataStructures.EntityElementsList(dynamicEntity as Entity, dbName, null, SearchOption.Contains) { ClientFilters = source };
 
                             var sel = new UserSelection(dynamicSelection.EntityIdx, UserSelectionMode.Include)
                                       {
-                                          ElementsList = list.GetActiveElements(filters.ServerFilters.GetSelectionFilter(dbName, dynamicEntity.Idx)).Select(e => new UserSelectionElement(e.Idx)).ToList()
+                                          ElementsList = list.GetActiveElements(selectResponse.ServerFilters.GetSelectionFilter(dbName, dynamicEntity.Idx)).Select(e => new UserSelectionElement(e.Idx)).ToList()
                                       };
 
                             destination.Selections[dbName].Remove(dynamicSelection);

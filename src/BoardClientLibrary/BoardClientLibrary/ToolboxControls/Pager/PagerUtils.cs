@@ -13,7 +13,7 @@ namespace BoardClientLibrary.ToolboxControls.Pager
         {
             if (initialSelectedElement != 0)
             {
-                var lstSelection = UserSelection.Create(entityIdx, UserSelectionMode.Sel, PagerActionEnum.UseSelection, new List<int>() { initialSelectedElement });
+                var initialSelection = UserSelection.Create(entityIdx, UserSelectionMode.Sel, PagerActionEnum.UseSelection, new List<int>() { initialSelectedElement });
                 if (!pages.ContainsKey(databaseName))
                 {
                     pages.Add(databaseName, new List<UserSelection>());
@@ -25,7 +25,7 @@ namespace BoardClientLibrary.ToolboxControls.Pager
                 }
 
                 pages[databaseName].RemoveAll(p => p.EntityIdx == entityIdx);
-                pages[databaseName].Add(lstSelection);
+                pages[databaseName].Add(initialSelection);
             }
         }
 
