@@ -48,9 +48,8 @@ namespace BoardClientLibrary.Extensions
                         var drChildren = drsource.GetChildRows(dr);
                         if (drChildren.Length == 1)
                         {
-                            var newflattenedrowparent = parentFlattenedRow;
                             drChildren[0].SetValues(parentFlattenedRow);
-                            drChildren[0].GenerateRow(newflattenedrowparent, dsflattened);
+                            drChildren[0].GenerateRow(parentFlattenedRow, dsflattened);
                         }
                         else
                         {
