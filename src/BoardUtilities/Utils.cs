@@ -103,6 +103,7 @@ namespace BoardUtilities
             return typeof(Utils).Assembly.GetName().Version;
         }
 
+        /// <summary>
         /// Lays out the screen's controls so that each can be drawn as a picture at its size.
         /// </summary>
         public static void InitializeScreenForImageGeneration(Screen screen)
