@@ -157,7 +157,7 @@ namespace BoardClientLibrary.Tests
             Assert.EndsWith("(1. load): No such file", failed.Message);
         }
 
-        private class RecordingService : IAngryBoardServerService
+        private class RecordingService : IProcedureServerService
         {
             public readonly List<string> Calls = new List<string>();
 
@@ -167,9 +167,9 @@ namespace BoardClientLibrary.Tests
             public void DeleteCheckpointProcedure(Guid contextGuid) { Calls.Add("delete " + contextGuid); }
         }
 
-        private class AngryRunner : AngryBoardProcedureRunner
+        private class ServiceRunner : ServerServiceProcedureRunner
         {
-            public AngryRunner(IAngryBoardServerService service, Procedure procedure)
+            public ServiceRunner(IProcedureServerService service, Procedure procedure)
                 : base(service, procedure, null, Guid.Empty, null)
             {
             }
@@ -187,7 +187,7 @@ namespace BoardClientLibrary.Tests
         public void AnotherBackendTakesTheRunnersServerCalls()
         {
             var service = new RecordingService();
-            var runner = new AngryRunner(service, NewProcedure(new[] { new TestAction { Name = "load" } }));
+            var runner = new ServiceRunner(service, NewProcedure(new[] { new TestAction { Name = "load" } }));
 
             runner.CallTheServer();
 

@@ -5,12 +5,12 @@ using BoardUtilities;
 
 namespace Procedures
 {
-	public class AngryBoardProcedureRunner : ClientProcedureRunner
+	public class ServerServiceProcedureRunner : ClientProcedureRunner
 	{
-		private readonly IAngryBoardServerService _serverService;
+		private readonly IProcedureServerService _serverService;
 
-		public AngryBoardProcedureRunner(
-			IAngryBoardServerService serverService,
+		public ServerServiceProcedureRunner(
+			IProcedureServerService serverService,
 			Procedure procedure,
 			ClientFilters currentFilters,
 			Guid atoContainer,
