@@ -263,8 +263,8 @@ namespace BoardClientLibrary
 			                            	}
 			                            };
 
-			_backgroundWorker.RunWorkerCompleted += (param0, param1) => { };
-			_backgroundWorker.RunWorkerFailed += (param0, param1) => { };
+			_backgroundWorker.RunWorkerCompleted += (sender, e) => { };
+			_backgroundWorker.RunWorkerFailed += (sender, e) => { };
 
 			_backgroundWorker.WorkerSupportsCancellation = true;
 
