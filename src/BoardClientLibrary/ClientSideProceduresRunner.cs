@@ -228,10 +228,10 @@ namespace Procedures
 
         private static bool CanExecuteNextStep(ProcedureContext context, Procedures.Action.IAction action, string currentUser,bool executeOnServerWhenPossible)
         {
-            ProcedureExecutionSide action1Side = action.GetProcedureExecutionSide();
+            ProcedureExecutionSide actionSide = action.GetProcedureExecutionSide();
 
-            if (action1Side == ProcedureExecutionSide.noSide ||
-                (action1Side == ProcedureExecutionSide.peerSide && executeOnServerWhenPossible) )
+            if (actionSide == ProcedureExecutionSide.noSide ||
+                (actionSide == ProcedureExecutionSide.peerSide && executeOnServerWhenPossible) )
 
                 return false;
 

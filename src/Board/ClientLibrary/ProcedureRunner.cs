@@ -52,19 +52,19 @@ namespace Procedures
                 List<string> proceduresList = BoardServerInterface.BoardServerInterface.GetDatabaseProcedures(DBName);
                 if (proceduresList != null)
                 {
-                    foreach (var ctn in proceduresList)
+                    foreach (var procedureFileName in proceduresList)
                     {
                         string id;
                         string name;
-                        int indexOfIDMark = ctn.IndexOf("#!!#");
+                        int indexOfIDMark = procedureFileName.IndexOf("#!!#");
                         if (indexOfIDMark > 0)
                         {
-                            id = ctn.Substring(0, indexOfIDMark);
-                            name = ctn.Substring(indexOfIDMark + 4, ctn.Length - indexOfIDMark - 4);
+                            id = procedureFileName.Substring(0, indexOfIDMark);
+                            name = procedureFileName.Substring(indexOfIDMark + 4, procedureFileName.Length - indexOfIDMark - 4);
                         }
                         else
                         {
-                            id = ctn;
+                            id = procedureFileName;
                             name = id;
                         }
                        
