@@ -93,8 +93,8 @@ namespace BoardCapsuleManager
                 }
 
                 //Save in tmp directory 
-                var tmpPath2 = BoardCapsuleManager.TMP_MEDIA_DIRECTORY + guid.ToString();
-                System.IO.File.Copy(filePath, tmpPath2, true);
+                var tmpMediaPath = BoardCapsuleManager.TMP_MEDIA_DIRECTORY + guid.ToString();
+                System.IO.File.Copy(filePath, tmpMediaPath, true);
 
                 //Save in capsule.
                 if (cps.Location == BoardUtilities.LocationEnum.Local)

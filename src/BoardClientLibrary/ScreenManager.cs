@@ -73,9 +73,9 @@ namespace BoardCapsuleManager
                         return null;
                     }
 
-                    var retV = BoardMessageBox.Show("The screen is not readable. Do you want to attempt a repair?", "Corrupted Screen",
+                    var repairAnswer = BoardMessageBox.Show("The screen is not readable. Do you want to attempt a repair?", "Corrupted Screen",
                         MessageBoxButton.YesNo, MessageBoxImage.Question);
-                    if (retV == MessageBoxResult.Yes)
+                    if (repairAnswer == MessageBoxResult.Yes)
                     {
                         MouseManager.SetWait();
                         var loadedScr = RepairScreen(cps, screenGuid);
@@ -342,9 +342,9 @@ namespace BoardCapsuleManager
             Stream serializedScreenStream = null;
             try
             {
-                var temp = CalculateScreenHashReturningStream(scr);
-                res = temp.First;
-                serializedScreenStream = temp.Second;
+                var hashResult = CalculateScreenHashReturningStream(scr);
+                res = hashResult.First;
+                serializedScreenStream = hashResult.Second;
             }
             finally
             {

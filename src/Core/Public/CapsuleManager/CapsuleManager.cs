@@ -556,13 +556,13 @@ namespace BoardCapsuleManager
 
                     }
 
-                    StringBuilder message2 =
+                    StringBuilder fullMessage =
                         new StringBuilder(
                             Localize.Me("The screen can't be saved due to the following errors:"));
-                    message2.AppendLine();
-                    message2.AppendLine(confirmMessage.ToString());
+                    fullMessage.AppendLine();
+                    fullMessage.AppendLine(confirmMessage.ToString());
 
-                    BoardMessageBox.Show(message2.ToString(), "", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    BoardMessageBox.Show(fullMessage.ToString(), "", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
                 }
             }
