@@ -86,7 +86,7 @@ namespace BoardCapsuleManager
                         guid = eachGuid;
 
                         //Reset BoardBitmapImages with images
-                        var result = new BoardBitmapImage(guid, true);
+                        new BoardBitmapImage(guid, true);
 
                         break;
                     }

@@ -109,7 +109,7 @@ namespace BoardCapsuleManager
 
 				if ((BoardContext.Current.IsProxyService == false))
 				{
-					((RoutedCommand)WorkspaceCommands.SaveSlidingMenuConfigurations).Execute((object)null, BoardContext.Current.MainWindow);
+					((RoutedCommand)WorkspaceCommands.SaveSlidingMenuConfigurations).Execute(null, BoardContext.Current.MainWindow);
 				}
 
 				// if home screen empty, set the first screen as home screen
