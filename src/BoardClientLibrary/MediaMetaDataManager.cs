@@ -86,15 +86,15 @@ namespace BoardCapsuleManager
                         guid = eachGuid;
 
                         //Reset BoardBitmapImages with images
-                        var result = new BoardBitmapImage(guid, true);
+                        new BoardBitmapImage(guid, true);
 
                         break;
                     }
                 }
 
                 //Save in tmp directory 
-                var tmpPath2 = BoardCapsuleManager.TMP_MEDIA_DIRECTORY + guid.ToString();
-                System.IO.File.Copy(filePath, tmpPath2, true);
+                var tmpMediaPath = BoardCapsuleManager.TMP_MEDIA_DIRECTORY + guid.ToString();
+                System.IO.File.Copy(filePath, tmpMediaPath, true);
 
                 //Save in capsule.
                 if (cps.Location == BoardUtilities.LocationEnum.Local)

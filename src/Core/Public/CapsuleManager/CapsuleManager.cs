@@ -109,7 +109,7 @@ namespace BoardCapsuleManager
 
 				if ((BoardContext.Current.IsProxyService == false))
 				{
-					((RoutedCommand)WorkspaceCommands.SaveSlidingMenuConfigurations).Execute((object)null, BoardContext.Current.MainWindow);
+					((RoutedCommand)WorkspaceCommands.SaveSlidingMenuConfigurations).Execute(null, BoardContext.Current.MainWindow);
 				}
 
 				// if home screen empty, set the first screen as home screen
@@ -556,13 +556,13 @@ namespace BoardCapsuleManager
 
                     }
 
-                    StringBuilder message2 =
+                    StringBuilder fullMessage =
                         new StringBuilder(
                             Localize.Me("The screen can't be saved due to the following errors:"));
-                    message2.AppendLine();
-                    message2.AppendLine(confirmMessage.ToString());
+                    fullMessage.AppendLine();
+                    fullMessage.AppendLine(confirmMessage.ToString());
 
-                    BoardMessageBox.Show(message2.ToString(), "", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    BoardMessageBox.Show(fullMessage.ToString(), "", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return false;
                 }
             }
