@@ -189,10 +189,10 @@ namespace BoardUILibrary
 
             m_closingButtons = closingButtons;
 
-            foreach (var w in m_closingButtons)
+            foreach (var button in m_closingButtons)
             {
-                w.Click += ClosingButton_Click;
-                w.PreviewMouseDown += ClosingButton_PreviewMouseDown;
+                button.Click += ClosingButton_Click;
+                button.PreviewMouseDown += ClosingButton_PreviewMouseDown;
             }
 
 
@@ -203,10 +203,10 @@ namespace BoardUILibrary
             if (_isOfficeAddIn)
                 ThemeManager.SetTheme(dialogContent, CommonThemeName.DarkTeal.ToString());
 
-            bool b = true;
+            bool canEmulate = true;
 
             if (Owner == null || _isOfficeAddIn)
-                b = false;
+                canEmulate = false;
 
 
             bool webXbap = false;
@@ -219,14 +219,14 @@ namespace BoardUILibrary
 
             if (!Settings.Default.UseEmulatedModalDialog)
             {
-                if (b)
+                if (canEmulate)
                     useEmulatedDialog = false;
             }
 
 
             if (webXbap)
             {
-                if (b)
+                if (canEmulate)
                 {
                     EmulatedDialog = true;
                     owner = Owner;
@@ -241,7 +241,7 @@ namespace BoardUILibrary
             }
             else if (useEmulatedDialog)
             {
-                if (b)
+                if (canEmulate)
                 {
                     EmulatedDialog = true;
                     owner = Owner;
@@ -319,10 +319,10 @@ namespace BoardUILibrary
             if (m_closingButtons == null)
                 return;
 
-            foreach (var w in m_closingButtons)
+            foreach (var button in m_closingButtons)
             {
-                w.Click -= ClosingButton_Click;
-                w.PreviewMouseDown -= ClosingButton_PreviewMouseDown;
+                button.Click -= ClosingButton_Click;
+                button.PreviewMouseDown -= ClosingButton_PreviewMouseDown;
             }
             m_closingButtons = null;
         }
