@@ -28,8 +28,8 @@ namespace BoardClientLibrary
             IsEditable = true;
             IsTextSearchEnabled = false;
 
-            PropertyChangeNotifier r = new PropertyChangeNotifier(this, "IsTextSearchEnabled");
-            r.ValueChanged += (sender, args) =>
+            PropertyChangeNotifier notifier = new PropertyChangeNotifier(this, "IsTextSearchEnabled");
+            notifier.ValueChanged += (sender, args) =>
             {
                 if (this.IsTextSearchEnabled)
                 {
@@ -53,7 +53,7 @@ namespace BoardClientLibrary
             {
                 textBox = Template.FindName("PART_EditableTextBox", this) as TextBox;
                 popup = Template.FindName("PART_Popup", this) as Popup;
-                if (textBox != null) textBox.TextChanged += (param0, param1) =>
+                if (textBox != null) textBox.TextChanged += (sender, args) =>
 
                 {
                     if (textBox.Text.Length == 0)
@@ -103,7 +103,7 @@ namespace BoardClientLibrary
                 if (delaySearchWorker == null)
                 {
                     delaySearchWorker = new BackgroundWorker();
-                    delaySearchWorker.DoWork += (param0, param1) =>
+                    delaySearchWorker.DoWork += (sender, args) =>
                     {
                         do
                         {
@@ -111,7 +111,7 @@ namespace BoardClientLibrary
                             Thread.Sleep(REMOTE_SEARCH_DELAY);
                         } while (textChanged);
                     } ;
-                    delaySearchWorker.RunWorkerCompleted += (param0, param1) =>
+                    delaySearchWorker.RunWorkerCompleted += (sender, args) =>
                     {
                         if (textBox == null) { Update(); if (textBox == null) { return; } };
                         if ((!popup.IsOpen) && (!string.IsNullOrEmpty(textBox.Text)))
@@ -137,7 +137,7 @@ namespace BoardClientLibrary
         protected virtual void Filter(string filterText)
         {
             // If you wish case-sensitive comparison, use a.Contains() instead of a.ToUpper().Contains()
-            Items.Filter += a => a.ToString().ToUpper().Contains(filterText.ToUpper()) ? true : false;
+            Items.Filter += a => a.ToString().ToUpper().Contains(filterText.ToUpper());
         }
 
         public void ResetSelection()
