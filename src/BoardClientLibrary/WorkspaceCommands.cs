@@ -89,7 +89,7 @@ namespace BoardClientLibrary
         private static RibbonCommand recordSession;
         private static RibbonCommand stopRecordSession;
         private static RibbonCommand playSession;
-        private static RibbonCommand @select;
+        private static RibbonCommand select;
         private static RibbonCommand goToScreen;
         private static RibbonCommand goToScreenSelf;
         private static RibbonCommand goToScreenSelfNoHistory;
@@ -1476,7 +1476,7 @@ namespace BoardClientLibrary
         {
             get
             {
-                return @select ?? (@select = new RibbonCommand("Select", typeof (ActiproSoftware.Windows.Controls.Ribbon.Ribbon), Localize.Me("Select"), "pack://application:,,,/BoardUILibrary;component/Images/Ribbon/Select_32.png", "pack://application:,,,/BoardUILibrary;component/Images/Ribbon/Select_16.png", Localize.Me("Open the Select window.")));
+                return select ?? (select = new RibbonCommand("Select", typeof (ActiproSoftware.Windows.Controls.Ribbon.Ribbon), Localize.Me("Select"), "pack://application:,,,/BoardUILibrary;component/Images/Ribbon/Select_32.png", "pack://application:,,,/BoardUILibrary;component/Images/Ribbon/Select_16.png", Localize.Me("Open the Select window.")));
             }
         }
 
