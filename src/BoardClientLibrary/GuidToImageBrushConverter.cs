@@ -25,13 +25,11 @@ namespace BoardClientLibrary
                     {
                         if (imageSource is BoardRemoteBitmapImage)
                         {
-                            BoardRemoteBitmapImage image = new BoardRemoteBitmapImage(((BoardRemoteBitmapImage)imageSource).ImagePath, true);
-                            return image;
+                            return new BoardRemoteBitmapImage(((BoardRemoteBitmapImage)imageSource).ImagePath, true);
                         }
                         else if (imageSource is BoardBitmapImage)
                         {
-                            BoardBitmapImage image = new BoardBitmapImage(((BoardBitmapImage)imageSource).ImageID, false, true);
-                            return image;
+                            return new BoardBitmapImage(((BoardBitmapImage)imageSource).ImageID, false, true);
                         }
                     }
                     else
