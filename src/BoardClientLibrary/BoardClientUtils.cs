@@ -1898,11 +1898,11 @@ namespace BoardClientLibrary
         /// <param name="source"></param>
         public static void InsertImageInDocument(Word.Document doc, Word.Range range, BitmapSource source, string xaml)
         {
-            object oMissing = range;
+            object oRange = range;
 
             string tmpPath = SaveTmpImage(source);
 
-            Word.InlineShape shape = doc.InlineShapes.AddPicture(tmpPath, LinkToFile: false, SaveWithDocument: true, Range: oMissing);
+            Word.InlineShape shape = doc.InlineShapes.AddPicture(tmpPath, LinkToFile: false, SaveWithDocument: true, Range: oRange);
 
             ReportingUtilities.SetOfficeImageField(shape, xaml);
 
