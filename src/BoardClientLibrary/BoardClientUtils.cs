@@ -1428,7 +1428,7 @@ namespace BoardClientLibrary
         public static List<Entity> FindDirectRelations(this Entity entity)
         {
             List<Entity> directRelations = new List<Entity>();
-            foreach (Entity item in (List<Entity>)entity.MoreAggregate)
+            foreach (Entity item in entity.MoreAggregate)
             {
                 if (item.Level == (entity.Level + 1))
                 {
@@ -1697,7 +1697,7 @@ namespace BoardClientLibrary
         /// <returns>
         ///   <c>true</c> if the specified file has active handles; otherwise, <c>false</c>.
         /// </returns>
-        public static bool HasActiveHandles(this FileInfo @file)
+        public static bool HasActiveHandles(this FileInfo file)
         {
             try
             {
@@ -2078,7 +2078,7 @@ namespace BoardClientLibrary
 
             if (value != null)
             {
-                FlowDocument document = (FlowDocument)value;
+                FlowDocument document = value;
                 TextRange range = new TextRange(document.ContentStart, document.ContentEnd);
 
                 foreach (var block in value.Blocks)
