@@ -1,5 +1,5 @@
 // Stands in for the Office core library (office.dll): _IMsoDispObj, which the project's own COMAddIn and
-// COMAddIns declarations (src/NorteTia/NorteTia/Microsoft.Office.Interop) derive from; and, for the stand-in
+// COMAddIns declarations (src/Microsoft.Office.Core) derive from; and, for the stand-in
 // applications, their COM add-ins list holding the Board add-in, and the plain XML file they save to.
 using System;
 using System.Collections;

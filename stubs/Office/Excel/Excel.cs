@@ -1,5 +1,5 @@
 // Stands in for the Microsoft Excel interop assembly (Microsoft.Office.Interop.Excel): the interfaces and
-// enums that the library calls and that its own declarations (src/ElviBex/Boards/Microsoft.Office.Interop)
+// enums that the library calls and that its own declarations (src/Microsoft.Office.Interop.Excel)
 // lack, with only the members it calls. ExcelApplication implements them in memory; `new Excel.Application()` gives one.
 using System.Collections;
 using System.Runtime.InteropServices;
