@@ -182,9 +182,9 @@ namespace BoardClientLibrary
 						metaData.ValuesFormatterToExcel(m_isBasedOnPivotTable);
 						metaData.FormatLabelCells(m_isBasedOnPivotTable);
 						Range range = (Range)worksheet.Cells.Range[worksheet.Cells[1, 1],
-							worksheet.Cells[((object[,]) metaData.Values).GetUpperBound(0) + 1,
-								((object[,]) metaData.Values).GetUpperBound(1) + 1]];
-						range.Value2 = (object[,]) metaData.Values;
+							worksheet.Cells[metaData.Values.GetUpperBound(0) + 1,
+								metaData.Values.GetUpperBound(1) + 1]];
+						range.Value2 = metaData.Values;
 						if (!m_isBasedOnPivotTable)
 						{
 							// Removes the first Column from the Data Sheets.

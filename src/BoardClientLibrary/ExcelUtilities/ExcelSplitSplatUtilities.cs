@@ -33,10 +33,10 @@ namespace BoardExcelUtilities
             }
             else return 1; 
             
-            if ((double)originalValue == 0) return 1; 
+            if (originalValue == 0) return 1; 
 
                         
-            return updatedValuDouble / (double)originalValue;        
+            return updatedValuDouble / originalValue;        
         }
 
         // Split splat current row

@@ -382,7 +382,7 @@ namespace BoardExcelUtilities
 
 
                         UserSelection currentMasterSelection = new UserSelection(entity.EntityIdx, UserSelectionMode.ID);
-                        currentMasterSelection.ElementsList.Add(new UserSelectionElement(((LayoutEntityByPage)entity).CurrentElementIdx));
+                        currentMasterSelection.ElementsList.Add(new UserSelectionElement(entity.CurrentElementIdx));
 
                         if (!outputFilters.Selections.ContainsKey(database))
                             outputFilters.Selections.Add(database, new List<UserSelection>());

@@ -49,17 +49,17 @@ namespace BoardExcelUtilities
       {
         if(layoutResponse.CellsInfo != null)
         {
-          byte[,] newLocked = new byte[((object[,])metaData.Values).GetLength(0), ((object[,])metaData.Values).GetLength(1)];
+          byte[,] newLocked = new byte[metaData.Values.GetLength(0), metaData.Values.GetLength(1)];
           foreach(CellInfo info in layoutResponse.CellsInfo)
           {
             if(info.IsLocked)
-              newLocked[info.Row, info.Column] = (byte)1;
+              newLocked[info.Row, info.Column] = 1;
 
           }
           metaData.InsertLockedCells(row, newLocked);
         }
         else
-          metaData.InsertEmptyLockedCells(row, ((object[,])layoutResponse.Values).GetUpperBound(0), ((object[,])layoutResponse.Values).GetUpperBound(1));
+          metaData.InsertEmptyLockedCells(row, layoutResponse.Values.GetUpperBound(0), layoutResponse.Values.GetUpperBound(1));
 
       }
     }
@@ -100,7 +100,7 @@ namespace BoardExcelUtilities
       {
         int row = drillKeys[i];
         int entityDrillBy = -1;
-        if(metaData.Rows[row - 1] is ValueSpreadRowDescription && row < ((object[,])metaData.Values).GetUpperBound(0) + 1)
+        if(metaData.Rows[row - 1] is ValueSpreadRowDescription && row < metaData.Values.GetUpperBound(0) + 1)
           entityDrillBy = ((ContinueDrillDownAction)metaData.Layout.Layout.DrillDownActions[0]).Entity;
         else if(metaData.Rows[row - 1] is DrillSpreadRowDescription && metaData.Layout.Layout.DrillDownActions.ContainsKey(((DrillSpreadRowDescription)metaData.Rows[row - 1]).DrillLevel))
           entityDrillBy = ((ContinueDrillDownAction)metaData.Layout.Layout.DrillDownActions[((DrillSpreadRowDescription)metaData.Rows[row - 1]).DrillLevel]).Entity;
@@ -146,7 +146,7 @@ namespace BoardExcelUtilities
       foreach(var singleLayoutResponse in layoutResponses)
       {
         LayoutResponse layoutResponse = singleLayoutResponse.Value;
-        object[,] values = new object[((object[,])layoutResponse.Values).GetUpperBound(0) + 1, ((object[,])layoutResponse.Values).GetUpperBound(1) + 1];
+        object[,] values = new object[layoutResponse.Values.GetUpperBound(0) + 1, layoutResponse.Values.GetUpperBound(1) + 1];
         if(singleLayoutResponse.Key == 0)
         {
           try
@@ -161,7 +161,7 @@ namespace BoardExcelUtilities
           metaData.ValuesFormatterToExcel(pivotTableMode);
           foreach(var group in metaData.RowDrillGroups)
           {
-            metaData.Values = ExcelSpreadMetaData.ArrayInsertRow((object[,])metaData.Values, group.Value, group.Key - 1);
+            metaData.Values = ExcelSpreadMetaData.ArrayInsertRow(metaData.Values, group.Value, group.Key - 1);
           }
         }
         else
@@ -192,23 +192,23 @@ namespace BoardExcelUtilities
         {
           if(key > row.Key && rowToRemove > key)
           {
-            rowToRemove = rowToRemove + ((object[,])metaData.RowDrillGroups[key]).GetUpperBound(0) + 1;
+            rowToRemove = rowToRemove + metaData.RowDrillGroups[key].GetUpperBound(0) + 1;
             drillKeysToExclude.Add(key);
           }
         }
 
         if(!drillKeysToExclude.Contains(row.Key))
-          metaData.Values = ExcelSpreadMetaData.ArrayRemoveRow((object[,])metaData.Values, row.Key, rowToRemove);
+          metaData.Values = ExcelSpreadMetaData.ArrayRemoveRow(metaData.Values, row.Key, rowToRemove);
 
 
-        metaData.Values = ExcelSpreadMetaData.ArrayInsertRow((object[,])metaData.Values, row.Value, row.Key - 1);
+        metaData.Values = ExcelSpreadMetaData.ArrayInsertRow(metaData.Values, row.Value, row.Key - 1);
 
       }
     }
 
     private static void UpdateParentRowDrillGroup(this ExcelSpreadMetaData metaData, KeyValuePair<int, LayoutResponse> singleLayoutResponse, object[,] formattedValues)
     {
-      for(int i = ((object[,])metaData.Values).GetLowerBound(1); i < ((object[,])metaData.Values).GetUpperBound(1); i++)
+      for(int i = metaData.Values.GetLowerBound(1); i < metaData.Values.GetUpperBound(1); i++)
       {
         if(!(metaData.Cols[i] is LabelSpreadColDescription))
         {

@@ -582,9 +582,9 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                 if (spread.Rows[i] is DrillSpreadRowDescription && spread.Rows[i - 1] is ValueSpreadRowDescription
                     || (spread.Rows[i] is DrillSpreadRowDescription && spread.Rows[i - 1] is DrillSpreadRowDescription && ((DrillSpreadRowDescription)spread.Rows[i]).DrillLevel > ((DrillSpreadRowDescription)spread.Rows[i - 1]).DrillLevel))
                 {
-                    dynamic locked_row = currentLayout.Worksheet().Range[currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, currentLayout.NamedRange.Start.Col], currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, ((object[,])spread.Values).GetLength(1) + currentLayout.NamedRange.Start.Col - 2]];
+                    dynamic locked_row = currentLayout.Worksheet().Range[currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, currentLayout.NamedRange.Start.Col], currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, spread.Values.GetLength(1) + currentLayout.NamedRange.Start.Col - 2]];
 
-                    SetReadOnly(currentLayout.LockedCells, new IntPoint(i, 0), new IntPoint(i, ((object[,])spread.Values).GetLength(1) - 1));
+                    SetReadOnly(currentLayout.LockedCells, new IntPoint(i, 0), new IntPoint(i, spread.Values.GetLength(1) - 1));
 
                     int index = spread.Cols.FindIndex(cl => cl is LabelSpreadColDescription);
                     if (index >= 0)
@@ -754,14 +754,14 @@ Screen screen)
 
             if (currentLayout.PivotTableMode)
             {
-                labelCol = ((object[,])currentLayout.SpreadMetaData.Values).GetLength(1) - currentLayout.SpreadMetaData.Cols.Count;
+                labelCol = currentLayout.SpreadMetaData.Values.GetLength(1) - currentLayout.SpreadMetaData.Cols.Count;
             }
             else
             {
                 labelCol++;
             }
 
-            for (int i = 0; i <= ((object[,])currentLayout.SpreadMetaData.Values).GetUpperBound(0); i++)
+            for (int i = 0; i <= currentLayout.SpreadMetaData.Values.GetUpperBound(0); i++)
             {
                 object unsaved = ((object[,])unsavedRange)[i + 1, labelCol];
                 if (unsaved == null)
@@ -769,14 +769,14 @@ Screen screen)
                     unsaved = "";
                 }
 
-                if (!unsaved.Equals(((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol]) &&
+                if (!unsaved.Equals(currentLayout.SpreadMetaData.Values[i, labelCol]) &&
                 unsaved != null
-                   && ((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol] != null &&
-                   unsaved.ToString().Trim() != ((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol].ToString().Trim())
+                   && currentLayout.SpreadMetaData.Values[i, labelCol] != null &&
+                   unsaved.ToString().Trim() != currentLayout.SpreadMetaData.Values[i, labelCol].ToString().Trim())
                 {
                     StringBuilder res = new StringBuilder(@"'");
                     res.Append(unsaved.ToString());
-                    if (!res.ToString().Equals(((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol].ToString()))
+                    if (!res.ToString().Equals(currentLayout.SpreadMetaData.Values[i, labelCol].ToString()))
                     {
                         return false;
                     }
