@@ -12,8 +12,7 @@ namespace BoardExcelUtilities
             dynamic startCell = worksheet.Cells(namedRange.Start.Row, namedRange.Start.Col);
             dynamic endCell = worksheet.Cells(namedRange.Start.Row + namedRange.Size.Row - 1, namedRange.Start.Col + namedRange.Size.Col - 1);
 
-            Range rangeBetween = worksheet.Range[startCell, endCell];
-            return rangeBetween;
+            return worksheet.Range[startCell, endCell];
         }
     }
 }

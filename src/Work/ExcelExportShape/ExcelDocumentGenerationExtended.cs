@@ -45,8 +45,7 @@ namespace BoardExcelUtilities
         public object GetExcelInstance()
         {
             Type exceltype = System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-            object passedexcelinstance = Activator.CreateInstance(exceltype);
-            return passedexcelinstance;
+            return Activator.CreateInstance(exceltype);
         }
 
         #endregion STATIC

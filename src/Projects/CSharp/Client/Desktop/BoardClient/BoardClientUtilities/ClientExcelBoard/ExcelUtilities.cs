@@ -288,8 +288,7 @@ ClientFilters filters)
             {
                 if (prop.Name == key)
                 {
-                    object o = prop.Value;
-                    return o;
+                    return prop.Value;
                 }
             }
             return null;
@@ -540,10 +539,8 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                 SelectResponse sr = BoardServerInterface.BoardServerInterface.ExecuteSelection(filters, sheetSpreadMetadata.Layout.Layout.CoreLayout.DatabaseName, null);
                 filters.ActiveCountSelection = sr.ClientFilters.ActiveCountSelection;
             }
-            Dictionary<Guid, LayoutBlockParams> analysis =
-                LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisAll(
+            return LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisAll(
                     BoardContext.Current.GetDataDictionary(sheetSpreadMetadata.Layout.Layout.CoreLayout.DatabaseName), sheetSpreadMetadata.Layout.Layout.CoreLayout, filters, new List<int>());
-            return analysis;
         }
 
         private static void SetReadOnly(byte[,] readonlyBitmap, IntPoint start, IntPoint end)
