@@ -38,8 +38,8 @@ namespace BoardClientLibrary
 
 		public object GetExcelInstance()
 		{
-			Type foo = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-			return (Application)Activator.CreateInstance(foo);
+			Type excelType = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
+			return (Application)Activator.CreateInstance(excelType);
 		}
 
 		public ExcelDocumentGenerationSimplified(List<Layout> layouts, bool isBasedOnPivotTable, string path)
@@ -131,9 +131,9 @@ namespace BoardClientLibrary
 							}
 						}
 						ExcelSpreadMetaData metaData = new ExcelSpreadMetaData();
-						Layout boxDimension = new ExcelLayout();
-						boxDimension.CoreLayout = currentLayout.CoreLayout;
-						metaData.Layout = new GuidLayout(boxDimension, 0);
+						Layout excelLayout = new ExcelLayout();
+						excelLayout.CoreLayout = currentLayout.CoreLayout;
+						metaData.Layout = new GuidLayout(excelLayout, 0);
 						LayoutResponse response = new LayoutResponse();
 						if (layoutResponse != null)
 						{
