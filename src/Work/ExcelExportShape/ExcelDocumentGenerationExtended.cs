@@ -217,16 +217,16 @@ namespace BoardExcelUtilities
 
                         spreadData.Layout = new GuidLayout(excelLayout);
 
-                        Screen OriginalScreen = new Screen { ScreenName = screenName };
-                        OriginalScreen.Filters.Selections.Add(layout.CoreLayout.DatabaseName, filters.Selections[layout.CoreLayout.DatabaseName]);
+                        Screen sheetScreen = new Screen { ScreenName = screenName };
+                        sheetScreen.Filters.Selections.Add(layout.CoreLayout.DatabaseName, filters.Selections[layout.CoreLayout.DatabaseName]);
 
-                        ExcelUtilities.SetWorksheetScreen(worksheet, OriginalScreen);
+                        ExcelUtilities.SetWorksheetScreen(worksheet, sheetScreen);
 
                         worksheet.Cells.Locked = false;
                         ExcelLayoutContext excellayoutcontex = ExcelLayoutContextExtensions.CreateNew(new IntPoint(1, 1), worksheet, layout.CoreLayout.DatabaseName, spreadData, m_isBasedOnPivotTable, wrapTextColumns, wrapHeaders, useExcelFormulas, workBook);
 
                         workBook.Application.ScreenUpdating = false;
-                        ExcelUtilities.DisplayResult(excellayoutcontex, true, layoutResp, filters, workBook, OriginalScreen);
+                        ExcelUtilities.DisplayResult(excellayoutcontex, true, layoutResp, filters, workBook, sheetScreen);
                         ExcelLayoutContextExtensions.AutoFit(excellayoutcontex, workBook);
                         workBook.Application.ScreenUpdating = true;
 
