@@ -452,10 +452,10 @@ Dictionary<Guid, LayoutBlockParams> analysis)
             List<SpreadColDescription> metadataCopy = Cloner.Clone(sheetSpreadMetadata.Cols);
             if (analysis == null)
             {
-                analysis = GetLayAnalisys(sheetSpreadMetadata, ws, wb);
+                analysis = GetLayoutAnalysis(sheetSpreadMetadata, ws, wb);
             }
             int rowsCount = sheetSpreadMetadata.Rows.Count;
-            int lockedCellsCols = sheetSpreadMetadata.LockedCells == null ? 0 : sheetSpreadMetadata.LockedCells.GetLength(0);
+            int lockedCellsRows = sheetSpreadMetadata.LockedCells == null ? 0 : sheetSpreadMetadata.LockedCells.GetLength(0);
             var time1 = DateTime.Now.Ticks;
             const int FIRST_DATA_ROW = 2;
             int xlRowsCount = dataViewRange.Rows.Count; // optimisation
@@ -490,7 +490,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                     {
                         for (int rowIdx = 0; rowIdx < rowsCount; rowIdx++)
                         {
-                            if (lockedCellsCols > (rowIdx + 1) && sheetSpreadMetadata.LockedCells[rowIdx + 1, metadataCopy.IndexOf(col) + 1] == 1)
+                            if (lockedCellsRows > (rowIdx + 1) && sheetSpreadMetadata.LockedCells[rowIdx + 1, metadataCopy.IndexOf(col) + 1] == 1)
                             {
                                 var lockedCell = dataViewRange.Worksheet.Range[dataViewRange.Cells[rowIdx + 1, col.SpreadCol],
                                     dataViewRange.Cells[rowIdx + 1, col.SpreadCol]];
@@ -531,7 +531,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
             var timeSecondStart = new TimeSpan(time2 - time1).TotalSeconds;
         }
 
-        private static Dictionary<Guid, LayoutBlockParams> GetLayAnalisys(ExcelSpreadMetaData sheetSpreadMetadata, Worksheet ws, Workbook wb)
+        private static Dictionary<Guid, LayoutBlockParams> GetLayoutAnalysis(ExcelSpreadMetaData sheetSpreadMetadata, Worksheet ws, Workbook wb)
         {
             var filters = GetFiltersToUse(wb, ws);
             if (filters.ActiveCountSelection == null || filters.ActiveCountSelection.Count == 0)
