@@ -91,8 +91,8 @@ namespace BoardExcelUtilities
         }
         public void Generate(object passedExcelInstance, String screenName, ClientFilters filters, bool useExcelFormulas)
         {
-            Thread excelThread = Thread.CurrentThread;
-            var originalCulture = excelThread.CurrentCulture;
+            Thread currentThread = Thread.CurrentThread;
+            var originalCulture = currentThread.CurrentCulture;
             Microsoft.Office.Interop.Excel.Application ExcelInstance = null;
 
             try
@@ -299,7 +299,7 @@ namespace BoardExcelUtilities
             }
             finally
             {
-                excelThread.CurrentCulture = originalCulture;
+                currentThread.CurrentCulture = originalCulture;
             }
         }
         #endregion PUBLIC
