@@ -45,8 +45,7 @@ namespace BoardExcelUtilities
         public object GetExcelInstance()
         {
             Type exceltype = System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-            object passedexcelinstance = Activator.CreateInstance(exceltype);
-            return passedexcelinstance;
+            return Activator.CreateInstance(exceltype);
         }
 
         #endregion STATIC
@@ -92,8 +91,8 @@ namespace BoardExcelUtilities
         }
         public void Generate(object passedExcelInstance, String screenName, ClientFilters filters, bool useExcelFormulas)
         {
-            Thread excelThread = Thread.CurrentThread;
-            var originalCulture = excelThread.CurrentCulture;
+            Thread currentThread = Thread.CurrentThread;
+            var originalCulture = currentThread.CurrentCulture;
             Microsoft.Office.Interop.Excel.Application ExcelInstance = null;
 
             try
@@ -218,16 +217,16 @@ namespace BoardExcelUtilities
 
                         spreadData.Layout = new GuidLayout(excelLayout);
 
-                        Screen OriginalScreen = new Screen { ScreenName = screenName };
-                        OriginalScreen.Filters.Selections.Add(layout.CoreLayout.DatabaseName, filters.Selections[layout.CoreLayout.DatabaseName]);
+                        Screen sheetScreen = new Screen { ScreenName = screenName };
+                        sheetScreen.Filters.Selections.Add(layout.CoreLayout.DatabaseName, filters.Selections[layout.CoreLayout.DatabaseName]);
 
-                        ExcelUtilities.SetWorksheetScreen(worksheet, OriginalScreen);
+                        ExcelUtilities.SetWorksheetScreen(worksheet, sheetScreen);
 
                         worksheet.Cells.Locked = false;
                         ExcelLayoutContext excellayoutcontex = ExcelLayoutContextExtensions.CreateNew(new IntPoint(1, 1), worksheet, layout.CoreLayout.DatabaseName, spreadData, m_isBasedOnPivotTable, wrapTextColumns, wrapHeaders, useExcelFormulas, workBook);
 
                         workBook.Application.ScreenUpdating = false;
-                        ExcelUtilities.DisplayResult(excellayoutcontex, true, layoutResp, filters, workBook, OriginalScreen);
+                        ExcelUtilities.DisplayResult(excellayoutcontex, true, layoutResp, filters, workBook, sheetScreen);
                         ExcelLayoutContextExtensions.AutoFit(excellayoutcontex, workBook);
                         workBook.Application.ScreenUpdating = true;
 
@@ -300,7 +299,7 @@ namespace BoardExcelUtilities
             }
             finally
             {
-                excelThread.CurrentCulture = originalCulture;
+                currentThread.CurrentCulture = originalCulture;
             }
         }
         #endregion PUBLIC
@@ -382,7 +381,7 @@ namespace BoardExcelUtilities
 
 
                         UserSelection currentMasterSelection = new UserSelection(entity.EntityIdx, UserSelectionMode.ID);
-                        currentMasterSelection.ElementsList.Add(new UserSelectionElement(((LayoutEntityByPage)entity).CurrentElementIdx));
+                        currentMasterSelection.ElementsList.Add(new UserSelectionElement(entity.CurrentElementIdx));
 
                         if (!outputFilters.Selections.ContainsKey(database))
                             outputFilters.Selections.Add(database, new List<UserSelection>());

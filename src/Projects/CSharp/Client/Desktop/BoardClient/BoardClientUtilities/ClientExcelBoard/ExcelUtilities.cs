@@ -288,8 +288,7 @@ ClientFilters filters)
             {
                 if (prop.Name == key)
                 {
-                    object o = prop.Value;
-                    return o;
+                    return prop.Value;
                 }
             }
             return null;
@@ -453,10 +452,10 @@ Dictionary<Guid, LayoutBlockParams> analysis)
             List<SpreadColDescription> metadataCopy = Cloner.Clone(sheetSpreadMetadata.Cols);
             if (analysis == null)
             {
-                analysis = GetLayAnalisys(sheetSpreadMetadata, ws, wb);
+                analysis = GetLayoutAnalysis(sheetSpreadMetadata, ws, wb);
             }
             int rowsCount = sheetSpreadMetadata.Rows.Count;
-            int lockedCellsCols = sheetSpreadMetadata.LockedCells == null ? 0 : sheetSpreadMetadata.LockedCells.GetLength(0);
+            int lockedCellsRows = sheetSpreadMetadata.LockedCells == null ? 0 : sheetSpreadMetadata.LockedCells.GetLength(0);
             var time1 = DateTime.Now.Ticks;
             const int FIRST_DATA_ROW = 2;
             int xlRowsCount = dataViewRange.Rows.Count; // optimisation
@@ -491,7 +490,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                     {
                         for (int rowIdx = 0; rowIdx < rowsCount; rowIdx++)
                         {
-                            if (lockedCellsCols > (rowIdx + 1) && sheetSpreadMetadata.LockedCells[rowIdx + 1, metadataCopy.IndexOf(col) + 1] == 1)
+                            if (lockedCellsRows > (rowIdx + 1) && sheetSpreadMetadata.LockedCells[rowIdx + 1, metadataCopy.IndexOf(col) + 1] == 1)
                             {
                                 var lockedCell = dataViewRange.Worksheet.Range[dataViewRange.Cells[rowIdx + 1, col.SpreadCol],
                                     dataViewRange.Cells[rowIdx + 1, col.SpreadCol]];
@@ -532,7 +531,7 @@ Dictionary<Guid, LayoutBlockParams> analysis)
             var timeSecondStart = new TimeSpan(time2 - time1).TotalSeconds;
         }
 
-        private static Dictionary<Guid, LayoutBlockParams> GetLayAnalisys(ExcelSpreadMetaData sheetSpreadMetadata, Worksheet ws, Workbook wb)
+        private static Dictionary<Guid, LayoutBlockParams> GetLayoutAnalysis(ExcelSpreadMetaData sheetSpreadMetadata, Worksheet ws, Workbook wb)
         {
             var filters = GetFiltersToUse(wb, ws);
             if (filters.ActiveCountSelection == null || filters.ActiveCountSelection.Count == 0)
@@ -540,10 +539,8 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                 SelectResponse sr = BoardServerInterface.BoardServerInterface.ExecuteSelection(filters, sheetSpreadMetadata.Layout.Layout.CoreLayout.DatabaseName, null);
                 filters.ActiveCountSelection = sr.ClientFilters.ActiveCountSelection;
             }
-            Dictionary<Guid, LayoutBlockParams> analysis =
-                LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisAll(
+            return LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisAll(
                     BoardContext.Current.GetDataDictionary(sheetSpreadMetadata.Layout.Layout.CoreLayout.DatabaseName), sheetSpreadMetadata.Layout.Layout.CoreLayout, filters, new List<int>());
-            return analysis;
         }
 
         private static void SetReadOnly(byte[,] readonlyBitmap, IntPoint start, IntPoint end)
@@ -582,9 +579,9 @@ Dictionary<Guid, LayoutBlockParams> analysis)
                 if (spread.Rows[i] is DrillSpreadRowDescription && spread.Rows[i - 1] is ValueSpreadRowDescription
                     || (spread.Rows[i] is DrillSpreadRowDescription && spread.Rows[i - 1] is DrillSpreadRowDescription && ((DrillSpreadRowDescription)spread.Rows[i]).DrillLevel > ((DrillSpreadRowDescription)spread.Rows[i - 1]).DrillLevel))
                 {
-                    dynamic locked_row = currentLayout.Worksheet().Range[currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, currentLayout.NamedRange.Start.Col], currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, ((object[,])spread.Values).GetLength(1) + currentLayout.NamedRange.Start.Col - 2]];
+                    dynamic locked_row = currentLayout.Worksheet().Range[currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, currentLayout.NamedRange.Start.Col], currentLayout.Worksheet().Cells[i + currentLayout.NamedRange.Start.Row - 1, spread.Values.GetLength(1) + currentLayout.NamedRange.Start.Col - 2]];
 
-                    SetReadOnly(currentLayout.LockedCells, new IntPoint(i, 0), new IntPoint(i, ((object[,])spread.Values).GetLength(1) - 1));
+                    SetReadOnly(currentLayout.LockedCells, new IntPoint(i, 0), new IntPoint(i, spread.Values.GetLength(1) - 1));
 
                     int index = spread.Cols.FindIndex(cl => cl is LabelSpreadColDescription);
                     if (index >= 0)
@@ -754,14 +751,14 @@ Screen screen)
 
             if (currentLayout.PivotTableMode)
             {
-                labelCol = ((object[,])currentLayout.SpreadMetaData.Values).GetLength(1) - currentLayout.SpreadMetaData.Cols.Count;
+                labelCol = currentLayout.SpreadMetaData.Values.GetLength(1) - currentLayout.SpreadMetaData.Cols.Count;
             }
             else
             {
                 labelCol++;
             }
 
-            for (int i = 0; i <= ((object[,])currentLayout.SpreadMetaData.Values).GetUpperBound(0); i++)
+            for (int i = 0; i <= currentLayout.SpreadMetaData.Values.GetUpperBound(0); i++)
             {
                 object unsaved = ((object[,])unsavedRange)[i + 1, labelCol];
                 if (unsaved == null)
@@ -769,14 +766,14 @@ Screen screen)
                     unsaved = "";
                 }
 
-                if (!unsaved.Equals(((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol]) &&
+                if (!unsaved.Equals(currentLayout.SpreadMetaData.Values[i, labelCol]) &&
                 unsaved != null
-                   && ((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol] != null &&
-                   unsaved.ToString().Trim() != ((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol].ToString().Trim())
+                   && currentLayout.SpreadMetaData.Values[i, labelCol] != null &&
+                   unsaved.ToString().Trim() != currentLayout.SpreadMetaData.Values[i, labelCol].ToString().Trim())
                 {
                     StringBuilder res = new StringBuilder(@"'");
                     res.Append(unsaved.ToString());
-                    if (!res.ToString().Equals(((object[,])currentLayout.SpreadMetaData.Values)[i, labelCol].ToString()))
+                    if (!res.ToString().Equals(currentLayout.SpreadMetaData.Values[i, labelCol].ToString()))
                     {
                         return false;
                     }
