@@ -519,9 +519,9 @@ namespace BoardClientLibrary
       Layout layoutToUse;
       if (!(layout is DataViewLayout))
       {
-        DataViewLayout tmp = new DataViewLayout();
-        tmp.CoreLayout = layout.CoreLayout;
-        layoutToUse = tmp.FillFromLayoutForDrill(layout);
+        DataViewLayout dataViewLayout = new DataViewLayout();
+        dataViewLayout.CoreLayout = layout.CoreLayout;
+        layoutToUse = dataViewLayout.FillFromLayoutForDrill(layout);
       }
       else
       {
@@ -530,24 +530,24 @@ namespace BoardClientLibrary
       
       if (action.OptionalLayout != null)
       {
-        var ebp = new List<LayoutEntityByPage>(layoutToUse.CoreLayout.EntitiesByPage);
+        var layoutEntitiesByPage = new List<LayoutEntityByPage>(layoutToUse.CoreLayout.EntitiesByPage);
         layoutToUse = Cloner.Clone(action.OptionalLayout);
         layoutToUse.CoreLayout.EntitiesByPage.Clear();
-        layoutToUse.CoreLayout.EntitiesByPage.AddRange(ebp);
+        layoutToUse.CoreLayout.EntitiesByPage.AddRange(layoutEntitiesByPage);
       }
       bool asNewLayer = (action.OptionalLayout == null);
-      Layout lay = GenericSpreadMetaData.ModifyLayoutForDrilldown(entitiesByPage, layoutToUse, entityIdx, asNewLayer);
-      lay.CoreLayout = CoreLayout.ModifyLayoutForMasterSelection(Guid.Empty, masterSelection, lay.CoreLayout, lay.CoreLayout.DatabaseName, filters, true);      
+      Layout drilledLayout = GenericSpreadMetaData.ModifyLayoutForDrilldown(entitiesByPage, layoutToUse, entityIdx, asNewLayer);
+      drilledLayout.CoreLayout = CoreLayout.ModifyLayoutForMasterSelection(Guid.Empty, masterSelection, drilledLayout.CoreLayout, drilledLayout.CoreLayout.DatabaseName, filters, true);      
       
       // Made a copy of the previous layout to have all block setting
-      Layout lay2 = lay.GetLayoutWithAllBlocksVisible(true);
+      Layout layoutWithAllBlocks = drilledLayout.GetLayoutWithAllBlocksVisible(true);
 
       //To be careful that the tuners are still there!
-      lay2.CoreLayout = CoreLayout.ModifyLayoutForATOTuners(lay2.CoreLayout, atoContainer);
+      layoutWithAllBlocks.CoreLayout = CoreLayout.ModifyLayoutForATOTuners(layoutWithAllBlocks.CoreLayout, atoContainer);
 
-      lay.DrillDownActions = layout.DrillDownActions;
+      drilledLayout.DrillDownActions = layout.DrillDownActions;
 
-      return new Tuple<Layout, Layout>(lay2, lay);
+      return new Tuple<Layout, Layout>(layoutWithAllBlocks, drilledLayout);
     }
 
     public static SortedDictionary<int, List<int>> ConvertEntitiesByPageToSelections(IEnumerable<LayoutEntityByPage> listDrillDown)
