@@ -19,7 +19,7 @@ namespace BoardClientLibrary
 
   public static class LayoutUtilities
   {
-    private static readonly object myLock = new object();
+    private static readonly object layoutAnalysisLock = new object();
 
     #region methods
 
@@ -623,8 +623,8 @@ namespace BoardClientLibrary
 				yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Database '{0}' is not available."), layout.CoreLayout.DatabaseName));
 				yield break;
 			}
-      var CurrDB = ddGetter(layout.CoreLayout.DatabaseName);
-			if (CurrDB == null)
+      var dataDictionary = ddGetter(layout.CoreLayout.DatabaseName);
+			if (dataDictionary == null)
 			{
 				yield return new LayoutContainer(LayoutStatus.Locked, localizer.BoardLocalize("Data Dictionary not found. Please select a database."));
 				yield break;
@@ -638,7 +638,7 @@ namespace BoardClientLibrary
 
 			foreach (var block in layout.CoreLayout.Blocks.Values)
 			{
-				block.SetDataDictionary(CurrDB);
+				block.SetDataDictionary(dataDictionary);
         if (block.IsEntityBlock)
 				{
 					if (((EntityBlock)block).EntityIdx < 1)
@@ -651,10 +651,10 @@ namespace BoardClientLibrary
             if (layout.CoreLayout.ByRowIdx.Count > 0)
             {
               int byrowIdx = layout.CoreLayout.ByRowIdx[layout.CoreLayout.ByRowIdx.Count - 1];
-              if (CurrDB.Entities.ContainsKey(byrowIdx))
+              if (dataDictionary.Entities.ContainsKey(byrowIdx))
               {
-                List<Entity> relateds = CurrDB.Entities[byrowIdx].FindDirectRelations();
-                if (!relateds.Contains(((EntityBlock)block).Ent))
+                List<Entity> relatedEntities = dataDictionary.Entities[byrowIdx].FindDirectRelations();
+                if (!relatedEntities.Contains(((EntityBlock)block).Ent))
                 {
                   yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' can use the option 'Enable Data Entry' only an a directly related entity."), block.Letter));
                   yield break;
@@ -676,20 +676,20 @@ namespace BoardClientLibrary
 
         if (block.IsDataBlock)
 				{
-					InfocubeBlock icb = (InfocubeBlock)block;
+					InfocubeBlock cubeBlock = (InfocubeBlock)block;
 					// can't trust CubeIsSet... it gets overridden by Cube with a setter that sets it to have a value...
-          if (icb.Cube == null || (icb.CubeName.Length == 0 && icb.RuleIdx == 0))
+          if (cubeBlock.Cube == null || (cubeBlock.CubeName.Length == 0 && cubeBlock.RuleIdx == 0))
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' must be set."), block.Letter));
 						yield break;
 					}
 
-          if (icb.Cube.DataType == DataTypeEnum.MXC && icb.AllowChanges == true)
+          if (cubeBlock.Cube.DataType == DataTypeEnum.MXC && cubeBlock.AllowChanges == true)
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use the option 'Enable Data Entry' on a MXC cube."),block.Letter));
 						yield break;
 					}
-					if (icb.Cube.IsBinary() && layout.CoreLayout.Align == AlignDirection.Vertical)
+					if (cubeBlock.Cube.IsBinary() && layout.CoreLayout.Align == AlignDirection.Vertical)
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use a binary cube if the layout is vertically aligned."), block.Letter));
 						yield break;
@@ -697,8 +697,8 @@ namespace BoardClientLibrary
 				}
         else if (block.IsRankingBlock)
 				{
-					RankingBlock r = (RankingBlock)block;
-          if (r.RankingFunction == RankingFunctionsEnum.Row && layout.CoreLayout.SortBlock == null)
+					RankingBlock rankingBlock = (RankingBlock)block;
+          if (rankingBlock.RankingFunction == RankingFunctionsEnum.Row && layout.CoreLayout.SortBlock == null)
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use this ranking function without a sorted block."), block.Letter));
 						yield break;
@@ -711,7 +711,7 @@ namespace BoardClientLibrary
             yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use the option 'Enable Data Entry' because there is an expression."), block.Letter));
             yield break;
           }
-          if (!CurrDB.Expressions.Contains(((ExpressionBlock)block).Expression))
+          if (!dataDictionary.Expressions.Contains(((ExpressionBlock)block).Expression))
           {
             yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' contains an expression that is missing in the database."), block.Letter));
             yield break;
@@ -743,10 +743,10 @@ namespace BoardClientLibrary
           {
             // solution treats Strings wiht "" and can handle as well functions or attribute names...
             var pattern = new Regex("\"[^\"]*\"");
-            string s = pattern.Replace(algoBlock.Algorithm, "#boardstring#");
+            string algorithmWithoutStrings = pattern.Replace(algoBlock.Algorithm, "#boardstring#");
 
             var regex = new Regex("[a-z]+");
-            var matches = regex.Matches(s);
+            var matches = regex.Matches(algorithmWithoutStrings);
             var blockHits = matches.Cast<Match>().Select(m => algoBlock.CoreLayout.GetBlockByLetter(m.Value)).Where(algorithmVar => algorithmVar != null); // removes attribute and function names
             if (blockHits.Any(algorithmVar => algoBlock == algorithmVar))
             {
@@ -808,7 +808,7 @@ namespace BoardClientLibrary
 			{
 				try
 				{
-          if (CurrDB.GetEntity(idx) == null)
+          if (dataDictionary.GetEntity(idx) == null)
 					{
 						layout.CoreLayout.RemoveEntityByCol(idx);
 						layout.CoreLayout.RemoveEntityByRow(idx);
@@ -853,7 +853,7 @@ namespace BoardClientLibrary
         yield break;
       }
 
- 			LayoutContainer result = layout.CheckSpecificLayoutConsistency(layout.CoreLayout.ByRowIdx.Count, layout.CoreLayout.ByColIdx.Count, CurrDB);
+ 			LayoutContainer result = layout.CheckSpecificLayoutConsistency(layout.CoreLayout.ByRowIdx.Count, layout.CoreLayout.ByColIdx.Count, dataDictionary);
 			if (result.Status != LayoutStatus.Executable)
 			{
 				yield return result;
@@ -870,9 +870,9 @@ namespace BoardClientLibrary
           if (block.BlockType == BlockTypes.Cube && layout.CoreLayout.AllowLogicChanges == false)
 					{
 						LayoutBlockParams blockParams;
-						lock(myLock)
+						lock(layoutAnalysisLock)
 						{
-							blockParams = LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisBlock(CurrDB, layout.CoreLayout, screenFilters, new List<int>(), block);							
+							blockParams = LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisBlock(dataDictionary, layout.CoreLayout, screenFilters, new List<int>(), block);							
 						}
 						if (blockParams != null && blockParams.Logic == true)
 						{
