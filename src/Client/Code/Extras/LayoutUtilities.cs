@@ -554,18 +554,18 @@ namespace BoardClientLibrary
     {
       SortedDictionary<int, List<int>> selections = new SortedDictionary<int, List<int>>();
 
-      foreach (LayoutEntityByPage l in listDrillDown)
+      foreach (LayoutEntityByPage entityByPage in listDrillDown)
 			{
-				if (selections.ContainsKey(l.EntityIdx))
+				if (selections.ContainsKey(entityByPage.EntityIdx))
         {
-					if (!selections[l.EntityIdx].Contains(l.CurrentElementIdx))
+					if (!selections[entityByPage.EntityIdx].Contains(entityByPage.CurrentElementIdx))
           {
-						selections[l.EntityIdx].Add(l.CurrentElementIdx);
+						selections[entityByPage.EntityIdx].Add(entityByPage.CurrentElementIdx);
           }
 				}  
         else
 				{
-					selections.Add(l.EntityIdx, new List<int>() { l.CurrentElementIdx });
+					selections.Add(entityByPage.EntityIdx, new List<int>() { entityByPage.CurrentElementIdx });
 				}
       }
 
@@ -1071,10 +1071,10 @@ namespace BoardClientLibrary
 				  {
 					filters.Selections[databaseName] = layout.References;
 
-					SelectResponse sr = selectionGetter(filters);
+					SelectResponse selectResponse = selectionGetter(filters);
 					List<UserSelection> selections = filters.Selections[databaseName];
-					ServerFilters serverFilters = sr.ServerFilters;
-					filters.UpdateFilters(sr.ClientFilters);
+					ServerFilters serverFilters = selectResponse.ServerFilters;
+					filters.UpdateFilters(selectResponse.ClientFilters);
 
 					if (parser.HasEntityName)
           {
@@ -1127,10 +1127,10 @@ namespace BoardClientLibrary
 
         filters.Selections[databaseName] = block.ReferTo.Where(s => s.EntityIdx != -1).ToList();
 
-				SelectResponse sr = selectionGetter(filters);
+				SelectResponse selectResponse = selectionGetter(filters);
 				List<UserSelection> selections = filters.Selections[databaseName];
-				ServerFilters serverFilters = sr.ServerFilters;
-				filters.UpdateFilters(sr.ClientFilters);
+				ServerFilters serverFilters = selectResponse.ServerFilters;
+				filters.UpdateFilters(selectResponse.ClientFilters);
 
 				if (parser.HasEntityName)
         {
