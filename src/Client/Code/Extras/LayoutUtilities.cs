@@ -184,9 +184,7 @@ namespace BoardClientLibrary
       }
 
       int columnPosition = layout.CoreLayout.GetColumnPositionInResult(cubeId, result);
-      object currvalue = result.Values[result.Values.GetLength(0) - 1, columnPosition];
-
-      return currvalue;
+      return result.Values[result.Values.GetLength(0) - 1, columnPosition];
     }
 
     public static object GetCubeValue(this Layout layout, LayoutResponse result, Guid cubeId)
