@@ -39,13 +39,13 @@ namespace BoardClientLibrary
 			//essere ancora stata salvata
 			if (pendingChanges != null)
 			{
-				foreach (Operation cnop in pendingChanges)
+				foreach (Operation operation in pendingChanges)
 				{
-					if (cnop.Element.Code == (string)value)
+					if (operation.Element.Code == (string)value)
 					{
-						if (cnop is AddElementOperation)
+						if (operation is AddElementOperation)
 							return true;
-						else if (cnop is EditElementOperation && cnop.Element.Idx != element.Idx)
+						else if (operation is EditElementOperation && operation.Element.Idx != element.Idx)
 							return true;
 					}
 				}
@@ -54,9 +54,9 @@ namespace BoardClientLibrary
 
 			if (entity.Caching)
 			{
-				foreach (Element atti in elements)
+				foreach (Element other in elements)
 				{
-					if (element != atti && atti != null && atti.Idx != element.Idx && atti.Code != null && atti.Code != null && atti.Code == (string)value)
+					if (element != other && other != null && other.Idx != element.Idx && other.Code != null && other.Code != null && other.Code == (string)value)
 						return true;
 				}
 			}
