@@ -10,7 +10,7 @@ using System.Runtime.Serialization;
 namespace BoardClientLibrary
 {
     /// <summary>
-    /// Encapsulate the HistoryPields in an object to serialize the Properties. Serializing the old selection
+    /// Encapsulate the HistoryFields in an object to serialize the Properties. Serializing the old selection
     /// made trouble while deserializing.
     /// </summary>
     [Serializable]
