@@ -19,7 +19,7 @@ namespace BoardClientLibrary
 
   public static class LayoutUtilities
   {
-    private static readonly object myLock = new object();
+    private static readonly object layoutAnalysisLock = new object();
 
     #region methods
 
@@ -184,9 +184,7 @@ namespace BoardClientLibrary
       }
 
       int columnPosition = layout.CoreLayout.GetColumnPositionInResult(cubeId, result);
-      object currvalue = result.Values[result.Values.GetLength(0) - 1, columnPosition];
-
-      return currvalue;
+      return result.Values[result.Values.GetLength(0) - 1, columnPosition];
     }
 
     public static object GetCubeValue(this Layout layout, LayoutResponse result, Guid cubeId)
@@ -519,9 +517,9 @@ namespace BoardClientLibrary
       Layout layoutToUse;
       if (!(layout is DataViewLayout))
       {
-        DataViewLayout tmp = new DataViewLayout();
-        tmp.CoreLayout = layout.CoreLayout;
-        layoutToUse = tmp.FillFromLayoutForDrill(layout);
+        DataViewLayout dataViewLayout = new DataViewLayout();
+        dataViewLayout.CoreLayout = layout.CoreLayout;
+        layoutToUse = dataViewLayout.FillFromLayoutForDrill(layout);
       }
       else
       {
@@ -530,42 +528,42 @@ namespace BoardClientLibrary
       
       if (action.OptionalLayout != null)
       {
-        var ebp = new List<LayoutEntityByPage>(layoutToUse.CoreLayout.EntitiesByPage);
+        var layoutEntitiesByPage = new List<LayoutEntityByPage>(layoutToUse.CoreLayout.EntitiesByPage);
         layoutToUse = Cloner.Clone(action.OptionalLayout);
         layoutToUse.CoreLayout.EntitiesByPage.Clear();
-        layoutToUse.CoreLayout.EntitiesByPage.AddRange(ebp);
+        layoutToUse.CoreLayout.EntitiesByPage.AddRange(layoutEntitiesByPage);
       }
       bool asNewLayer = (action.OptionalLayout == null);
-      Layout lay = GenericSpreadMetaData.ModifyLayoutForDrilldown(entitiesByPage, layoutToUse, entityIdx, asNewLayer);
-      lay.CoreLayout = CoreLayout.ModifyLayoutForMasterSelection(Guid.Empty, masterSelection, lay.CoreLayout, lay.CoreLayout.DatabaseName, filters, true);      
+      Layout drilledLayout = GenericSpreadMetaData.ModifyLayoutForDrilldown(entitiesByPage, layoutToUse, entityIdx, asNewLayer);
+      drilledLayout.CoreLayout = CoreLayout.ModifyLayoutForMasterSelection(Guid.Empty, masterSelection, drilledLayout.CoreLayout, drilledLayout.CoreLayout.DatabaseName, filters, true);      
       
       // Made a copy of the previous layout to have all block setting
-      Layout lay2 = lay.GetLayoutWithAllBlocksVisible(true);
+      Layout layoutWithAllBlocks = drilledLayout.GetLayoutWithAllBlocksVisible(true);
 
       //To be careful that the tuners are still there!
-      lay2.CoreLayout = CoreLayout.ModifyLayoutForATOTuners(lay2.CoreLayout, atoContainer);
+      layoutWithAllBlocks.CoreLayout = CoreLayout.ModifyLayoutForATOTuners(layoutWithAllBlocks.CoreLayout, atoContainer);
 
-      lay.DrillDownActions = layout.DrillDownActions;
+      drilledLayout.DrillDownActions = layout.DrillDownActions;
 
-      return new Tuple<Layout, Layout>(lay2, lay);
+      return new Tuple<Layout, Layout>(layoutWithAllBlocks, drilledLayout);
     }
 
     public static SortedDictionary<int, List<int>> ConvertEntitiesByPageToSelections(IEnumerable<LayoutEntityByPage> listDrillDown)
     {
       SortedDictionary<int, List<int>> selections = new SortedDictionary<int, List<int>>();
 
-      foreach (LayoutEntityByPage l in listDrillDown)
+      foreach (LayoutEntityByPage entityByPage in listDrillDown)
 			{
-				if (selections.ContainsKey(l.EntityIdx))
+				if (selections.ContainsKey(entityByPage.EntityIdx))
         {
-					if (!selections[l.EntityIdx].Contains(l.CurrentElementIdx))
+					if (!selections[entityByPage.EntityIdx].Contains(entityByPage.CurrentElementIdx))
           {
-						selections[l.EntityIdx].Add(l.CurrentElementIdx);
+						selections[entityByPage.EntityIdx].Add(entityByPage.CurrentElementIdx);
           }
 				}  
         else
 				{
-					selections.Add(l.EntityIdx, new List<int>() { l.CurrentElementIdx });
+					selections.Add(entityByPage.EntityIdx, new List<int>() { entityByPage.CurrentElementIdx });
 				}
       }
 
@@ -623,8 +621,8 @@ namespace BoardClientLibrary
 				yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Database '{0}' is not available."), layout.CoreLayout.DatabaseName));
 				yield break;
 			}
-      var CurrDB = ddGetter(layout.CoreLayout.DatabaseName);
-			if (CurrDB == null)
+      var dataDictionary = ddGetter(layout.CoreLayout.DatabaseName);
+			if (dataDictionary == null)
 			{
 				yield return new LayoutContainer(LayoutStatus.Locked, localizer.BoardLocalize("Data Dictionary not found. Please select a database."));
 				yield break;
@@ -638,7 +636,7 @@ namespace BoardClientLibrary
 
 			foreach (var block in layout.CoreLayout.Blocks.Values)
 			{
-				block.SetDataDictionary(CurrDB);
+				block.SetDataDictionary(dataDictionary);
         if (block.IsEntityBlock)
 				{
 					if (((EntityBlock)block).EntityIdx < 1)
@@ -651,10 +649,10 @@ namespace BoardClientLibrary
             if (layout.CoreLayout.ByRowIdx.Count > 0)
             {
               int byrowIdx = layout.CoreLayout.ByRowIdx[layout.CoreLayout.ByRowIdx.Count - 1];
-              if (CurrDB.Entities.ContainsKey(byrowIdx))
+              if (dataDictionary.Entities.ContainsKey(byrowIdx))
               {
-                List<Entity> relateds = CurrDB.Entities[byrowIdx].FindDirectRelations();
-                if (!relateds.Contains(((EntityBlock)block).Ent))
+                List<Entity> relatedEntities = dataDictionary.Entities[byrowIdx].FindDirectRelations();
+                if (!relatedEntities.Contains(((EntityBlock)block).Ent))
                 {
                   yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' can use the option 'Enable Data Entry' only an a directly related entity."), block.Letter));
                   yield break;
@@ -676,20 +674,20 @@ namespace BoardClientLibrary
 
         if (block.IsDataBlock)
 				{
-					InfocubeBlock icb = (InfocubeBlock)block;
+					InfocubeBlock cubeBlock = (InfocubeBlock)block;
 					// can't trust CubeIsSet... it gets overridden by Cube with a setter that sets it to have a value...
-          if (icb.Cube == null || (icb.CubeName.Length == 0 && icb.RuleIdx == 0))
+          if (cubeBlock.Cube == null || (cubeBlock.CubeName.Length == 0 && cubeBlock.RuleIdx == 0))
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' must be set."), block.Letter));
 						yield break;
 					}
 
-          if (icb.Cube.DataType == DataTypeEnum.MXC && icb.AllowChanges == true)
+          if (cubeBlock.Cube.DataType == DataTypeEnum.MXC && cubeBlock.AllowChanges == true)
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use the option 'Enable Data Entry' on a MXC cube."),block.Letter));
 						yield break;
 					}
-					if (icb.Cube.IsBinary() && layout.CoreLayout.Align == AlignDirection.Vertical)
+					if (cubeBlock.Cube.IsBinary() && layout.CoreLayout.Align == AlignDirection.Vertical)
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use a binary cube if the layout is vertically aligned."), block.Letter));
 						yield break;
@@ -697,8 +695,8 @@ namespace BoardClientLibrary
 				}
         else if (block.IsRankingBlock)
 				{
-					RankingBlock r = (RankingBlock)block;
-          if (r.RankingFunction == RankingFunctionsEnum.Row && layout.CoreLayout.SortBlock == null)
+					RankingBlock rankingBlock = (RankingBlock)block;
+          if (rankingBlock.RankingFunction == RankingFunctionsEnum.Row && layout.CoreLayout.SortBlock == null)
 					{
 						yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use this ranking function without a sorted block."), block.Letter));
 						yield break;
@@ -711,7 +709,7 @@ namespace BoardClientLibrary
             yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' cannot use the option 'Enable Data Entry' because there is an expression."), block.Letter));
             yield break;
           }
-          if (!CurrDB.Expressions.Contains(((ExpressionBlock)block).Expression))
+          if (!dataDictionary.Expressions.Contains(((ExpressionBlock)block).Expression))
           {
             yield return new LayoutContainer(LayoutStatus.Locked, string.Format(localizer.BoardLocalize("Block '{0}' contains an expression that is missing in the database."), block.Letter));
             yield break;
@@ -743,10 +741,10 @@ namespace BoardClientLibrary
           {
             // solution treats Strings wiht "" and can handle as well functions or attribute names...
             var pattern = new Regex("\"[^\"]*\"");
-            string s = pattern.Replace(algoBlock.Algorithm, "#boardstring#");
+            string algorithmWithoutStrings = pattern.Replace(algoBlock.Algorithm, "#boardstring#");
 
             var regex = new Regex("[a-z]+");
-            var matches = regex.Matches(s);
+            var matches = regex.Matches(algorithmWithoutStrings);
             var blockHits = matches.Cast<Match>().Select(m => algoBlock.CoreLayout.GetBlockByLetter(m.Value)).Where(algorithmVar => algorithmVar != null); // removes attribute and function names
             if (blockHits.Any(algorithmVar => algoBlock == algorithmVar))
             {
@@ -808,7 +806,7 @@ namespace BoardClientLibrary
 			{
 				try
 				{
-          if (CurrDB.GetEntity(idx) == null)
+          if (dataDictionary.GetEntity(idx) == null)
 					{
 						layout.CoreLayout.RemoveEntityByCol(idx);
 						layout.CoreLayout.RemoveEntityByRow(idx);
@@ -853,7 +851,7 @@ namespace BoardClientLibrary
         yield break;
       }
 
- 			LayoutContainer result = layout.CheckSpecificLayoutConsistency(layout.CoreLayout.ByRowIdx.Count, layout.CoreLayout.ByColIdx.Count, CurrDB);
+ 			LayoutContainer result = layout.CheckSpecificLayoutConsistency(layout.CoreLayout.ByRowIdx.Count, layout.CoreLayout.ByColIdx.Count, dataDictionary);
 			if (result.Status != LayoutStatus.Executable)
 			{
 				yield return result;
@@ -870,9 +868,9 @@ namespace BoardClientLibrary
           if (block.BlockType == BlockTypes.Cube && layout.CoreLayout.AllowLogicChanges == false)
 					{
 						LayoutBlockParams blockParams;
-						lock(myLock)
+						lock(layoutAnalysisLock)
 						{
-							blockParams = LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisBlock(CurrDB, layout.CoreLayout, screenFilters, new List<int>(), block);							
+							blockParams = LayoutAnalysis.LayoutAnalysis.GetLayoutAnalysisBlock(dataDictionary, layout.CoreLayout, screenFilters, new List<int>(), block);							
 						}
 						if (blockParams != null && blockParams.Logic == true)
 						{
@@ -1071,10 +1069,10 @@ namespace BoardClientLibrary
 				  {
 					filters.Selections[databaseName] = layout.References;
 
-					SelectResponse sr = selectionGetter(filters);
+					SelectResponse selectResponse = selectionGetter(filters);
 					List<UserSelection> selections = filters.Selections[databaseName];
-					ServerFilters serverFilters = sr.ServerFilters;
-					filters.UpdateFilters(sr.ClientFilters);
+					ServerFilters serverFilters = selectResponse.ServerFilters;
+					filters.UpdateFilters(selectResponse.ClientFilters);
 
 					if (parser.HasEntityName)
           {
@@ -1127,10 +1125,10 @@ namespace BoardClientLibrary
 
         filters.Selections[databaseName] = block.ReferTo.Where(s => s.EntityIdx != -1).ToList();
 
-				SelectResponse sr = selectionGetter(filters);
+				SelectResponse selectResponse = selectionGetter(filters);
 				List<UserSelection> selections = filters.Selections[databaseName];
-				ServerFilters serverFilters = sr.ServerFilters;
-				filters.UpdateFilters(sr.ClientFilters);
+				ServerFilters serverFilters = selectResponse.ServerFilters;
+				filters.UpdateFilters(selectResponse.ClientFilters);
 
 				if (parser.HasEntityName)
         {
