@@ -1,6 +1,6 @@
 // Stands in for the Microsoft PowerPoint interop assembly (Microsoft.Office.Interop.PowerPoint): the interfaces
 // and enums that the library calls and that its own declarations
-// (src/ConceptualBoard/ExternalDependencies/PPT_Dependency) lack, with only the members it calls.
+// (src/Microsoft.Office.Interop.PowerPoint) lack, with only the members it calls.
 // PowerPointApplication implements them in memory.
 using Microsoft.Office.Core;
 

@@ -1,5 +1,5 @@
 // Stands in for the Microsoft Word interop assembly (Microsoft.Office.Interop.Word): the interfaces and enums
-// that the library calls and that its own declarations (src/ConceptualBoard/ExternalDependencies/Word_Dependency)
+// that the library calls and that its own declarations (src/Microsoft.Office.Interop.Word)
 // lack, with only the members it calls. `new Word.Application()` gives the in-memory WordApplication.
 using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
