@@ -67,7 +67,7 @@ namespace BoardClientLibrary
 
         private bool m_printAnnotations;
         private bool m_preview;
-        private ElaborationType m_elaboratioType;
+        private ElaborationType m_elaborationType;
         
         private SaveCompletedDelegate m_callback;
 
@@ -98,7 +98,7 @@ namespace BoardClientLibrary
                     PrintTemplateManager.CreateEmptyPrintTemplate(m_capsule);
                 }
             }
-            m_elaboratioType = elType;
+            m_elaborationType = elType;
 
             m_action = action;
             m_screen = screen;
@@ -113,11 +113,11 @@ namespace BoardClientLibrary
         #region Methods
         public override string GetExtension()
         {
-            if (m_elaboratioType == ElaborationType.XPS)
+            if (m_elaborationType == ElaborationType.XPS)
             {
                 return ".xps";
             }
-            else if (m_elaboratioType == ElaborationType.PDF)
+            else if (m_elaborationType == ElaborationType.PDF)
             {
                 return ".pdf";
             }
@@ -179,15 +179,15 @@ namespace BoardClientLibrary
                         }
                         else
                         {
-                            if (m_elaboratioType == ElaborationType.Print)
+                            if (m_elaborationType == ElaborationType.Print)
                             {
                                 reportObj.Print(!result, true);
                             }
-                            else if (m_elaboratioType == ElaborationType.XPS)
+                            else if (m_elaborationType == ElaborationType.XPS)
                             {
                                 this.ExecuteExport(reportObj);
                             }
-                            else if (m_elaboratioType == ElaborationType.PDF)
+                            else if (m_elaborationType == ElaborationType.PDF)
                             {
                                 ExecuteExportPDF(reportObj, m_screen.SavePDFFilePath);
                             }
@@ -589,16 +589,16 @@ namespace BoardClientLibrary
 
         private static DataTemplate GetTemplate(string templateName)
         {
-            DataTemplate _returnValue = Application.Current.TryFindResource(templateName) as DataTemplate;
-            if (_returnValue == null)
+            DataTemplate template = Application.Current.TryFindResource(templateName) as DataTemplate;
+            if (template == null)
             {
                 var res = new ResourceDictionary();
                 res.Source = new Uri("pack://application:,,,/BoardClientLibrary;component/Reporting/Styles/Style.xaml", UriKind.RelativeOrAbsolute);
 
                 Application.Current.Resources.MergedDictionaries.Add(res);
-                _returnValue = Application.Current.TryFindResource(templateName) as DataTemplate;
+                template = Application.Current.TryFindResource(templateName) as DataTemplate;
             }
-            return _returnValue;
+            return template;
         }
 
         private class PrintSection
@@ -683,7 +683,7 @@ namespace BoardClientLibrary
             else if (element.GetType().Name == "WebViewerControl")
             {
                 Image img = new Image();
-                img.Source = ReportingUtilities.GetImageSourceFromControl(element, m_elaboratioType == ElaborationType.PDF, dpiResolution);
+                img.Source = ReportingUtilities.GetImageSourceFromControl(element, m_elaborationType == ElaborationType.PDF, dpiResolution);
                 AddGenericControlSection(img, annotation, ReportingUtilities.GetElementTitle(element), 22, true);
             }
             else if (element.GetType().Name == "PagerControl")
@@ -698,16 +698,16 @@ namespace BoardClientLibrary
             {
                 try
                 {
-                    String obj = String.Empty;
+                    String headerText = String.Empty;
                     if (element.Tag is string)
                     {
-                        obj = element.Tag.ToString();
+                        headerText = element.Tag.ToString();
                     }
                     XamDataGrid dataGrid = null;
                     if (element is XamDataGrid)
                     {
                         dataGrid = (XamDataGrid)element;
-                        obj = dataGrid.Tag as String;
+                        headerText = dataGrid.Tag as String;
 
                     }
                     else
@@ -722,9 +722,9 @@ namespace BoardClientLibrary
                     printSection.control = dataGrid;
                     printSection.headerTemplate = "HeaderTemplate";
 
-                    if (!String.IsNullOrEmpty(obj))
+                    if (!String.IsNullOrEmpty(headerText))
                     {
-                        printSection.headerText = obj;
+                        printSection.headerText = headerText;
                     }
                     else
                     {
@@ -773,7 +773,7 @@ namespace BoardClientLibrary
                 }
                 else
                 {
-                    src = ReportingUtilities.GetImageSourceFromControl(element, m_elaboratioType == ElaborationType.PDF || m_preview, dpiResolution);
+                    src = ReportingUtilities.GetImageSourceFromControl(element, m_elaborationType == ElaborationType.PDF || m_preview, dpiResolution);
                 }
                 img.Source = src;
                 AddGenericControlSection(new Viewbox() { Child = img, MaxHeight = img.Source.Height, MaxWidth = img.Source.Width }, annotation, ReportingUtilities.GetElementTitle(element), 22, true);
@@ -861,9 +861,9 @@ namespace BoardClientLibrary
             {
                 MouseManager.SetWait();
                 m_sortedScreenList = new SortedDictionary<string, Guid>();
-                foreach (string kvp in capsule.ScreenList.Values)
+                foreach (string screenName in capsule.ScreenList.Values)
                 {
-                    m_sortedScreenList.Add(kvp, capsule.ScreenList.GetKey(kvp));
+                    m_sortedScreenList.Add(screenName, capsule.ScreenList.GetKey(screenName));
                 }
                 ExecuteAndPrintScreenAsync(capsule, m_sortedScreenList.ElementAt(0).Value);
             }
@@ -876,7 +876,7 @@ namespace BoardClientLibrary
 
         public void PrintFrameworkElement(FrameworkElement element, bool preview)
         {
-            object obj = null;
+            object originalTag = null;
             try
             {
                 MouseManager.SetWait();
@@ -899,7 +899,7 @@ namespace BoardClientLibrary
 
                 if (element.Tag is string)
                 {
-                    obj = element.Tag;
+                    originalTag = element.Tag;
                 }
                 if (element is IBoardToolboxControl)
                 {
@@ -955,7 +955,7 @@ namespace BoardClientLibrary
 
                 if (element is XamDataGrid)
                 {
-                    element.Tag = obj;
+                    element.Tag = originalTag;
                 }
                 if (element is IBoardToolboxControl)
                 {
@@ -997,12 +997,12 @@ namespace BoardClientLibrary
                 Report reportObj = null;
                 InitializeReportObject(ref reportObj);
 
-                if (m_elaboratioType == ElaborationType.XPS)
+                if (m_elaborationType == ElaborationType.XPS)
                 {
                     reportObj.Export(OutputFormat.XPS, path);
 
                 }
-                else if (m_elaboratioType == ElaborationType.PDF)
+                else if (m_elaborationType == ElaborationType.PDF)
                 {
                     ExecuteExportPDF(reportObj, path);
                 }
@@ -1025,15 +1025,15 @@ namespace BoardClientLibrary
                 }
                 else
                 {
-                    if (m_elaboratioType == ElaborationType.Print)
+                    if (m_elaborationType == ElaborationType.Print)
                     {
                         reportObj.Print(!result, true);
                     }
-                    else if (m_elaboratioType == ElaborationType.XPS)
+                    else if (m_elaborationType == ElaborationType.XPS)
                     {
                         this.ExecuteExport(reportObj);
                     }
-                    else if (m_elaboratioType == ElaborationType.PDF)
+                    else if (m_elaborationType == ElaborationType.PDF)
                     {
                         ExecuteExportPDF(reportObj, m_screen.SavePDFFilePath);
                     }
