@@ -306,8 +306,7 @@ namespace BoardClientLibrary
         {
             InitImageGeneration();
             RearrangeScreenObjects();
-            bool retVal = GenerateCore();
-            return retVal;
+            return GenerateCore();
         }
 
         protected virtual bool InitializeContentForPrintingAndCheckLayout()

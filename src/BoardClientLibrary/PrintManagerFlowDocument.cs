@@ -159,7 +159,7 @@ namespace BoardClientLibrary
                 PropertyInfo documentProperty = element.GetType().GetProperty("Document");
                 if (documentProperty != null)
                 {
-                    ArrayList blocks = new ArrayList(((FlowDocument)Cloner.XamlClone((FlowDocument)documentProperty.GetValue(element, null))).Blocks);
+                    ArrayList blocks = new ArrayList(Cloner.XamlClone((FlowDocument)documentProperty.GetValue(element, null)).Blocks);
 
                     foreach (Block block in blocks)
                     {

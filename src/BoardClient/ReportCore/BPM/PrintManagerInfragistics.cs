@@ -145,7 +145,7 @@ namespace BoardClientLibrary
 
                 if (m_screen.PrintCoverPage)
                 {
-                    AddGenericControlSection(null, ((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation, m_screen.ScreenName, 32, m_printAnnotations);
+                    AddGenericControlSection(null, m_screen.PageDesigner.ConfigurationProperties.Annotation, m_screen.ScreenName, 32, m_printAnnotations);
                 }
 
                 if (m_screen.SelectedPager != Guid.Empty)
@@ -344,7 +344,7 @@ namespace BoardClientLibrary
 
             foreach (PrintSection ps in PrintSections)
             {
-                EmbeddedVisualReportSection sec = new EmbeddedVisualReportSection((Visual)ps.control);
+                EmbeddedVisualReportSection sec = new EmbeddedVisualReportSection(ps.control);
                
                 if (!string.IsNullOrEmpty(ps.contentTemplate))
                 {

@@ -107,12 +107,12 @@ namespace BoardClientLibrary
                     firstSlide.Shapes.Title.TextFrame.TextRange.Text = m_screen.ScreenName;
 
                     //add the screen annotation in the title slide
-                    if (!string.IsNullOrEmpty(((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation) && m_screen.PrintAnnotations)
+                    if (!string.IsNullOrEmpty(m_screen.PageDesigner.ConfigurationProperties.Annotation) && m_screen.PrintAnnotations)
                     {
                         firstSlide.Shapes.Title.TextFrame.TextRange.Text = m_screen.ScreenName;
                         try
                         {
-                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)ReportingUtilities.LoadAnnotation(((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation);
+                            System.Windows.Documents.Section section = (System.Windows.Documents.Section)ReportingUtilities.LoadAnnotation(m_screen.PageDesigner.ConfigurationProperties.Annotation);
                             m_rtfEditor.Document = new System.Windows.Documents.FlowDocument(section);
                             m_rtfEditor.SelectAll();
                             m_rtfEditor.Cut();
@@ -121,7 +121,7 @@ namespace BoardClientLibrary
                         }
                         catch
                         {
-                            firstSlide.NotesPage.Shapes[2].TextFrame.TextRange.Text = ((IBoardConfigurableControl)m_screen.PageDesigner).ConfigurationProperties.Annotation;
+                            firstSlide.NotesPage.Shapes[2].TextFrame.TextRange.Text = m_screen.PageDesigner.ConfigurationProperties.Annotation;
                         }
                     }
                 }
