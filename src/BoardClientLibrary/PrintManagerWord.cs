@@ -41,18 +41,18 @@ namespace BoardClientLibrary
                 Word.Documents wordDocs = ((Word.Application)m_word).Documents;
                 Word.Document doc = wordDocs.Open(path);
 
-                Microsoft.Office.Core.COMAddIns comMgr = ((Word.Application)m_word).COMAddIns;
-                Microsoft.Office.Core.COMAddIn comMgrobj;
-                object oCOMMgrAddIn, background;
-                comMgrobj = comMgr.Item("BoardWordAddIn");
+                Microsoft.Office.Core.COMAddIns addIns = ((Word.Application)m_word).COMAddIns;
+                Microsoft.Office.Core.COMAddIn addIn;
+                object addInObject, background;
+                addIn = addIns.Item("BoardWordAddIn");
 
-                if (comMgrobj == null)
+                if (addIn == null)
                 {
                     throw new BoardSharedStructures.BoardClientException(BoardUtilities.Globalization.Localize.Me("Cannot find the BoardWordAddIn. Check if it is correclty installed"));
                 }
 
-                oCOMMgrAddIn = comMgrobj.Object;
-                dynamic addInInstance = oCOMMgrAddIn;
+                addInObject = addIn.Object;
+                dynamic addInInstance = addInObject;
 
                 addInInstance.Connect(BoardBaseClasses.BoardContext.Current.SelectedHost.Host == null ? BoardBaseClasses.BoardContext.Current.SelectedHost.Title : BoardBaseClasses.BoardContext.Current.SelectedHost.Host, BoardBaseClasses.BoardContext.Current.SelectedHost.BasePort, ((BoardBaseClasses.BoardContext.Current.SelectedHost.Username == string.Empty) || (!BoardBaseClasses.BoardContext.Current.SelectedHost.ProvidesPassword) ? null : BoardBaseClasses.BoardContext.Current.SelectedHost.Username), ((BoardBaseClasses.BoardContext.Current.SelectedHost.GetPassword() == string.Empty) || (!BoardBaseClasses.BoardContext.Current.SelectedHost.ProvidesPassword) ? null : BoardBaseClasses.BoardContext.Current.SelectedHost.GetPassword()), BoardBaseClasses.BoardContext.Current.SelectedHost.UseSSL, BoardBaseClasses.BoardContext.Current.SelectedHost.UseWinEncryption);
                 addInInstance.RefreshSTA(filters);

@@ -53,11 +53,11 @@ namespace BoardClientLibrary
             if (saveFile)
             {
 
-                Stream sreader = null;
+                Stream stream = null;
                 
                 try
                 {
-                    sreader = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None);
+                    stream = File.Open(file, FileMode.Open, FileAccess.Read, FileShare.None);
 
                 }
                 catch (IOException e) when (!(e is FileNotFoundException) && !(e is DirectoryNotFoundException))
@@ -67,9 +67,9 @@ namespace BoardClientLibrary
                 }
                 finally
                 {
-                    if (sreader != null)
+                    if (stream != null)
                     {
-                        sreader.Close();
+                        stream.Close();
                        
                     }
                 }
@@ -79,18 +79,18 @@ namespace BoardClientLibrary
             switch (extension)
             {
                 case ".docx":
-                    PrintManagerWord pmw2 = new PrintManagerWord(null, ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Word), action);
-                    pmw2.RefreshDocument(file, filters, printFile, saveFile);
+                    PrintManagerWord wordManager = new PrintManagerWord(null, ReportingUtilities.FindOfficeVersion(BoardUtilities.OfficeApplication.Word), action);
+                    wordManager.RefreshDocument(file, filters, printFile, saveFile);
                     break;
 
                 case ".xlsx":
-                    PrintManagerExcel pme = new PrintManagerExcel(null, action, false);
-                    pme.RefreshDocument(file, filters, printFile, saveFile);
+                    PrintManagerExcel excelManager = new PrintManagerExcel(null, action, false);
+                    excelManager.RefreshDocument(file, filters, printFile, saveFile);
                     break;
 
                 case ".pptx":
-                    PrintManagerPPT pmp = new PrintManagerPPT(null, action);
-                    pmp.RefreshDocument(file, filters, printFile, saveFile);
+                    PrintManagerPPT powerPointManager = new PrintManagerPPT(null, action);
+                    powerPointManager.RefreshDocument(file, filters, printFile, saveFile);
                     break;
             }
 
