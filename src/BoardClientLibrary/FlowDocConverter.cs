@@ -8,13 +8,13 @@ namespace BoardClientLibrary
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            string flowDoccString = (string)value;
+            string flowDocString = (string)value;
 
-            if (String.IsNullOrEmpty(flowDoccString))
+            if (String.IsNullOrEmpty(flowDocString))
             {
                 return null;
             }
-            return new FlowDocument((Block)ReportingUtilities.LoadAnnotation(flowDoccString));
+            return new FlowDocument((Block)ReportingUtilities.LoadAnnotation(flowDocString));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -72,8 +72,8 @@ namespace BoardClientLibrary
                 {
                     GenerateFlowDocumentCore();
 
-                    PrintManagerRTF rtfControl = new PrintManagerRTF(m_screen, m_document, FileCreationPath, m_action);
-                    rtfControl.Print();
+                    PrintManagerRTF rtfManager = new PrintManagerRTF(m_screen, m_document, FileCreationPath, m_action);
+                    rtfManager.Print();
                     NotifyProcedureActionCompleted();
                 }
             }
@@ -86,8 +86,8 @@ namespace BoardClientLibrary
 
         protected override void SaveFile(SaveCompletedDelegate callback, object callbackParameter)
         {
-            PrintManagerRTF rtfControl = new PrintManagerRTF(m_screen, m_document, FileCreationPath, m_action);
-            rtfControl.Print();
+            PrintManagerRTF rtfManager = new PrintManagerRTF(m_screen, m_document, FileCreationPath, m_action);
+            rtfManager.Print();
             base.SaveFile(callback, callbackParameter);
         }
 
@@ -226,11 +226,11 @@ namespace BoardClientLibrary
                 m_document.Blocks.Add(newParagraph);
             }
 
-            BoardBaseControl board = element as BoardBaseControl;
+            BoardBaseControl control = element as BoardBaseControl;
 
-            if (board != null && !string.IsNullOrEmpty(board.ConfigurationProperties.Annotation) && m_screen.PrintAnnotations)
+            if (control != null && !string.IsNullOrEmpty(control.ConfigurationProperties.Annotation) && m_screen.PrintAnnotations)
             {
-                m_document.Blocks.Add((Block)ReportingUtilities.LoadAnnotation(board.ConfigurationProperties.Annotation));
+                m_document.Blocks.Add((Block)ReportingUtilities.LoadAnnotation(control.ConfigurationProperties.Annotation));
                 Paragraph blankParagraph = new Paragraph(new Run(""));
                 m_document.Blocks.Add(blankParagraph);
             }
@@ -318,8 +318,8 @@ namespace BoardClientLibrary
 
                 if (m_createRtfFile)
                 {
-                    PrintManagerRTF rtfControl = new PrintManagerRTF(m_screen, m_document, FileCreationPath, m_action);
-                    rtfControl.Print();
+                    PrintManagerRTF rtfManager = new PrintManagerRTF(m_screen, m_document, FileCreationPath, m_action);
+                    rtfManager.Print();
                 }
 
                 NotifyCompletedOperation(BoardMessageBoxImageEnum.Information);
