@@ -20,8 +20,8 @@ namespace BoardCapsuleManager
             {
                 MouseManager.SetWait();
                 //Add TemplateData in the list presents in capsule.
-                PrintTemplateData temp = new PrintTemplateData(templatePage, templateCells);
-                cps.PrintTemplateList.Add(guid, temp);                
+                PrintTemplateData template = new PrintTemplateData(templatePage, templateCells);
+                cps.PrintTemplateList.Add(guid, template);                
             }
             catch (Exception e)
             {
@@ -57,8 +57,8 @@ namespace BoardCapsuleManager
             {
                 MouseManager.SetWait();
                 //Add TemplateData in the list presents in capsule.
-                PrintTemplateData temp = new PrintTemplateData(templatePage, templateCells);
-                cps.PrintTemplateList[guid] = temp;
+                PrintTemplateData template = new PrintTemplateData(templatePage, templateCells);
+                cps.PrintTemplateList[guid] = template;
             }
             catch (Exception e)
             {

@@ -157,7 +157,7 @@ namespace BoardClientLibrary
 
 		#region ScreenID
 
-		public static readonly DependencyProperty ScreenIDProperty = DependencyProperty.Register("ScreenID", typeof(Guid), typeof(FooterPrintingTemplateContent), new PropertyMetadata(new PropertyChangedCallback(ScreenObj_Changed)));
+		public static readonly DependencyProperty ScreenIDProperty = DependencyProperty.Register("ScreenID", typeof(Guid), typeof(FooterPrintingTemplateContent), new PropertyMetadata(new PropertyChangedCallback(ScreenID_Changed)));
 
 		public Guid ScreenID
 		{
@@ -165,14 +165,14 @@ namespace BoardClientLibrary
 			set { SetValue(ScreenIDProperty, value); }
 		}
 
-		private static void ScreenObj_Changed(DependencyObject dpo, DependencyPropertyChangedEventArgs e)
+		private static void ScreenID_Changed(DependencyObject dpo, DependencyPropertyChangedEventArgs e)
 		{
-			FooterPrintingTemplateContent obj = (FooterPrintingTemplateContent)dpo;
-			Capsule cap = BoardContext.Current.GetCapsuleFromScreenID(obj.ScreenID);
-			if (cap != null)
-				obj.SelectedPrintTemplate = cap.PrintTemplateList[cap.SelectedPrintTemplate];
+			FooterPrintingTemplateContent footer = (FooterPrintingTemplateContent)dpo;
+			Capsule capsule = BoardContext.Current.GetCapsuleFromScreenID(footer.ScreenID);
+			if (capsule != null)
+				footer.SelectedPrintTemplate = capsule.PrintTemplateList[capsule.SelectedPrintTemplate];
 			else
-				obj.SelectedPrintTemplate = null;
+				footer.SelectedPrintTemplate = null;
 		}
 		#endregion
 

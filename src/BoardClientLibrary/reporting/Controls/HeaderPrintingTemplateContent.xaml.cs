@@ -35,26 +35,26 @@ namespace BoardClientLibrary
 		#region Event Management
 		private static void ControlToPrint_Changed(DependencyObject dpo, DependencyPropertyChangedEventArgs e)
 		{
-			HeaderPrintingTemplateContent obj = dpo as HeaderPrintingTemplateContent;
+			HeaderPrintingTemplateContent header = dpo as HeaderPrintingTemplateContent;
 
-			ManagePrintingTemplate(obj);
+			ManagePrintingTemplate(header);
 
-			CreateLabel(obj);
+			CreateLabel(header);
 		}
 
-		private static void ManagePrintingTemplate(HeaderPrintingTemplateContent obj)
+		private static void ManagePrintingTemplate(HeaderPrintingTemplateContent header)
 		{
 			//Se sono nella schermata di stampa UNICAMENTE di un grafico uso il template specificato sull'oggetto dei parametri di stampa.
 			//Viene aggiunto per correggere un problema di errore
-			if (obj.ScreenObj!=null && obj.ScreenObj.ScreenType == ScreenType.printManagement)
+			if (header.ScreenObj!=null && header.ScreenObj.ScreenType == ScreenType.printManagement)
 			{ 
-				obj.SelectedPrintTemplate = BoardContext.Current.CurrentBlackBoardCapsule.PrintTemplateList[BoardContext.Current.CurrentBlackBoardCapsule.SelectedPrintTemplate];
+				header.SelectedPrintTemplate = BoardContext.Current.CurrentBlackBoardCapsule.PrintTemplateList[BoardContext.Current.CurrentBlackBoardCapsule.SelectedPrintTemplate];
 
 				return;
 			}
 
 			if (BoardContext.Current.CurrentCapsule != null)
-				obj.SelectedPrintTemplate = BoardContext.Current.CurrentCapsule.PrintTemplateList[BoardContext.Current.CurrentCapsule.SelectedPrintTemplate];
+				header.SelectedPrintTemplate = BoardContext.Current.CurrentCapsule.PrintTemplateList[BoardContext.Current.CurrentCapsule.SelectedPrintTemplate];
 
 		
 		}
@@ -62,9 +62,9 @@ namespace BoardClientLibrary
 
 		private static void Title_Changed(DependencyObject dpo, DependencyPropertyChangedEventArgs e)
 		{
-			HeaderPrintingTemplateContent obj = dpo as HeaderPrintingTemplateContent;
+			HeaderPrintingTemplateContent header = dpo as HeaderPrintingTemplateContent;
 
-			CreateLabel(obj);
+			CreateLabel(header);
 		}
 
 		#endregion
@@ -294,7 +294,7 @@ namespace BoardClientLibrary
 				ReportingUtilities.SetColumnsWidths(leftCol, HeaderLeft, centerCol, HeaderCenter, rightCol, HeaderRight);
 		}
 
-		private static void CreateLabel(HeaderPrintingTemplateContent obj)
+		private static void CreateLabel(HeaderPrintingTemplateContent header)
 		{
 		}
 
