@@ -31,7 +31,7 @@ namespace BoardClientLibrary
                 ((Excel.Application)m_instance).Visible = false;
                 ((Excel.Application)m_instance).DisplayAlerts = false;
 
-                Excel.Workbook doc = ((Excel.Application)m_instance).Workbooks.Open(path, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
+                Excel.Workbook workbook = ((Excel.Application)m_instance).Workbooks.Open(path, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value);
                 Microsoft.Office.Core.COMAddIns xlAddIns = ((Excel.Application)m_instance).COMAddIns;
                 Microsoft.Office.Core.COMAddIn xlAddIn;
                 xlAddIn = xlAddIns.Item("BoardExcelAddIn");
@@ -50,7 +50,7 @@ namespace BoardClientLibrary
                 {
                     if (printFile)
                     {
-                        doc.PrintOutEx();
+                        workbook.PrintOutEx();
                     }
                 }
                 catch
@@ -60,11 +60,11 @@ namespace BoardClientLibrary
 
                 if (saveFile)
                 {
-                    doc.Save();
+                    workbook.Save();
                 }
                 else
                 {
-                    doc.Close(false);
+                    workbook.Close(false);
                 }
             }
             finally

@@ -50,10 +50,10 @@ namespace BoardClientLibrary
                     {
                         var pathFile = this.BroadcastingFileCreationPath + '\\' + ((object[,])m_dwFoPagination.Result.Values)[i, iCol] + this.GetExtension();
 
-                        var suffix = bodyCol != -1 ? ((object[,])m_dwFoPagination.Result.Values)[i, bodyCol] : null;
-                        if (bodyCol != -1 && suffix != null)
+                        var body = bodyCol != -1 ? ((object[,])m_dwFoPagination.Result.Values)[i, bodyCol] : null;
+                        if (bodyCol != -1 && body != null)
                         {
-                            File.AppendAllText(pathFile, suffix.ToString());
+                            File.AppendAllText(pathFile, body.ToString());
                         }
                     }
                 }

@@ -672,10 +672,10 @@ namespace BoardClientLibrary
             if (element.GetType().Name == "RtfControl")
             {
 
-                var prRich = element.GetType().GetProperty("Document");
-                if (prRich != null)
+                var documentProperty = element.GetType().GetProperty("Document");
+                if (documentProperty != null)
                 {
-                    AddGenericControlSection(null, BoardClientUtils.ParseSubtitutionString(BoardClientUtils.FromFlowDocToString((FlowDocument)prRich.GetValue(element, null)), m_screen), string.Empty, true);
+                    AddGenericControlSection(null, BoardClientUtils.ParseSubtitutionString(BoardClientUtils.FromFlowDocToString((FlowDocument)documentProperty.GetValue(element, null)), m_screen), string.Empty, true);
 
                 }
 
@@ -688,10 +688,10 @@ namespace BoardClientLibrary
             }
             else if (element.GetType().Name == "PagerControl")
             {
-                PropertyInfo pr = element.GetType().GetProperty("FullDescription");
-                if (pr != null)
+                PropertyInfo fullDescriptionProperty = element.GetType().GetProperty("FullDescription");
+                if (fullDescriptionProperty != null)
                 {
-                    AddGenericControlSection(null, null,(String) pr.GetValue(element,null), 22, true);
+                    AddGenericControlSection(null, null,(String) fullDescriptionProperty.GetValue(element,null), 22, true);
                 }
             }
             else if (element.GetType().Name == "DataViewControl" || element is IBoardValueOwner || element is XamDataGrid)
